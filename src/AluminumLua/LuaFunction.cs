@@ -1,0 +1,4 @@
+namespace AluminumLua
+{
+	public delegate LuaObject LuaFunction( LuaObject[] args );
+}

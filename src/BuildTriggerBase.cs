@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class BuildTriggerBase : TriggerBase 
+{
+    private void TriggerBuild()
+    {
+        if (DefaultGatekeeper())
+            return;
+
+        if (TriggerGatekeeper())
+            return;
+
+        StartTrigger();
+    }
+
+    protected override void OnTrigger()
+	{
+
+	}
+}	

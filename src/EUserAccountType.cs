@@ -1,0 +1,8 @@
+using UnityEngine;
+/// <summary>
+///	EUserAccountType.cs.
+/// </summary>
+public enum EUserAccountType
+{
+	LEGOID = 0
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class ObjectiveChangeTrigger : TriggerBase 
+{
+    public Transform[] objectives;
+    public bool[] useObjective;
+
+    protected override void OnTrigger()
+    {
+        if (MapSystem._pInstance == null)
+            return;
+
+        MapSystem._pInstance.objectives = objectives;
+        MapSystem._pInstance.useObjective = useObjective;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PrefabLabData : MonoBehaviour {
+    public PrefabLabObjectType Type = PrefabLabObjectType.Old;
+    public string Data;
+    public bool ImportAnimationsAutomatically = true;
+    public bool SkinnedMeshes;
+
+    public PrefabLabData() {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SetAudioListenerOnSignal  : MonoBehaviour 
+{
+	public bool useInternalListener = true;
+
+	void OnSignal()
+	{
+	}
+}

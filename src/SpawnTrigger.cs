@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class SpawnTrigger : TriggerBase 
+{
+	public SpawnController[] spawners;
+
+	protected override void OnTrigger()
+	{
+		for ( int i = 0; i < spawners.Length ; i++ )
+		{
+			if( spawners[i] != null )
+			{
+				spawners[i].BeginSpawning();
+			}
+		}
+	}
+
+	protected override bool TriggerGatekeeper ()
+	{
+		return spawners == null;
+	}
+}

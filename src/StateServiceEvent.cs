@@ -1,0 +1,7 @@
+using UnityEngine;
+using DeepThought;
+
+/// <summary>
+/// State service event.
+/// </summary>
+public delegate void StateServiceEvent( Neuron eData );

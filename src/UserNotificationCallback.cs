@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback invoked when a user notification is dismissed
+/// </summary>
+public delegate void UserNotificationCallback();
