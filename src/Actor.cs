@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class Actor : MonoBehaviour
 {
+    public enum melee { RANCOR_BITE = 2 } // melee attack ids requested of the brain
     private static readonly string _cDataNodeName_Allegiance = "allegiance";
     private static readonly string _cDataNodeName_AngVelLook = "angVelLook";
     private static readonly string _cDataNodeName_ArrivalRange = "arrivalRange";
@@ -660,7 +661,7 @@ public class Actor : MonoBehaviour
     public virtual bool ShouldActorReflectAmmo(Ammo ammo)
     {
         if(_pCharacter == null) { return false; }
-        if(ammo._pDamageType != GlobalDefines.DAMAGE_TYPE.LASER && ammo._pDamageType != GlobalDefines.DAMAGE_TYPE.FORCE_WAVE) { return false; }
+        if(ammo._pDamageType != GlobalDefines.DAMAGE_TYPE.LAZER && ammo._pDamageType != GlobalDefines.DAMAGE_TYPE.FORCE_WAVE) { return false; }
         if(_pReflectChanceLazer == 0) { return false; }
         if(!_pBrain._pAllowAmmoReflection) { return false; }
         if(!_pCharacter._pHasWeaponToReflectLazers) { return false; }

@@ -107,7 +107,7 @@ public class Ammo : MonoBehaviour
             {
                 if (GlobalDefines.GameDefines.CanGroupTypeAmmoBeReflected(this._pOwnerGroup) && this._actorToDamage.ShouldActorReflectAmmo(this))
                 {
-                    if (this._pDamageType == GlobalDefines.DAMAGE_TYPE.PROJECTILE)
+                    if (this._pDamageType == GlobalDefines.DAMAGE_TYPE.LAZER)
                     {
                         this.Reflect();
                         return;                        

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class BuildTriggerBase : TriggerBase 
+public partial class BuildTriggerBase : TriggerBase 
 {
     private void TriggerBuild()
     {

@@ -141,7 +141,7 @@ public class CameraControllerDEV : MonoBehaviour {
 		UpdateOffsetFromBasePos();
 
 		//Smooth transition
-		if( !GameDefines.IsApproximately( _basePosition, _baseDestinationRequested ) )
+		if( !GameDefines.IsApproximately( _basePosition, _baseDestinationRequested, 0.001f ) )
 		{
 			float speed = _cCameraSpeedToBuildPoint;
 			if( !GlobalInGameData._pBuildScreenActive )

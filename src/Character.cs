@@ -10,7 +10,7 @@ using DeepThought;
 public class Character : MonoBehaviour
 {
 	#region ########### Public Member Variables ##################
-	public GlobalDefines.CHARACTER _type = GlobalDefines.CHARACTER.BATTLE_DROID;
+	public GlobalDefines.CHARACTER _type = GlobalDefines.CHARACTER.BATTLE_DROID_LIGHT;
 	public List<Transform> _weaponMarkers = null;
 	#endregion
 

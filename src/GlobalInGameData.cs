@@ -31,8 +31,8 @@ public class GlobalInGameData
 
 	public static List<string> _achievementsThisLevel = new List<string>(15);
 	
-    private static int[] _rankOfGroup = new int[(int)GlobalDefines.GROUP.NUM];
-    private static float[,] _rankEffects = new float[(int)GlobalDefines.GROUP.NUM, (int)GlobalDefines.RANK_EFFECT.NUM];
+    private static int[] _rankOfGroup = new int[(int)GlobalDefines.GROUP.NUM_GROUPS];
+    private static float[,] _rankEffects = new float[(int)GlobalDefines.GROUP.NUM_GROUPS, (int)GlobalDefines.RANK_EFFECT.NUM_RANK_EFFECTS];
 
     private static Neuron _dummyNeuron1 = null;
     private static Neuron _dummyNeuron2 = null;
@@ -439,7 +439,7 @@ public class GlobalInGameData
             if (!_currentPlanetInit && _pGameDataFacade != null)
             {
                 _currentPlanetInit = true;
-                GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.CURRENT_JEDI_PLANET : GameDataFacade.DATA_PARAM.CURRENT_EMPIRE_PLANET);
+                GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.LAST_PLANET_SELECTED_JEDI : GameDataFacade.DATA_PARAM.LAST_PLANET_SELECTED_SITH);
 
                 GlobalDefines.GameDefines._globalDummyValue.setNumber(0);
                 _pGameDataFacade.ManageGameData(false, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -453,7 +453,7 @@ public class GlobalInGameData
 
             _currentPlanet = value;
 
-            GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.CURRENT_JEDI_PLANET : GameDataFacade.DATA_PARAM.CURRENT_EMPIRE_PLANET);
+            GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.LAST_PLANET_SELECTED_JEDI : GameDataFacade.DATA_PARAM.LAST_PLANET_SELECTED_SITH);
 
             GlobalDefines.GameDefines._globalDummyValue.setNumber((int)_currentPlanet);
             _pGameDataFacade.ManageGameData(true, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -479,14 +479,14 @@ public class GlobalInGameData
             {
                 for ( ; planetVar < 0;  )
                 {
-                    planetVar = (int)GlobalDefines.PLANET.NUM - Mathf.Abs( planetVar );
+                    planetVar = (int)GlobalDefines.PLANET.NUM_PLANETS - Mathf.Abs( planetVar );
                 }
             }
             else
             {
-                while ( planetVar >= (int)GlobalDefines.PLANET.NUM )
+                while ( planetVar >= (int)GlobalDefines.PLANET.NUM_PLANETS )
                 {
-                    planetVar = planetVar - (int)GlobalDefines.PLANET.NUM;
+                    planetVar = planetVar - (int)GlobalDefines.PLANET.NUM_PLANETS;
                     if ( planetVar < 0 ) 
                     {
                         planetVar = 0;
@@ -617,7 +617,7 @@ public class GlobalInGameData
 				_playerRank = 1;
 				if (_pGameDataFacade != null)
 				{
-                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_LEVEL : GameDataFacade.DATA_PARAM.EMPIRE_LEVEL);
+                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.RANK_CURRENT_JEDI : GameDataFacade.DATA_PARAM.RANK_CURRENT_SITH);
 
 					GlobalDefines.GameDefines._globalDummyValue.setNumber(1);
 					_pGameDataFacade.ManageGameData(false, currentParam , ref GlobalDefines.GameDefines._globalDummyValue);
@@ -633,7 +633,7 @@ public class GlobalInGameData
 				_playerRank = value;
 				if (_pGameDataFacade != null)
 				{
-                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_LEVEL : GameDataFacade.DATA_PARAM.EMPIRE_LEVEL);
+                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.RANK_CURRENT_JEDI : GameDataFacade.DATA_PARAM.RANK_CURRENT_SITH);
 
 					GlobalDefines.GameDefines._globalDummyValue.setNumber(_playerRank);
 					_pGameDataFacade.ManageGameData(true, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -674,7 +674,7 @@ public class GlobalInGameData
 				_rankEnemiesKilled = 0;
 				if (_pGameDataFacade != null)
 				{
-                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_KILLS : GameDataFacade.DATA_PARAM.EMPIRE_KILLS);
+                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.RANK_ENEMY_COUNT_JEDI : GameDataFacade.DATA_PARAM.RANK_ENEMY_COUNT_SITH);
 
 					GlobalDefines.GameDefines._globalDummyValue.setNumber(0);
 					_pGameDataFacade.ManageGameData(false, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -688,7 +688,7 @@ public class GlobalInGameData
 				_rankEnemiesKilled = value;
 				if (_pGameDataFacade != null)
 				{
-                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_KILLS : GameDataFacade.DATA_PARAM.EMPIRE_KILLS);
+                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.RANK_ENEMY_COUNT_JEDI : GameDataFacade.DATA_PARAM.RANK_ENEMY_COUNT_SITH);
 
 					GlobalDefines.GameDefines._globalDummyValue.setNumber(_rankEnemiesKilled);
 					_pGameDataFacade.ManageGameData(true, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -733,7 +733,7 @@ public class GlobalInGameData
                 _hasUnlockedBonusMissionsInit = true;
                 if (_pGameDataFacade != null)
                 {
-                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_BONUSMISSIONS_UNLOCKED : GameDataFacade.DATA_PARAM.EMPIRE_BONUSMISSIONS_UNLOCKED);
+                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.HAS_UNLOCKED_BONUS_MISSIONS_JEDI : GameDataFacade.DATA_PARAM.HAS_UNLOCKED_BONUS_MISSIONS_SITH);
 
                     GlobalDefines.GameDefines._globalDummyValue.setNumber(0);
                     _pGameDataFacade.ManageGameData(false, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -748,7 +748,7 @@ public class GlobalInGameData
             _hasUnlockedBonusMissions = value;
             if (_pGameDataFacade != null)
             {
-                GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_BONUSMISSIONS_UNLOCKED : GameDataFacade.DATA_PARAM.EMPIRE_BONUSMISSIONS_UNLOCKED);
+                GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.HAS_UNLOCKED_BONUS_MISSIONS_JEDI : GameDataFacade.DATA_PARAM.HAS_UNLOCKED_BONUS_MISSIONS_SITH);
 
                 GlobalDefines.GameDefines._globalDummyValue.setNumber(_hasUnlockedBonusMissions ? 1 : 0);
                 _pGameDataFacade.ManageGameData(true, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -767,7 +767,7 @@ public class GlobalInGameData
                 _hasUnlockedAchievementInit = true;
                 if (_pGameDataFacade != null)
                 {
-                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_ACHIEVEMENTS_UNLOCKED : GameDataFacade.DATA_PARAM.EMPIRE_ACHIEVEMENTS_UNLOCKED);
+                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.HAS_UNLOCKED_ACHIEVEMENTS_JEDI : GameDataFacade.DATA_PARAM.HAS_UNLOCKED_ACHIEVEMENTS_SITH);
 
                     GlobalDefines.GameDefines._globalDummyValue.setNumber(0);
                     _pGameDataFacade.ManageGameData(false, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -782,7 +782,7 @@ public class GlobalInGameData
             _hasUnlockedAchievement = value;
             if (_pGameDataFacade != null)
             {
-                GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_ACHIEVEMENTS_UNLOCKED : GameDataFacade.DATA_PARAM.EMPIRE_ACHIEVEMENTS_UNLOCKED);
+                GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.HAS_UNLOCKED_ACHIEVEMENTS_JEDI : GameDataFacade.DATA_PARAM.HAS_UNLOCKED_ACHIEVEMENTS_SITH);
 
                 GlobalDefines.GameDefines._globalDummyValue.setNumber(_hasUnlockedAchievement ? 1 : 0);
                 _pGameDataFacade.ManageGameData(true, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -801,7 +801,7 @@ public class GlobalInGameData
                 _hasPlayedAMissionInit = true;
                 if (_pGameDataFacade != null)
                 {
-                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_CONTINUE_STATE : GameDataFacade.DATA_PARAM.EMPIRE_CONTINUE_STATE);
+                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.HAS_PLAYED_A_MISSION_JEDI : GameDataFacade.DATA_PARAM.HAS_PLAYED_A_MISSION_SITH);
 
                     GlobalDefines.GameDefines._globalDummyValue.setNumber(0);
                     _pGameDataFacade.ManageGameData(false, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -816,7 +816,7 @@ public class GlobalInGameData
             _hasPlayedAMission = value;
             if (_pGameDataFacade != null)
             {
-                GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_CONTINUE_STATE : GameDataFacade.DATA_PARAM.EMPIRE_CONTINUE_STATE);
+                GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.HAS_PLAYED_A_MISSION_JEDI : GameDataFacade.DATA_PARAM.HAS_PLAYED_A_MISSION_SITH);
 
                 GlobalDefines.GameDefines._globalDummyValue.setNumber(_hasPlayedAMission ? 1 : 0);
                 _pGameDataFacade.ManageGameData(true, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -836,7 +836,7 @@ public class GlobalInGameData
 					
 					if (_pGameDataFacade != null)
 					{
-					    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_CONTINUE_MISSION : GameDataFacade.DATA_PARAM.EMPIRE_CONTINUE_MISSION);
+					    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.CONTINUE_MISSION_JEDI : GameDataFacade.DATA_PARAM.CONTINUE_MISSION_SITH);
 	
 						GlobalDefines.GameDefines._globalDummyValue.setNumber(0);
 						_pGameDataFacade.ManageGameData(false, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -852,7 +852,7 @@ public class GlobalInGameData
 				
 				if (_pGameDataFacade != null)
 				{
-                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.JEDI_CONTINUE_MISSION : GameDataFacade.DATA_PARAM.EMPIRE_CONTINUE_MISSION);
+                    GameDataFacade.DATA_PARAM currentParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI ? GameDataFacade.DATA_PARAM.CONTINUE_MISSION_JEDI : GameDataFacade.DATA_PARAM.CONTINUE_MISSION_SITH);
 
 					GlobalDefines.GameDefines._globalDummyValue.setNumber(_continueMission);
 					_pGameDataFacade.ManageGameData(true, currentParam, ref GlobalDefines.GameDefines._globalDummyValue);
@@ -1022,10 +1022,10 @@ public class GlobalInGameData
 		
 		_currentPlanetInit = false;
 		
-        for ( int i = 0 ; i < (int)GlobalDefines.GROUP.NUM ; ++i )
+        for ( int i = 0 ; i < (int)GlobalDefines.GROUP.NUM_GROUPS ; ++i )
         {
             _rankOfGroup[i] = 9898989;
-            for ( int j = 0 ; j < (int)GlobalDefines.RANK_EFFECT.NUM ; ++j )
+            for ( int j = 0 ; j < (int)GlobalDefines.RANK_EFFECT.NUM_RANK_EFFECTS ; ++j )
             {
                 _rankEffects[i,j] = 98989896f;
             }
@@ -1053,7 +1053,7 @@ public class GlobalInGameData
 
     public static int GetRankForGroup(GlobalDefines.GROUP groupType)
     {
-        if (groupType >= GlobalDefines.GROUP.NUM)
+        if (groupType >= GlobalDefines.GROUP.NUM_GROUPS)
         {
             return 0;
         }
@@ -1087,11 +1087,11 @@ public class GlobalInGameData
     public static float GetRankMultiplier(GlobalDefines.RANK_EFFECT rankEffect, GlobalDefines.GROUP groupType)
     {
 		float retVal = 1.0f;
-        if (rankEffect >= GlobalDefines.RANK_EFFECT.NUM)
+        if (rankEffect >= GlobalDefines.RANK_EFFECT.NUM_RANK_EFFECTS)
         {
 			return retVal;
         }
-        if (groupType >= GlobalDefines.GROUP.NUM)
+        if (groupType >= GlobalDefines.GROUP.NUM_GROUPS)
         {
 			return retVal;
         }

@@ -61,7 +61,7 @@ public class NPCBehaviourFollower : NPCBehaviourBase
         int nearestActorId =  _followingSquad.GetNearestSquadMember(ref actorPos, _actorRef._pIdActor);
 
         Actor nearFriendly = null;
-        Actor.FindActor(nearestActorId, out nearFriendly); 
+        Actor.FindActor(nearestActorId, ref nearFriendly); 
         
         Vector3 offset = nearFriendly._pCharacter.transform.position - _actorRef._pCharacter.transform.position;
         offset.Normalize();

@@ -150,7 +150,7 @@ public class ScreenControllerAchievements : ScreenController
 		{
 			++_currentPlanetIndex;
 
-			if(_currentPlanetIndex >= (int)GlobalDefines.PLANET.COUNT)
+			if(_currentPlanetIndex >= (int)GlobalDefines.PLANET.NUM_PLANETS)
 			{
 				_currentPlanetIndex = 0;
 			}
@@ -173,7 +173,7 @@ public class ScreenControllerAchievements : ScreenController
 
 			if(_currentPlanetIndex < 0)
 			{
-				_currentPlanetIndex = (int)GlobalDefines.PLANET.COUNT - 1;
+				_currentPlanetIndex = (int)GlobalDefines.PLANET.NUM_PLANETS - 1;
 			}
 
 			implemented = GlobalDefines.GameDefines.IsPlanetImplemented((GlobalDefines.PLANET)_currentPlanetIndex);

@@ -152,7 +152,7 @@ public class ScreenControllerMainMenu : ScreenController {
         GlobalInGameData._pLevelToLoad = GlobalDefines.GameDefines._cMissionLevelNames[(int)GlobalInGameData._pCurrentMission];
         if (GlobalInGameData._pGameDataFacade != null)
         {
-            GameDataFacade.DATA_PARAM allegianceParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI) ? GameDataFacade.DATA_PARAM.JEDI_PLANET_MISSION : GameDataFacade.DATA_PARAM.SITH_PLANET_MISSION;
+            GameDataFacade.DATA_PARAM allegianceParam = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI) ? GameDataFacade.DATA_PARAM.LAST_LEVEL_PLAYED_JEDI : GameDataFacade.DATA_PARAM.LAST_LEVEL_PLAYED_SITH;
 
             GlobalDefines.GameDefines._globalDummyValue.setNumber((float)newMission);
             GlobalInGameData._pGameDataFacade.ManageGameData(true, allegianceParam, ref GlobalDefines.GameDefines._globalDummyValue);

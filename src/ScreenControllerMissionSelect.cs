@@ -182,7 +182,7 @@ public class ScreenControllerMissionSelect : ScreenController
 		while(!found)
 		{
 			_currentPlanetIndex += 1;
-			if(_currentPlanetIndex >= (int)GlobalDefines.PLANET.MAX_PLANETS)
+			if(_currentPlanetIndex >= (int)GlobalDefines.PLANET.NUM_PLANETS)
 			{
 				_currentPlanetIndex = 0;
 			}
@@ -202,7 +202,7 @@ public class ScreenControllerMissionSelect : ScreenController
 			_currentPlanetIndex -= 1;
 			if(_currentPlanetIndex < 0)
 			{
-				_currentPlanetIndex = (int)GlobalDefines.PLANET.MAX_PLANETS - 1;
+				_currentPlanetIndex = (int)GlobalDefines.PLANET.NUM_PLANETS - 1;
 			}
 			
 			found = GlobalInGameData._pGameDataFacade.IsPlanetUnlocked((GlobalDefines.PLANET)_currentPlanetIndex);
@@ -227,7 +227,7 @@ public class ScreenControllerMissionSelect : ScreenController
 		
 		if(GlobalInGameData._pGameDataFacade != null)
 		{
-			GameDataFacade.DATA_PARAM paramToChange = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI) ? GameDataFacade.DATA_PARAM.JEDI_MISSION : GameDataFacade.DATA_PARAM.SITH_MISSION;
+			GameDataFacade.DATA_PARAM paramToChange = (ActorAllegiance._pPlayerAllegiance == GlobalDefines.ALLEGIANCE.JEDI) ? GameDataFacade.DATA_PARAM.LAST_LEVEL_PLAYED_JEDI : GameDataFacade.DATA_PARAM.LAST_LEVEL_PLAYED_SITH;
 			GlobalDefines.GameDefines._globalDummyValue.setNumber(_missionSelected);
 			GlobalInGameData._pGameDataFacade.ManageGameData(true,paramToChange,ref GlobalDefines.GameDefines._globalDummyValue);
 			GlobalInGameData._pGameDataFacade.Save(GlobalDefines.GameDefines._cSaveTarget_MenuData);
@@ -348,7 +348,7 @@ public class ScreenControllerMissionSelect : ScreenController
 				{
 					bObj._lockedIcon.active = !bObj._unlocked;
 				}
-				if(bObj._images != null && bObj._images.Length >= (int)GlobalDefines.PLANET.MAX_PLANETS)
+				if(bObj._images != null && bObj._images.Length >= (int)GlobalDefines.PLANET.NUM_PLANETS)
 				{
 					int imgIdx = 0;
 					for(imgIdx=0; imgIdx<bObj._images.Length; imgIdx++)
@@ -557,12 +557,12 @@ public class ScreenControllerMissionSelect : ScreenController
 	[System.Serializable]
 	public class MissionElement
 	{
-		public GlobalDefines.MISSION[] _missionToLaunch = new GlobalDefines.MISSION[(int)GlobalDefines.PLANET.MAX_PLANETS];
+		public GlobalDefines.MISSION[] _missionToLaunch = new GlobalDefines.MISSION[(int)GlobalDefines.PLANET.NUM_PLANETS];
 		public GUIEd_Object _wholeButton_Ed;
 		public GUIEd_Object _locked_Ed;
 		
 		public GUIEd_Object[] _stars_Ed = new GUIEd_Object[3];
-		public GUIEd_Object[] _images_Ed = new GUIEd_Object[(int)GlobalDefines.PLANET.MAX_PLANETS];
+		public GUIEd_Object[] _images_Ed = new GUIEd_Object[(int)GlobalDefines.PLANET.NUM_PLANETS];
 		
 		internal bool _unlocked = false;
 		internal string _buttonGoName;

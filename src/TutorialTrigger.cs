@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public abstract class BuildTriggerBase : TriggerBase
+public abstract partial class BuildTriggerBase : TriggerBase
 {
 	
 }

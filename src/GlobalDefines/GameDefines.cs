@@ -1061,7 +1061,6 @@ namespace GlobalDefines
                     }
 
                 case MISSION.NO_MISSION:
-                case MISSION.NUM_MISSIONS:
                 default:
                     {
                         return PLANET.INVALID_PLANET;

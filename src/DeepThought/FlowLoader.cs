@@ -1,0 +1,11 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using DeepThought;
+
+public class FlowLoader : MonoBehaviour
+{
+    public void Initialise() { }
+    public void SetStartLocation() { }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace TorroNor
+{
+	public class Neuron
+	{
+		public static void hardDestroyGameObject(ref GameObject go) { }
+	}
+}

@@ -1,0 +1,7 @@
+namespace GlobalDefines
+{
+	public class SaveData
+	{
+		public const int _cNumSithRanks = 9;
+	}
+}
