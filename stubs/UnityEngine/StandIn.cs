@@ -30,6 +30,9 @@ namespace UnityEngine
 		/// Destroys every object, stops coroutines, clears input, resets Time and forgets PlayerPrefs held in memory.
 		public static void Reset() { }
 
+		/// Hands in an object (a prefab built in code) that Resources.Load returns for this path.
+		public static void RegisterResource(string path, Object asset) { }
+
 		/// Feeds the mouse (and touch 0 with it): position in screen pixels, button 0 held or not.
 		public static void SetMouse(Vector3 position, bool buttonDown) { }
 
