@@ -1,17 +1,59 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace DeepThought
 {
 	public static class Extensions
 	{
-	    public static Neuron CreateMessage(this string name) { return null; }
-	    public static Neuron CreateMessage(this string name, string direction) { return null; }
-	    public static Neuron CreateNode(string name, string type, Neuron parent, string value) { return null; }
-	    public static Neuron VerifyProperty(this Neuron neuron, string name, bool defaultValue) { return null; }
-	    public static Neuron VerifyProperty(this Neuron neuron, string name, float defaultValue) { return null; }
-	    public static Neuron VerifyProperty(this Neuron neuron, string name, string defaultValue) { return null; }
+		/// a parentless message neuron named name
+		public static Neuron CreateMessage( this string name )
+		{
+			return CreateMessage( name, null );
+		}
+
+		/// a parentless message neuron; direction Neuron.DOWN_STRING sends it on to every descendant
+		public static Neuron CreateMessage( this string name, string direction )
+		{
+			Neuron message = Neuron.create( "node", name, null, null, null, null, false );
+			if( direction != null )
+			{
+				message.addChild( Neuron.DIRECTION_STRING, direction );
+			}
+			return message;
+		}
+
+		/// a neuron of factory type type under parent (parentless when parent is null)
+		public static Neuron CreateNode( string name, string type, Neuron parent, string value )
+		{
+			return Neuron.create( type, name, value, null, parent, null, false );
+		}
+
+		/// the child name, made with the default value when missing
+		public static Neuron VerifyProperty( this Neuron neuron, string name, bool defaultValue )
+		{
+			return VerifyProperty( neuron, name, defaultValue ? "true" : "false" );
+		}
+
+		public static Neuron VerifyProperty( this Neuron neuron, string name, float defaultValue )
+		{
+			return VerifyProperty( neuron, name, defaultValue.ToString( CultureInfo.InvariantCulture ) );
+		}
+
+		public static Neuron VerifyProperty( this Neuron neuron, string name, string defaultValue )
+		{
+			Neuron property = neuron.tryGetChild( name );
+			if( property == null )
+			{
+				property = neuron.addChild( name, defaultValue );
+			}
+			else if( property.Value == null )
+			{
+				property.getValue( true ).copyWithType( new Value( null, defaultValue ) );
+			}
+			return property;
+		}
 	}
 }

@@ -3,8 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// Singleton access to the facades: Instance is whatever was last registered, null until then.
 public static class Facades<T> where T : class
 {
-    public static T Instance { get { return null; } }
-    public static void Register(T instance) { }
+	private static T _instance;
+
+	public static T Instance { get { return _instance; } }
+
+	public static void Register( T instance )
+	{
+		_instance = instance;
+	}
 }

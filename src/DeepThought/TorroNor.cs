@@ -4,6 +4,14 @@ namespace TorroNor
 {
 	public class Neuron
 	{
-		public static void hardDestroyGameObject(ref GameObject go) { }
+		/// destroys the object at once (not at frame end) and clears the reference
+		public static void hardDestroyGameObject(ref GameObject go)
+		{
+			if (go != null)
+			{
+				Object.DestroyImmediate(go);
+			}
+			go = null;
+		}
 	}
 }
