@@ -36,6 +36,9 @@ public class DeepThoughtApplicationBinder : MonoBehaviour
 		NeuronFactoryStore.add<XMLLoader>("xml");
 		
 		NeuronFactoryStore.add<DtUplink.UplinkFacade>("UplinkFacade");
+		NeuronFactoryStore.add<DtUplink.UplinkNeuron>("UplinkNeuron");
+		NeuronFactoryStore.add<DtUplink.DistributedServer>("DistributedServer");
+		NeuronFactoryStore.add<DtUplink.DistributedClient>("DistributedClient");
 		
 		NeuronFactoryStore.add<GUILayoutFacade>("GUILayoutFacade");
 		NeuronFactoryStore.add<TermsAndConditionsFacade>("TermsAndConditionsFacade");

@@ -141,7 +141,7 @@ public sealed class DeepThoughtBehaviour : MonoBehaviour
 				if(Debug.isDebugBuild)
 					Debug.Log("Attempting Deep Thought Inspector Uplink on port "+uplinkPort);
 				
-				_rootNode.add(String.Format("<UplinkFacade name=\"uplinkFacade\" port=\"{0}\"/>", uplinkPort));
+				_rootNode.add(String.Format("<UplinkFacade name=\"uplinkFacade\" port=\"{0}\" broadcastAddress=\"127.0.0.1\"/>", uplinkPort));
 				
 				if(Debug.isDebugBuild)
 					Debug.Log("Deep Thought Inspector initialised on uplink port "+uplinkPort);

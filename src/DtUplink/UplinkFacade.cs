@@ -21,6 +21,7 @@ namespace DtUplink {
 			merge( "" +
 			"<Neuron>" + 
 				"<Neuron name=\"broadcastTimeout\" value=\"0\" />" +
+				"<Neuron name=\"broadcastAddress\" value=\"255.255.255.255\" />" +
 			"</Neuron>" );
 			
 			try {
@@ -41,6 +42,10 @@ namespace DtUplink {
 		public override void onMessage( Neuron messageItem, Neuron resultItem ) {
 		try {
 			base.onMessage( messageItem, resultItem );
+			
+			if( messageItem.getName() == INITIALISE_STRING && Facades<DeepThoughtRoot>.Instance != null ) {
+				( Extensions.CreateNode( getName() + "_relay", "relay", Facades<DeepThoughtRoot>.Instance.GetTickRelayList(), String.Empty ) as Relay ).SetTarget( this );
+			}
 			
 			if( messageItem.getName() == TICK_STRING ) {
 				retrieveMessages();
@@ -80,7 +85,7 @@ namespace DtUplink {
 	        try {
 		        Socket udpSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 		        udpSocket.EnableBroadcast = true;
-		        IPAddress broadcast = IPAddress.Broadcast;
+		        IPAddress broadcast = IPAddress.Parse( getChild( "broadcastAddress" ).getValue().getText() );
 		
 		        var sendbuf = Encoding.ASCII.GetBytes(getLocalIp() + "," + getChild( "port" ).getValue().getText());
 		        IPEndPoint ep = new IPEndPoint(broadcast, 1604);

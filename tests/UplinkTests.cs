@@ -1,0 +1,90 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using DeepThought;
+using DtUplink;
+using UnityEngine;
+using Xunit;
+
+[Collection("Game")]
+public class UplinkTests : IDisposable
+{
+	public UplinkTests()
+	{
+		DeepThoughtApplicationBinder.StaticInitialise();
+	}
+
+	public void Dispose()
+	{
+		Facades<DeepThoughtRoot>.Register(null);
+		StandIn.Reset();
+	}
+
+	[Fact]
+	public void DistributedServerAndClientMirrorTheirTrees()
+	{
+		int port = FreePorts(1);
+		Neuron server = Neuron.generate("<DistributedServer name=\"root\" port=\"" + port + "\">" +
+			"<node name=\"shared\" value=\"1\"/><node name=\"serverOnly\" value=\"s\"/></DistributedServer>");
+		Neuron tick = Neuron.TICK_STRING.CreateMessage();
+
+		// the client waits in its constructor for the server's tree, which the server sends on a tick
+		Task<Neuron> connecting = Task.Run(() => Neuron.generate("<DistributedClient name=\"root\" host=\"127.0.0.1\" port=\"" + port + "\">" +
+			"<node name=\"clientOnly\" value=\"true\"/></DistributedClient>"));
+		Assert.True(Until(() => { server.message(tick); return connecting.IsCompleted; }));
+		Neuron client = connecting.Result;
+		Func<Func<bool>, bool> tickBoth = done => Until(() => { server.message(tick); client.message(tick); return done(); });
+
+		Assert.IsType<DistributedServer>(server);
+		Assert.IsType<DistributedClient>(client);
+		Assert.Equal("s", client.getText("serverOnly"));
+		Assert.Equal(1f, client.getNumber("shared"));
+		Assert.True(tickBoth(() => server.tryGetNeuron("clientOnly") != null));
+		Assert.True(server.getBoolean("clientOnly"));
+
+		server.setValue("shared", 7f);
+		server.add("<node name=\"late\" value=\"x\"/>");
+		Assert.True(tickBoth(() => client.tryGetNeuron("late") != null && client.getNumber("shared") == 7f));
+		Assert.Equal("x", client.getText("late"));
+
+		client.setValue("clientOnly", false);
+		Assert.True(tickBoth(() => !server.getBoolean("clientOnly")));
+	}
+
+	/// one or two free loopback ports in a row; returns the first
+	static int FreePorts(int count)
+	{
+		for (;;)
+		{
+			TcpListener first = new TcpListener(IPAddress.Loopback, 0);
+			first.Start();
+			int port = ((IPEndPoint)first.LocalEndpoint).Port;
+			try
+			{
+				if (count == 1)
+					return port;
+				TcpListener second = new TcpListener(IPAddress.Loopback, port + 1);
+				second.Start();
+				second.Stop();
+				return port;
+			}
+			catch (SocketException) { }
+			finally { first.Stop(); }
+		}
+	}
+
+	/// runs step until it gives true, for up to 10 seconds
+	static bool Until(Func<bool> step)
+	{
+		DateTime deadline = DateTime.Now.AddSeconds(10);
+		while (DateTime.Now < deadline)
+		{
+			if (step())
+				return true;
+			Thread.Sleep(5);
+		}
+		return false;
+	}
+}
