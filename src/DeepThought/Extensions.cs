@@ -17,7 +17,9 @@ namespace DeepThought
 		/// a parentless message neuron; direction Neuron.DOWN_STRING sends it on to every descendant
 		public static Neuron CreateMessage( this string name, string direction )
 		{
-			Neuron message = Neuron.create( "node", name, null, null, null, null, false );
+			CreationParameters parameters = new CreationParameters();
+			parameters.name = name;
+			Neuron message = new Neuron( null, parameters );
 			if( direction != null )
 			{
 				message.addChild( Neuron.DIRECTION_STRING, direction );
