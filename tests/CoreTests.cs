@@ -37,6 +37,49 @@ public class CoreTests : IDisposable
 		StandIn.Reset();
 	}
 
+	/// the DeepThought object as the scene holds it (inactive while its fields are set), then woken: Awake
+	/// binds the vocabulary and builds the tree from Resources/root.xml
+	internal static DeepThoughtBehaviour StartDeepThought(bool createUplink, int uplinkPort)
+	{
+		GameObject go = new GameObject("DeepThought");
+		go.SetActive(false);
+		go.AddComponent<XMLLoaderBehaviour>();
+		go.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
+		DeepThoughtBehaviour deepThought = go.AddComponent<DeepThoughtBehaviour>();
+		deepThought.rootXml = Resources.Load("root") as TextAsset;
+		deepThought.createUplink = createUplink;
+		deepThought.uplinkPort = uplinkPort;
+		deepThought.preInitialisationPrefabs = deepThought.delayedInitialisationPrefabs = new GameObject[0];
+		deepThought.launchPrefabs = deepThought.launchPrefabs_Web = deepThought.launchPrefabs_Mobile = new GameObject[0];
+		go.SetActive(true);
+		return deepThought;
+	}
+
+	[Fact]
+	public void StartUpBuildsTheTreeBindsTheVocabularyInitialisesAndTicks()
+	{
+		((System.Collections.IDictionary)typeof(NeuronFactoryStore).GetField("_constructors",
+			System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+
+		DeepThoughtRoot root = StartDeepThought(false, 0).RootNeuron;
+		NeuronFactoryStore.add<ProbeNeuron>("probe");
+		ProbeNeuron probe = (ProbeNeuron)root.add("<probe name=\"probe\"/>");
+		StandIn.RunFrame();
+		int ticks = probe.Count(Neuron.TICK_STRING);
+		StandIn.RunFrames(2);
+
+		List<string> names = new List<string>();
+		NeuronFactoryStore.getNames(names);
+		Assert.Contains("GameUserAccountFacade", names);
+		Assert.Contains("LEGOIDFacade", names);
+		Assert.IsType<LUFConfig>(root.getChild("config"));
+		Assert.Equal(1f, root.getNumber("config/partnerVersion"));
+		Assert.Same(root, Facades<DeepThoughtRoot>.Instance);
+		Assert.Equal(1, probe.Count(Neuron.INITIALISE_STRING));
+		Assert.True(ticks >= 1);
+		Assert.Equal(ticks + 2, probe.Count(Neuron.TICK_STRING));
+	}
+
 	[Fact]
 	public void EncryptedNeuronGivesBackItsDataAndAnswersGetData()
 	{

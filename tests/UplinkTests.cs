@@ -23,6 +23,32 @@ public class UplinkTests : IDisposable
 	}
 
 	[Fact]
+	public void GameWithUplinkAnswersTheInspector()
+	{
+		int port = FreePorts(2);
+		DeepThoughtRoot root = CoreTests.StartDeepThought(true, port).RootNeuron;
+		Assert.Equal("127.0.0.1", root.getText("uplinkFacade/broadcastAddress"));
+
+		SocketStream inspector = new SocketStream();
+		inspector.connect("127.0.0.1", port);
+		Func<string, string> ask = command =>
+		{
+			inspector.sendMessage(command);
+			Assert.True(Until(() => { StandIn.RunFrame(); return inspector.hasMessage(); }));
+			return inspector.getMessage();
+		};
+
+		Assert.Equal("world", ask("hello"));
+		Assert.Contains("uplinkFacade", ask("get_child_names,/").Split(','));
+		Assert.Contains("config,config", ask("get_children_info,/"));
+		Assert.Equal("1", ask("get_value,/config/partnerVersion"));
+		Assert.Equal("done", ask("add,/,<node name=\"added\" value=\"label\"/>"));
+		Assert.Equal("done", ask("set_number_value,/added,5"));
+		Assert.Equal("Number", ask("get_value_type,/added"));
+		Assert.Equal(5f, root.getNumber("added"));
+	}
+
+	[Fact]
 	public void DistributedServerAndClientMirrorTheirTrees()
 	{
 		int port = FreePorts(1);
