@@ -128,6 +128,12 @@ public class CoreTests : IDisposable
 		// a text value read as a path gives the neuron it names
 		root.setValue("a/link", "/a/b");
 		Assert.Same(b, root.getNeuron("a/link").NeuronRef);
+
+		// a child's value change reaches its ancestors' onChange(path)
+		NeuronFactoryStore.add<GUIVector2>("vector2");
+		GUIVector2 vector = (GUIVector2)b.add("<vector2 name=\"v\" x=\"1\" y=\"2\"/>");
+		vector.getChild("x").Number = 7f;
+		Assert.Equal(new Vector2(7f, 2f), vector.vector);
 	}
 
 	[Fact]
