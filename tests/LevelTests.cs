@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using GlobalDefines;
+using UnityEngine;
+using Xunit;
+
+/// Level scripting and scene dressing: each scene object built the way a level scene holds it, run through the frame loop.
+[Collection("Game")]
+public class LevelTests : IDisposable
+{
+	public LevelTests()
+	{
+		StandIn.Reset();
+	}
+
+	public void Dispose()
+	{
+		StandIn.Reset();
+	}
+
+	static LightmapData Lightmap(Texture2D far)
+	{
+		LightmapData data = new LightmapData();
+		data.lightmapFar = far;
+		return data;
+	}
+
+	[Fact]
+	public void SectionLightmapsAreCreditedOnLoadAndReleasedWhenTheSectionIsDropped()
+	{
+		new GameObject("LightmapManager").AddComponent<LightmapManager>();
+		Texture2D baseMap = new Texture2D(4, 4), sectionMap = new Texture2D(4, 4);
+		LightmapSettings.lightmaps = new[] { Lightmap(baseMap) };
+		new GameObject("Base").AddComponent<LightmapLoader>();
+		StandIn.RunFrame();
+		LightmapSettings.lightmaps = new[] { Lightmap(baseMap), Lightmap(sectionMap) };
+		GameObject section = new GameObject("Section1");
+		section.AddComponent<LightmapLoader>();
+		GameObject walls = new GameObject("Walls1");
+		walls.layer = LayerMask.NameToLayer("InvisibleWalls");
+		StandIn.RunFrame();
+
+		ObjectDestroy dropper = new GameObject("Dropper").AddComponent<ObjectDestroy>();
+		dropper.objects = new[] { "Section1", "Walls1", "Missing" };
+		dropper.SendMessage("OnSignal");
+		StandIn.RunFrames(6);
+
+		Assert.False(section.activeSelf);
+		Assert.True(walls == null);
+		Assert.Same(baseMap, LightmapSettings.lightmaps[0].lightmapFar);
+		Assert.Null(LightmapSettings.lightmaps[1].lightmapFar);
+	}
+
+	/// Records in LateUpdate (after coroutines) the frames in which a level load was asked for.
+	public class LoadProbe : MonoBehaviour
+	{
+		public List<int> loadFrames = new List<int>();
+
+		void LateUpdate()
+		{
+			if (Application.isLoadingLevel) loadFrames.Add(Time.frameCount);
+		}
+	}
+
+	[Fact]
+	public void SectionResourcesLoadAtOnceThenItsScenesOneAFrameAfterTheDelay()
+	{
+		foreach (string name in new[] { "HudRig", "Fx" })
+		{
+			GameObject prefab = new GameObject(name);
+			StandIn.RegisterResource(name, prefab);
+		}
+		LoadProbe probe = new GameObject("Probe").AddComponent<LoadProbe>();
+		GameObject go = new GameObject("SectionLoader");
+		go.SetActive(false);
+		AdditiveSceneLoaderOnStart loader = go.AddComponent<AdditiveSceneLoaderOnStart>();
+		loader.levelNames = new[] { "Section1", "Section2" };
+		loader.initialDelay = 0.5f;
+		ResourceLoader late = go.AddComponent<ResourceLoader>();
+		late.resourceNames = new[] { "Fx" };
+		ResourceLoader first = go.AddComponent<ResourceLoader>();
+		first.resourceNames = new[] { "HudRig" };
+		first.highPriorityList = true;
+		go.SetActive(true);
+
+		StandIn.RunFrame();
+		Assert.True(GameObject.Find("HudRig").GetInstanceID() < GameObject.Find("Fx").GetInstanceID());
+		StandIn.RunFrames(30);
+
+		Assert.Equal(2, probe.loadFrames.Count);
+		Assert.Equal(probe.loadFrames[0] + 1, probe.loadFrames[1]);
+		Assert.True((probe.loadFrames[0] - 1) * StandIn.frameTime >= 0.5f);
+	}
+
+	[Fact]
+	public void MapGivesObjectivePositionsInMapSpace()
+	{
+		GameObject go = new GameObject("Map");
+		go.SetActive(false);
+		MapSystem map = go.AddComponent<MapSystem>();
+		map.topLeft = Marker("TopLeft", new Vector3(-50, 0, 100));
+		map.topRight = Marker("TopRight", new Vector3(50, 0, 100));
+		map.bottomLeft = Marker("BottomLeft", new Vector3(-50, 0, -100));
+		map.useObjective = new[] { false, true };
+		go.SetActive(true);
+
+		Vector2 uv = MapSystem._pInstance.GetUVPosition(new Vector3(0, 0, 50));
+
+		Assert.Equal(0.5f, uv.x, 3);
+		Assert.Equal(0.25f, uv.y, 3);
+		Assert.True(map.IsObjectiveInUse(1));
+		Assert.False(map.IsObjectiveInUse(2));
+	}
+
+	static Transform Marker(string name, Vector3 pos)
+	{
+		Transform t = new GameObject(name).transform;
+		t.position = pos;
+		return t;
+	}
+
+	[Fact]
+	public void BlobShadowsFollowTheFloorUnderTheirOwner()
+	{
+		GameObject floor = new GameObject("Floor");
+		floor.layer = GameDefines._cLayerEnvironment;
+		BoxCollider box = floor.AddComponent<BoxCollider>();
+		box.size = new Vector3(20, 1, 20);
+		box.center = new Vector3(0, -0.5f, 0);
+		GameObject owner = new GameObject("Minifig");
+		owner.transform.position = new Vector3(2, 0.5f, 3);
+		owner.transform.forward = Vector3.right;
+
+		GameObject blob = new GameObject("BlobShadow");
+		blob.transform.parent = owner.transform;
+		blob.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+		StickToFloor stick = blob.AddComponent<StickToFloor>();
+		stick.layerMask = 1 << GameDefines._cLayerEnvironment;
+		stick.fadeDistance = 3f;
+		GameObject tilt = new GameObject("Tilt");
+		tilt.transform.parent = owner.transform;
+		AllignToFloor allign = tilt.AddComponent<AllignToFloor>();
+		allign.layerMask = 1 << GameDefines._cLayerEnvironment;
+		allign._shadowCastingEntity = Marker("Head", new Vector3(2, 2.5f, 3));
+		StandIn.RunFrame();
+
+		Assert.True(Vector3.Distance(new Vector3(2, 0.025f, 3), blob.transform.position) < 1e-4f);
+		Assert.Equal(1f - 0.5f / 3f, blob.GetComponent<Renderer>().material.color.a, 3);
+		Assert.True(Vector3.Distance(Vector3.right, blob.transform.forward) < 1e-3f);
+		Assert.True(Vector3.Distance(Vector3.right, tilt.transform.forward) < 1e-3f);
+
+		owner.transform.position = new Vector3(2, 5f, 3);
+		StandIn.RunFrame();
+		Assert.False(blob.GetComponent<Renderer>().enabled);
+	}
+
+	[Fact]
+	public void ScenerySkyAndTreadsScroll()
+	{
+		GameObject cam = new GameObject("Main Camera");
+		cam.AddComponent<Camera>();
+		GameObject sky = new GameObject("Sky");
+		sky.SetActive(false);
+		Skyplane plane = sky.AddComponent<Skyplane>();
+		plane.mainCamera = cam.GetComponent<Camera>();
+		plane.meshRenderer = sky.AddComponent<MeshRenderer>();
+		plane.meshRenderer.sharedMaterial = new Material(Shader.Find("Diffuse"));
+		plane.parallaxAmount = new Vector2(0.1f, 0.2f);
+		sky.SetActive(true);
+		GameObject clouds = new GameObject("Clouds");
+		clouds.AddComponent<SceneryScroller>()._rate = new Vector3(0, 0, -3);
+		GameObject tank = new GameObject("Tank");
+		GameObject tread = new GameObject("Tread");
+		tread.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+		tank.SetActive(false);
+		CharacterTreads treads = tank.AddComponent<CharacterTreads>();
+		treads.treadObject = tread;
+		tank.SetActive(true);
+		treads._pMotionSpeed = 0.5f;
+
+		StandIn.RunFrame();
+		cam.transform.position = new Vector3(10, 0, 5);
+		StandIn.RunFrames(29);
+
+		Assert.Equal(-3f, clouds.transform.position.z, 3);
+		Assert.Equal(cam.transform.position, sky.transform.position);
+		Vector2 offset = plane.meshRenderer.material.mainTextureOffset;
+		Assert.Equal(-1f, offset.x, 3);
+		Assert.Equal(-1f, offset.y, 3);
+		Assert.Equal(15f, tread.GetComponent<MeshRenderer>().material.mainTextureOffset.y, 3);
+	}
+
+	[Fact]
+	public void DroppedPrefabBouncesOutAndTimedOneShrinksAway()
+	{
+		GameObject stud = new GameObject("Stud");
+		stud.transform.forward = Vector3.right;
+		stud.SetActive(false);
+		PrefabBounce bounce = stud.AddComponent<PrefabBounce>();
+		bounce.minDistance = bounce.maxDistance = 4f;
+		bounce.travelTime = 1f;
+		stud.SetActive(true);
+		GameObject debris = new GameObject("Debris");
+		debris.SetActive(false);
+		TimedDestroyer timer = debris.AddComponent<TimedDestroyer>();
+		timer.startTimerOnAwake = true;
+		timer.time = 1f;
+		timer.doShrink = true;
+		debris.SetActive(true);
+
+		StandIn.RunFrame();
+		Assert.True(stud.transform.position.y > 0f);
+		StandIn.RunFrames(31);
+		Assert.True(Vector3.Distance(new Vector3(4, 0, 0), stud.transform.position) < 1e-4f);
+		Assert.True(debris != null && debris.transform.localScale.x < 1f);
+		StandIn.RunFrames(8);
+		Assert.True(debris == null);
+	}
+
+	[Fact]
+	public void LightningAndSabreBladesAreCameraFacingQuads()
+	{
+		GameObject cam = new GameObject("Main Camera");
+		cam.AddComponent<Camera>();
+		cam.transform.position = new Vector3(0, 10, -10);
+		GameObject bolt = new GameObject("ForceLightning");
+		bolt.SetActive(false);
+		ForceLightning lightning = bolt.AddComponent<ForceLightning>();
+		lightning.positions = new[] { Marker("Hand", new Vector3(0, 1, 0)), Marker("Arc", new Vector3(0, 1, 2)), Marker("Victim", new Vector3(1, 1, 4)) };
+		bolt.SetActive(true);
+
+		GameObject hilt = new GameObject("Saber");
+		hilt.SetActive(false);
+		SabreEffect sabre = hilt.AddComponent<SabreEffect>();
+		sabre.start = Marker("BladeStart", Vector3.zero);
+		sabre.start.parent = hilt.transform;
+		sabre.end = Marker("BladeEnd", new Vector3(0, 1, 0));
+		sabre.end.parent = hilt.transform;
+		hilt.SetActive(true);
+		StandIn.RunFrame();
+
+		Assert.Equal(8, bolt.GetComponent<MeshFilter>().mesh.vertexCount);
+		Assert.Equal(12, bolt.GetComponent<MeshFilter>().mesh.triangles.Length);
+		Assert.Equal(4, hilt.GetComponent<MeshFilter>().mesh.vertexCount);
+
+		sabre.Holster();
+		StandIn.RunFrames(8);
+		Assert.True(sabre._pIsHolstered);
+		Assert.True(sabre.end.position.magnitude < 1e-4f);
+		Assert.False(hilt.GetComponent<MeshRenderer>().enabled);
+		sabre.Unholster();
+		StandIn.RunFrames(8);
+		Assert.True(Vector3.Distance(new Vector3(0, 1, 0), sabre.end.position) < 1e-4f);
+		Assert.True(hilt.GetComponent<MeshRenderer>().enabled);
+	}
+}
