@@ -1,3 +1,4 @@
+// Stands in for the advertising service: it shows no ads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -6,6 +7,13 @@ using DeepThought;
 
 public class AdFacade : Neuron
 {
-    public AdFacade(Neuron parent, CreationParameters parameters) : base(parent, parameters) { }
-    public static void StaticInitialise() { }
+	public AdFacade(Neuron parent, CreationParameters parameters) : base(parent, parameters)
+	{
+		Facades<AdFacade>.Register(this);
+	}
+
+	public static void StaticInitialise()
+	{
+		NeuronFactoryStore.add<AdFacade>("AdFacade");
+	}
 }
