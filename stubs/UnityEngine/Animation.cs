@@ -37,11 +37,13 @@ namespace UnityEngine
 		readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
 		readonly Dictionary<int, float> _weights = new Dictionary<int, float>();
 		string _state = "Move";
-		float _stateStart;
+		float _elapsed, _since;
 		float _speed = 1f;
 
+		public Animator() { _since = Time.time; }
+
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public float speed { get { return _speed; } set { _stateStart = Time.time - Elapsed; _speed = value; } }
+		public float speed { get { return _speed; } set { _elapsed = Elapsed; _since = Time.time; _speed = value; } }
 		public bool applyRootMotion { get; set; }
 		public int layerCount { get { return 1; } }
 		public string GetLayerName(int layerIndex) { return layerIndex == 0 ? "Base Layer" : null; }
@@ -69,16 +71,18 @@ namespace UnityEngine
 		#endregion
 
 		#region States
-		float Elapsed { get { return (Time.time - _stateStart) * _speed; } }
+		/// Seconds into the current state (a state lasts one second).
+		float Elapsed { get { return _elapsed + (Time.time - _since) * _speed; } }
 		void Enter(string state)
 		{
 			_state = state;
-			_stateStart = Time.time;
+			_elapsed = 0f;
+			_since = Time.time;
 		}
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
 		{
 			Enter(stateName);
-			_stateStart -= normalizedTime / Mathf.Max(_speed, 1e-6f);
+			_elapsed = normalizedTime;
 		}
 		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = 0f) { Play(stateName, layer, normalizedTime); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

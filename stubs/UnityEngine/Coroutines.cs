@@ -48,7 +48,6 @@ namespace UnityEngine
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
 		{
 			if (routine == null || owner == null) return null;
-			World.Touch();
 			if (!owner._gameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");

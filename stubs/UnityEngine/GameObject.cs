@@ -21,7 +21,6 @@ namespace UnityEngine
 		}
 		internal GameObject(string name, bool asset)
 		{
-			World.Touch();
 			this.name = name;
 			_asset = asset;
 			if (!asset) World._objects.Add(this);

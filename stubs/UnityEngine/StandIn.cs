@@ -30,7 +30,6 @@ namespace UnityEngine
 		public static void RunFrame()
 		{
 			if (_inFrame) throw new InvalidOperationException("StandIn.RunFrame called inside a frame");
-			World.Touch();
 			_inFrame = true;
 			try
 			{
@@ -114,7 +113,6 @@ namespace UnityEngine
 		/// resets Time, Screen and Application, and forgets PlayerPrefs held in memory (the file stays).
 		public static void Reset()
 		{
-			World.Touch();
 			Coroutines.Reset();
 			World.DestroyAll();
 			Resources.Reset();

@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<Object, float>> _pendingDestroys = new List<KeyValuePair<Object, float>>();
 		[ThreadStatic] internal static GameObject _constructing;
 		static int _lastId;
-		static int _mainThread;
 		const BindingFlags _cAll = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> _methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 		static readonly Dictionary<string, Type> _typesByName = new Dictionary<string, Type>();
@@ -23,18 +22,28 @@ namespace UnityEngine
 
 		internal static int NextId() { return Interlocked.Increment(ref _lastId); }
 
-		/// Marks the calling thread as the player's thread (the one that builds objects and runs frames).
-		internal static void Touch() { _mainThread = Thread.CurrentThread.ManagedThreadId; }
+		/// The finalizer thread, found once by letting a probe object be finalized.
+		static readonly int _finalizerThread = FindFinalizerThread();
 
-		/// True on a thread Unity would refuse (such as the finalizer thread running a pool's destructor).
-		internal static bool OffThread
+		sealed class Probe
 		{
-			get
-			{
-				Thread t = Thread.CurrentThread;
-				return _mainThread != 0 && t.ManagedThreadId != _mainThread && t.IsBackground && !t.IsThreadPoolThread;
-			}
+			internal static int _thread;
+			~Probe() { _thread = Thread.CurrentThread.ManagedThreadId; }
 		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		static void MakeProbe() { new Probe(); }
+
+		static int FindFinalizerThread()
+		{
+			MakeProbe();
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			return Probe._thread;
+		}
+
+		/// True on the finalizer thread (a pool's destructor), where Unity refuses engine calls: they are ignored.
+		internal static bool OffThread { get { return _finalizerThread != 0 && Thread.CurrentThread.ManagedThreadId == _finalizerThread; } }
 		#endregion
 
 		#region Messages
@@ -177,7 +186,6 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject go, Type type)
 		{
 			if (go == null || type == null) return null;
-			Touch();
 			if (type == typeof(Transform)) return go._transform;
 			foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
@@ -422,7 +430,6 @@ namespace UnityEngine
 		internal static Object Instantiate(Object original, bool place, Vector3 position, Quaternion rotation)
 		{
 			if (original == null) throw new ArgumentException("The thing you want to instantiate is null.");
-			Touch();
 			Component comp = original as Component;
 			GameObject source = comp != null ? comp._gameObject : original as GameObject;
 			if (source == null)
@@ -518,10 +525,13 @@ namespace UnityEngine
 		static bool Savable(Type t, bool allowCollection)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-			if (t.IsValueType) return t.Assembly == typeof(Serializer).Assembly || t.IsDefined(typeof(SerializableAttribute), false);
 			if (t.IsArray) return allowCollection && t.GetArrayRank() == 1 && Savable(t.GetElementType(), false);
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return allowCollection && Savable(t.GetGenericArguments()[0], false);
-			return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t);
+			if (t.IsValueType && t.Assembly == typeof(Serializer).Assembly) return true;
+			// the game's own [Serializable] classes and structs; not the framework's
+			string assembly = t.Assembly.GetName().Name;
+			if (t.Assembly == typeof(object).Assembly || assembly.StartsWith("System") || assembly.StartsWith("Microsoft")) return false;
+			return !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map, bool cloneArrays)
