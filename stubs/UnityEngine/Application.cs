@@ -34,11 +34,11 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static bool runInBackground { get; set; }
 		public static string absoluteURL { get { return ""; } }
-		public static int targetFrameRate { get; set; }
+		static int _targetFrameRate = -1;
+		public static int targetFrameRate { get { return _targetFrameRate; } set { _targetFrameRate = value; } }
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
 		public static string loadedLevelName { get { return _loadedLevelName; } }
 		public static int loadedLevel { get { return _loadedLevel; } }
-		public static bool isLoadingLevel { get { return _pending.Count > 0; } }
 
 		public static void Quit() { StandIn.quitRequested = true; }
 

@@ -164,18 +164,19 @@ namespace UnityEngine
 			get
 			{
 				// Unity applies Z, then X, then Y; read the angles back from the rotation matrix.
-				float m02 = 2 * (x * z + w * y), m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
-				float m12 = 2 * (y * z - w * x), m20 = 2 * (x * z - w * y), m00 = 1 - 2 * (y * y + z * z), m22 = 1 - 2 * (x * x + y * y);
-				float sx = Mathf.Clamp(-m12, -1f, 1f);
-				float ax = Mathf.Asin(sx), ay, az;
-				if (Mathf.Abs(sx) < 0.9999f)
+				double qx = x, qy = y, qz = z, qw = w;
+				double m02 = 2 * (qx * qz + qw * qy), m10 = 2 * (qx * qy + qw * qz), m11 = 1 - 2 * (qx * qx + qz * qz);
+				double m12 = 2 * (qy * qz - qw * qx), m20 = 2 * (qx * qz - qw * qy), m00 = 1 - 2 * (qy * qy + qz * qz), m22 = 1 - 2 * (qx * qx + qy * qy);
+				double cx = Math.Sqrt(m10 * m10 + m11 * m11);
+				float ax = (float)Math.Atan2(-m12, cx), ay, az;
+				if (cx > 1e-6)
 				{
-					ay = Mathf.Atan2(m02, m22);
-					az = Mathf.Atan2(m10, m11);
+					ay = (float)Math.Atan2(m02, m22);
+					az = (float)Math.Atan2(m10, m11);
 				}
 				else
 				{
-					ay = Mathf.Atan2(-m20, m00);
+					ay = (float)Math.Atan2(-m20, m00);
 					az = 0f;
 				}
 				return new Vector3(Mathf.Repeat(ax * Mathf.Rad2Deg, 360f), Mathf.Repeat(ay * Mathf.Rad2Deg, 360f), Mathf.Repeat(az * Mathf.Rad2Deg, 360f));

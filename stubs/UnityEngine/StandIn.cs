@@ -25,7 +25,7 @@ namespace UnityEngine
 		/// Frames run so far.
 		public static int frameCount { get { return Time.frameCount; } }
 
-		/// Runs one frame: Start of new components, FixedUpdate, Update, coroutines, NavMeshAgents, triggers, LateUpdate,
+		/// Runs one frame: destroys asked for between frames, Start of new components, FixedUpdate, Update, coroutines, NavMeshAgents, triggers, LateUpdate,
 		/// OnPreRender/OnPostRender of cameras, OnGUI, end-of-frame coroutines, deferred destroys, level loads.
 		public static void RunFrame()
 		{
@@ -33,6 +33,7 @@ namespace UnityEngine
 			_inFrame = true;
 			try
 			{
+				World.FlushDestroys(false);
 				Time.Advance(frameTime);
 				Pass(null);
 				FixedSteps();

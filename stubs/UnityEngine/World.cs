@@ -187,6 +187,11 @@ namespace UnityEngine
 		{
 			if (go == null || type == null) return null;
 			if (type == typeof(Transform)) return go._transform;
+			if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type))
+			{
+				Debug.LogError("AddComponent: " + type.Name + " is not a component that can be added");
+				return null;
+			}
 			foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
 				foreach (Type r in ((RequireComponent)a)._types)
