@@ -1,5 +1,4 @@
-// Stand-in for the Unity 4 engine, not Unity: Resources (registered objects, then files under Resources/), TextAsset,
-// PlayerPrefs kept in a text file, and WWW (loopback only).
+// Stand-in for the Unity 4 engine, not Unity: Resources, TextAsset, PlayerPrefs kept in a text file, WWW (loopback only).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

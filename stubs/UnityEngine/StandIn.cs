@@ -1,10 +1,11 @@
-// Not part of Unity: the stand-in engine's own controls, used by the start (host/) and the tests to do the Unity
-// player's part: run frames, feed input, point Resources and PlayerPrefs at folders, and clear the world.
+// Stand-in for the Unity engine, not Unity: the stand-in's own controls (no Unity name), for the start and the tests.
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
+	/// Does the Unity player's part for the start (host/) and the tests: runs frames, feeds input, points Resources and
+	/// PlayerPrefs at folders, and clears the world.
 	public static class StandIn
 	{
 		/// Seconds each frame advances Time.time (default 1/30).
