@@ -129,7 +129,7 @@ public partial class GUIDragger : Neuron
     
     private void ProcessInput(Rect? bounds)
     {
-        ProcessTouches(_dragee.screenBounds);
+        ProcessMouse(bounds);
     }
     
     private void ProcessMouse(Rect? bounds)

@@ -1,10 +1,10 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Stand-in for the GizmosPlus editor plugin (extra gizmo shapes drawn in the Unity editor's scene view). A player
+// draws no gizmos, so it draws nothing.
 using UnityEngine;
-using DeepThought;
 
 public static class GizmosPlus
 {
-    public static void DrawBoundingBox(Vector3 position, Quaternion rotation, Bounds bounds) { }
+	public static void DrawBoundingBox(Vector3 position, Quaternion rotation, Bounds bounds)
+	{
+	}
 }

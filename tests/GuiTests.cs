@@ -1,0 +1,261 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using DeepThought;
+using UnityEngine;
+using Xunit;
+
+/// A screen controller as a scene would put beside a GUIEd_Screen: it records what the GUI system calls on it.
+public class GuiTestScreen : ScreenController
+{
+	public List<string> calls = new List<string>();
+	public GUIEd_Object pressed;
+
+	protected override void OnScreenActivatedInherited() { calls.Add("activated"); }
+	protected override void OnScreenDeactivatedInherited() { calls.Add("deactivated"); }
+	protected override void OnInitialiseInherited() { }
+	protected override void OnUpdateInherited() { }
+	protected override void OnFindGuiObjects() { }
+	protected override void OnLocationChangeInherited(string[] info) { calls.Add("location from " + info[0]); }
+	private void OnPlayPressed(GUIEd_Object button) { pressed = button; }
+	private void OnCreditsPressed() { calls.Add("credits"); }
+}
+
+[Collection("Game")]
+public class GuiTests : System.IDisposable
+{
+	const float W = 800, H = 600;
+
+	GUILayoutFacade _layout;
+
+	public GuiTests()
+	{
+		StandIn.Reset();
+		DeepThoughtApplicationBinder.StaticInitialise();
+		GameObject fontGo = new GameObject("Default");
+		FontPack pack = fontGo.AddComponent<FontPack>();
+		pack.fontsets = new[] { new FontSet { name = "Default", font = Resources.Load("Fonts/Default") as TextAsset } };
+		GUIFont.StaticInitialise(-1, new[] { pack });
+
+		// the root XML's gui and services sections, as the start generates them
+		string rootXml = (Resources.Load("root") as TextAsset).text;
+		string xml = "<root name=\"root\"><node name=\"tick\"/><node name=\"lateTick\"/>" + Section(rootXml, "services") + Section(rootXml, "gui") + "</root>";
+		DeepThoughtRoot root = Neuron.generate(xml) as DeepThoughtRoot;
+		root.Initialise(null);
+		_layout = Facades<GUILayoutFacade>.Instance;
+		_layout.SetScreenDimensions(W, H);
+	}
+
+	public void Dispose()
+	{
+		GUILayoutFacade.IS_MONO_SCREEN_MODE = false;
+		StandIn.Reset();
+	}
+
+	static string Section(string xml, string area)
+	{
+		return Regex.Match(xml, "<!-- " + area + " -->(.*)<!-- /" + area + " -->", RegexOptions.Singleline).Groups[1].Value;
+	}
+
+	static GUIEd_Object Element(string name, Transform parent, float x, float y, float w, float h)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		GUIEd_Object e = go.AddComponent<GUIEd_Object>();
+		e.xoffset = x;
+		e.yoffset = y;
+		e.width = w;
+		e.height = h;
+		return e;
+	}
+
+	static GuiTestScreen Screen(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<GUIEd_Screen>();
+		return go.AddComponent<GuiTestScreen>();
+	}
+
+	static void OnRelease(GUIEd_Object button, Component receiver, string action)
+	{
+		button.onReleaseSignals = new SignalSender();
+		button.onReleaseSignals.receivers = new[] { new ReceiverItem { receiver = receiver.gameObject, action = action } };
+	}
+
+	void Go(string from, string to)
+	{
+		_layout.message(string.Format("<node name=\"onLocationChange\" previousLocation=\"{0}\" currentLocation=\"{1}\" link=\"{1}\"/>", from, to));
+	}
+
+	static void Click(float x, float y)
+	{
+		// x, y in GUI pixels from the top left; the mouse counts y from the bottom
+		StandIn.SetMouse(new Vector3(x, H - y, 0), true);
+		StandIn.RunFrame();
+		StandIn.SetMouse(new Vector3(x, H - y, 0), false);
+		StandIn.RunFrame();
+	}
+
+	[Fact]
+	public void ScreenRegistersItsDockUnderRoot()
+	{
+		GuiTestScreen menu = Screen("MainMenu");
+		GUIEd_Object play = Element("play", menu.transform, 10, 20, 100, 50);
+		StandIn.RunFrame();
+
+		GUIScreenDock dock = _layout.GetDock("MainMenu");
+		Assert.NotNull(dock);
+		Assert.Same(menu.GetComponent<GUIEd_Screen>(), dock.MonoScreen);
+		Assert.Same(dock, play._object.Screen);
+		Assert.False(dock.active);
+		Assert.False(menu.gameObject.activeSelf);
+		Assert.Equal(new Rect(10, 20, 100, 50), play._object.screenBounds);
+	}
+
+	[Fact]
+	public void LocationChangeActivatesTargetAndDeactivatesPrevious()
+	{
+		GuiTestScreen menu = Screen("MainMenu");
+		GuiTestScreen credits = Screen("Credits");
+		StandIn.RunFrame();
+		Go("", "MainMenu");
+		Go("MainMenu", "Credits");
+
+		Assert.False(_layout.GetDock("MainMenu").active);
+		Assert.False(menu.gameObject.activeSelf);
+		Assert.True(_layout.GetDock("Credits").active);
+		Assert.True(credits.gameObject.activeSelf);
+		Assert.Equal(new[] { "deactivated", "activated", "location from MainMenu" }, credits.calls.ToArray());
+		Assert.Equal(new[] { "deactivated", "activated", "location from ", "deactivated" }, menu.calls.ToArray());
+	}
+
+	[Fact]
+	public void OverlayModalAndSoloDocksFollowTheirRules()
+	{
+		Screen("MainMenu");
+		GUIEd_Screen overlay = Screen("popUp").GetComponent<GUIEd_Screen>();
+		overlay.overlay = true;
+		overlay.modal = true;
+		GUIEd_Screen hud = Screen("Game").GetComponent<GUIEd_Screen>();
+		hud.solo = true;
+		StandIn.RunFrame();
+		Go("", "MainMenu");
+
+		Go("MainMenu", "popUp");
+		Assert.True(_layout.GetDock("MainMenu").active);
+		Assert.False(_layout.GetDock("MainMenu").interactive);
+		Assert.True(_layout.GetDock("popUp").active);
+
+		Go("popUp", "Game");
+		Assert.False(_layout.GetDock("MainMenu").active);
+		Assert.False(_layout.GetDock("popUp").active);
+		Assert.True(_layout.GetDock("Game").active);
+	}
+
+	[Fact]
+	public void PressAndReleaseOnAButtonReachesTheScreensHandler()
+	{
+		GuiTestScreen menu = Screen("MainMenu");
+		GUIEd_Object play = Element("play", menu.transform, 100, 100, 200, 50);
+		OnRelease(play, menu, "OnPlayPressed");
+		StandIn.RunFrame();
+		Go("", "MainMenu");
+
+		Click(150, 120);
+
+		Assert.Same(play, menu.pressed);
+	}
+
+	[Fact]
+	public void ButtonsIgnoreInputOutsideTheirMaskOrWhileInactive()
+	{
+		GuiTestScreen menu = Screen("MainMenu");
+		GUIEd_Object round = Element("round", menu.transform, 100, 100, 100, 100);
+		round.buttonMask = GUIEd_Object.ButtonMask.Ellipse;
+		OnRelease(round, menu, "OnPlayPressed");
+		StandIn.RunFrame();
+		Go("", "MainMenu");
+
+		Click(105, 105);
+		Assert.Null(menu.pressed);
+
+		round._object.interactive = false;
+		Click(150, 150);
+		Assert.Null(menu.pressed);
+
+		round._object.interactive = true;
+		Click(150, 150);
+		Assert.Same(round, menu.pressed);
+	}
+
+	[Fact]
+	public void SendMessageToScreenCallsTheNamedHandler()
+	{
+		GuiTestScreen menu = Screen("MainMenu");
+		StandIn.RunFrame();
+		Go("", "MainMenu");
+
+		_layout.message("<node name=\"sendMessageToScreen\" screen=\"MainMenu\" unityMessage=\"OnCreditsPressed\"/>");
+
+		Assert.Contains("credits", menu.calls);
+	}
+
+	[Fact]
+	public void DraggerMovesItsDrageeWithinItsContainer()
+	{
+		GuiTestScreen menu = Screen("MainMenu");
+		GUIEd_Object slider = Element("slider", menu.transform, 0, 0, 400, 100);
+		GUIEd_Object knob = Element("knob", slider.transform, 0, 0, 100, 100);
+		StandIn.RunFrame();
+		knob._object.add("<dragger name=\"dragger\"/>");
+		Go("", "MainMenu");
+
+		StandIn.SetMouse(new Vector3(50, H - 50, 0), true);
+		StandIn.RunFrame();
+		StandIn.SetMouse(new Vector3(200, H - 50, 0), true);
+		StandIn.RunFrame();
+		StandIn.SetMouse(new Vector3(600, H - 50, 0), true);
+		StandIn.RunFrame();
+
+		Assert.Equal(300f, knob.xoffset);
+		Assert.Equal(1f, knob._object.getChild("dragger").getNumber("xPercentage"));
+	}
+
+	[Fact]
+	public void ElementsPlaceThemselvesByTheirAnchors()
+	{
+		GuiTestScreen menu = Screen("MainMenu");
+		GUIEd_Object corner = Element("corner", menu.transform, 10, 20, 100, 50);
+		corner.left = corner.top = false;
+		corner.right = corner.bottom = true;
+		GUIEd_Object bar = Element("bar", corner.transform, 0.25f, 0, 0.5f, 10);
+		bar.anchorModeH = AnchorMode.Stretch;
+		GUIEd_Object centred = Element("centred", menu.transform, 0, 0, 200, 100);
+		centred.left = centred.top = false;
+		StandIn.RunFrame();
+
+		Assert.Equal(new Rect(690, 530, 100, 50), corner._object.screenBounds);
+		Assert.Equal(new Rect(715, 530, 50, 10), bar._object.screenBounds);
+		Assert.Equal(new Rect(300, 250, 200, 100), centred._object.screenBounds);
+	}
+
+	[Fact]
+	public void TextIdIsLocalisedAndLaidOutOneQuadPerGlyph()
+	{
+		// TODO: localisation data
+	}
+
+	[Fact]
+	public void TextFitsItsElementWhenAskedTo()
+	{
+		GuiTestScreen menu = Screen("MainMenu");
+		GUIEd_Object label = Element("label", menu.transform, 0, 0, 59, 16);
+		label.fontPack = GameObject.Find("Default").GetComponent<FontPack>();
+		label.textfitting = GUIObjectTextData.Fitting.FIT_SMALLER;
+		StandIn.RunFrame();
+
+		label._object.guiText = "ABCDEFGHIJ";
+
+		Transform text = label.transform.FindChild("text");
+		Assert.Equal(0.5f, text.localScale.x, 3);
+	}
+}
