@@ -258,4 +258,19 @@ public class GuiTests : System.IDisposable
 		Transform text = label.transform.FindChild("text");
 		Assert.Equal(0.5f, text.localScale.x, 3);
 	}
+
+	[Fact]
+	public void SceneLoaderLoadsTheLevelThePlatformCheckChose()
+	{
+		GameObject splash = new GameObject("Splash");
+		SceneLoader loader = splash.AddComponent<SceneLoader>();
+		splash.AddComponent<SendSignalsOnAwakeCheckPlatform>().loader = loader;
+		StandIn.RunFrame();
+
+		splash.SendMessage("OnSignal");
+		Assert.Equal(0f, loader.getLoadProgess());
+		StandIn.RunFrame();
+
+		Assert.Equal("Main", Application.loadedLevelName);
+	}
 }

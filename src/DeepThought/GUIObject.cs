@@ -49,8 +49,9 @@ public class GUIObject : Neuron, IGUIObject
 	#region Statics
 	public static void StaticInitialise()
 	{
-		// the pixel-perfect offset of glyphs drawn at their own size: OpenGL ES maps texels onto pixels exactly
-		_ppos = 0f;
+		// Direct3D 9 (the Windows player) maps texels to pixels half a pixel off: glyphs drawn at their own size
+		// move back by it; OpenGL maps them exactly
+		_ppos = Application.platform == RuntimePlatform.WindowsPlayer ? 0.5f : 0f;
 	}
 
 	/// Screen pixels (top-left origin) to fractions of the screen, from the top or, for BLOrigin, from the bottom.
