@@ -205,6 +205,7 @@ public class GuiTests : System.IDisposable
 		GuiTestScreen menu = Screen("MainMenu");
 		GUIEd_Object slider = Element("slider", menu.transform, 0, 0, 400, 100);
 		GUIEd_Object knob = Element("knob", slider.transform, 0, 0, 100, 100);
+		knob.image = new Texture2D(1, 1);
 		StandIn.RunFrame();
 		knob._object.add("<dragger name=\"dragger\"/>");
 		Go("", "MainMenu");
@@ -218,6 +219,7 @@ public class GuiTests : System.IDisposable
 
 		Assert.Equal(300f, knob.xoffset);
 		Assert.Equal(1f, knob._object.getChild("dragger").getNumber("xPercentage"));
+		Assert.Equal(350f - W / 2, knob.transform.FindChild("image").position.x);
 	}
 
 	[Fact]

@@ -7,7 +7,7 @@ using DeepThought;
 /// (elements nest like their GameObjects). It keeps the element's layout, text, colours, image and button set-up;
 /// Refresh makes its GUIObject neuron under the screen's dock (or its parent element's GUIObject) and, when the
 /// element sends signals, a button neuron bound to it. While its GameObject is active it ticks the element's
-/// buttons and draggers and redraws its text when the text id changes.
+/// buttons and draggers and redraws the element when its text id or its place changes.
 /// </summary>
 public class GUIEd_Object : MonoBehaviour
 {
@@ -217,9 +217,9 @@ public class GUIEd_Object : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if (_object != null && _object.Alive && fontPack != null)
+		if (_object != null && _object.Alive)
 		{
-			_object.PollText();
+			_object.Poll();
 		}
 	}
 	#endregion

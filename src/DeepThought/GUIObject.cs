@@ -33,6 +33,7 @@ public class GUIObject : Neuron, IGUIObject
 	private bool _initialised;
 	private float _alphaInShader = 1f;
 	private Rect _normalisedRect;
+	private Rect _drawnBounds;
 	#endregion
 
 	public GUIObject(Neuron parent, CreationParameters parameters) : base(parent, parameters)
@@ -250,6 +251,7 @@ public class GUIObject : Neuron, IGUIObject
 			CheckForImageData();
 			_imageData.Initialise(true);
 		}
+		_drawnBounds = screenBounds;
 		if (_monoObject.fontPack != null && !string.IsNullOrEmpty(_monoObject.textid))
 		{
 			RefreshText();
@@ -278,16 +280,15 @@ public class GUIObject : Neuron, IGUIObject
 		}
 	}
 
+	/// A change of the element (such as "bounds", sent after its layout was changed) redraws it; changes inside its
+	/// buttons, draggers and scroll areas do not. It goes no further up.
 	public override bool onChange(string changePath)
 	{
-		if (_imageData != null && changePath.Contains("bounds"))
+		int slash = changePath.IndexOf('/');
+		Neuron changed = slash > 0 ? tryGetChild(changePath.Substring(0, slash)) : null;
+		if (!(changed is GUIInputButton || changed is GUIDragger || changed is GUIScrollArea))
 		{
-			_imageData.Initialise(false);
-		}
-		if (_textData != null)
-		{
-			_textData.OnChange(changePath);
-			_textData.Refresh();
+			Redraw(changePath);
 		}
 		return true;
 	}
@@ -349,6 +350,7 @@ public class GUIObject : Neuron, IGUIObject
 			return;
 		}
 		_textId = _monoObject.textid;
+		_drawnBounds = screenBounds;
 		if (_textData == null)
 		{
 			_textData = new GUIObjectTextData(this);
@@ -364,12 +366,34 @@ public class GUIObject : Neuron, IGUIObject
 		}
 	}
 
-	/// Redraws the text when its id was changed on the GUIEd_Object since it was drawn.
-	internal void PollText()
+	/// Redraws the element when its text id or its place on the screen changed since it was drawn.
+	internal void Poll()
 	{
-		if (_textId != _monoObject.textid)
+		if (_monoObject.fontPack != null && _textId != _monoObject.textid)
 		{
 			RefreshText();
+		}
+		if (screenBounds != _drawnBounds)
+		{
+			Redraw("bounds");
+		}
+	}
+
+	private void Redraw(string changePath)
+	{
+		if (_monoObject == null)
+		{
+			return;
+		}
+		_drawnBounds = screenBounds;
+		if (_imageData != null)
+		{
+			_imageData.Initialise(false);
+		}
+		if (_textData != null)
+		{
+			_textData.OnChange(changePath);
+			_textData.Refresh();
 		}
 	}
 
