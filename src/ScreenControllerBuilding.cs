@@ -165,6 +165,8 @@ public class ScreenControllerBuilding : ScreenController
 			{
 				CreateCharacterPoolInstances();
 				GlobalInGameData._pPreInitialisedCharacters = true;
+				GameObject core = GameObject.Find(GlobalDefines.GameDefines._cNameScriptCoreController);
+				if(core != null) core.SendMessage("OnLevelStart");
 			}
 
 			// need to call garbage collector to free up memory up from the expensive operations
