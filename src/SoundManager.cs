@@ -814,28 +814,28 @@ public class SoundManager : MonoBehaviour
 		case GlobalDefines.MISSION.BONUS_3:
 			soundtrack = "mu_bonus_C";
 			break;
-		case GlobalDefines.MISSION.TATOOINE_1:
+		case GlobalDefines.MISSION.CORUSCANT_1:
 			soundtrack = "mu_L01_landing_pad";
 			break;
-		case GlobalDefines.MISSION.TATOOINE_2:
+		case GlobalDefines.MISSION.CORUSCANT_2:
 			soundtrack = "mu_L02_landing_pad2";
 			break;
-		case GlobalDefines.MISSION.TATOOINE_3:
+		case GlobalDefines.MISSION.CORUSCANT_3:
 			soundtrack = "mu_L03_jedi_temple_roof";
 			break;
-		case GlobalDefines.MISSION.TATOOINE_4:
+		case GlobalDefines.MISSION.CORUSCANT_4:
 			soundtrack = "mu_L04_jedi_temple_vault";
 			break;
-		case GlobalDefines.MISSION.CORUSCANT_1:
+		case GlobalDefines.MISSION.TATOOINE_1:
 			soundtrack = "mu_L05_desert";
 			break;
-		case GlobalDefines.MISSION.CORUSCANT_2:
+		case GlobalDefines.MISSION.TATOOINE_2:
 			soundtrack = "mu_L06_desert_to_junk_shop";
 			break;
-		case GlobalDefines.MISSION.CORUSCANT_3:
+		case GlobalDefines.MISSION.TATOOINE_3:
 			soundtrack = "mu_L07_desert_to_jabbas_palace";
 			break;
-		case GlobalDefines.MISSION.CORUSCANT_4:
+		case GlobalDefines.MISSION.TATOOINE_4:
 			soundtrack = "mu_L08_rancor_pit";
 			break;
 		case GlobalDefines.MISSION.GEONOSIS_1:
