@@ -1,10 +1,11 @@
-// Not part of Unity: the stand-in engine's own controls, used by the start (host/) and the tests to do the Unity
-// player's part: run frames, feed input, point Resources and PlayerPrefs at folders, and clear the world.
+// Stand-in for the Unity engine, not Unity: the stand-in's own controls (no Unity name), for the start and the tests.
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
+	/// Does the Unity player's part for the start (host/) and the tests: runs frames, feeds input, points Resources and
+	/// PlayerPrefs at folders, and clears the world.
 	public static class StandIn
 	{
 		/// Seconds each frame advances Time.time (default 1/30).
@@ -25,15 +26,15 @@ namespace UnityEngine
 		/// Frames run so far.
 		public static int frameCount { get { return Time.frameCount; } }
 
-		/// Runs one frame: Start of new components, FixedUpdate, Update, coroutines, NavMeshAgents, triggers, LateUpdate,
+		/// Runs one frame: destroys asked for between frames, Start of new components, FixedUpdate, Update, coroutines, NavMeshAgents, triggers, LateUpdate,
 		/// OnPreRender/OnPostRender of cameras, OnGUI, end-of-frame coroutines, deferred destroys, level loads.
 		public static void RunFrame()
 		{
 			if (_inFrame) throw new InvalidOperationException("StandIn.RunFrame called inside a frame");
-			World.Touch();
 			_inFrame = true;
 			try
 			{
+				World.FlushDestroys(false);
 				Time.Advance(frameTime);
 				Pass(null);
 				FixedSteps();
@@ -114,7 +115,6 @@ namespace UnityEngine
 		/// resets Time, Screen and Application, and forgets PlayerPrefs held in memory (the file stays).
 		public static void Reset()
 		{
-			World.Touch();
 			Coroutines.Reset();
 			World.DestroyAll();
 			Resources.Reset();
