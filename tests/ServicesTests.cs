@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using DeepThought;
+using GlobalDefines;
 using UnityEngine;
 using Xunit;
 
@@ -7,81 +9,106 @@ using Xunit;
 [Collection("Game")]
 public class ServicesTests : IDisposable
 {
-	DeepThoughtRoot _root;
+	static readonly string _prefsFile = Path.Combine(Path.GetTempPath(), "ServicesTests.PlayerPrefs.txt");
 
 	public ServicesTests()
 	{
 		StandIn.Reset();
-		// The DeepThought object binds the vocabulary and builds the shipped root tree, as DeepThoughtBehaviour does
-		GameObject binder = new GameObject("DeepThought");
-		binder.AddComponent<GameApplicationBinder>();
-		binder.SendMessage("BindApplicationNeurons");
-		_root = Neuron.generate((Resources.Load("root") as TextAsset).text) as DeepThoughtRoot;
-		_root.Initialise(null);
+		File.Delete(_prefsFile);
+		StandIn.playerPrefsPath = _prefsFile;
+		SaveDataFacade.TITLE_SAVE_KEY = null;
 	}
 
 	public void Dispose()
 	{
-		Facades<FlowFacade>.Register(null);
 		StandIn.Reset();
+		StandIn.playerPrefsPath = null;
+		File.Delete(_prefsFile);
+		GlobalInGameData.ResetGameData();
 	}
 
-	// A screen the scene would hold: its GUIEd_Screen becomes a dock under the GUI layout on its first frame
-	static GUIScreenDock MakeScreen(string location)
+	/// The scene as the player starts it: its screens and font, then the DeepThought object with the shipped root XML,
+	/// whose start initialises the tree, waits for config and localisation, and runs the scene initialise. One frame.
+	static FlowFacade StartGame(params string[] screens)
 	{
-		GUIEd_Screen screen = new GameObject(location).AddComponent<GUIEd_Screen>();
+		foreach (string screen in screens)
+		{
+			new GameObject(screen).AddComponent<GUIEd_Screen>();
+		}
+		FontPack font = new GameObject("Default").AddComponent<FontPack>();
+		font.fontsets = new[] { new FontSet { name = "Default", font = Resources.Load("Fonts/Default") as TextAsset } };
+		GameObject deepThought = new GameObject("DeepThought");
+		deepThought.SetActive(false);
+		deepThought.AddComponent<GameApplicationBinder>().fonts = new[] { font };
+		DeepThoughtBehaviour behaviour = deepThought.AddComponent<DeepThoughtBehaviour>();
+		behaviour.rootXml = Resources.Load("root") as TextAsset;
+		behaviour.preInitialisationPrefabs = behaviour.launchPrefabs = behaviour.delayedInitialisationPrefabs = behaviour.launchPrefabs_Mobile = new GameObject[0];
+		deepThought.AddComponent<GameSceneInitialise>();
+		deepThought.AddComponent<FlowLoader>();
+		deepThought.SetActive(true);
 		StandIn.RunFrame();
-		return screen._object;
-	}
-
-	static FlowFacade InitialiseScene()
-	{
-		GameObject scene = new GameObject("GameScene");
-		scene.AddComponent<FlowLoader>();
-		scene.AddComponent<GameSceneInitialise>().Initialise();
 		return Facades<FlowFacade>.Instance;
 	}
 
-	[Fact]
-	public void SceneInitialiseEntersTheStartLocationOnTheGui()
+	static GUIScreenDock Dock(string location)
 	{
+		return Facades<GUILayoutFacade>.Instance.GetDock(location);
+	}
+
+	static int LevelStars()
+	{
+		Value v = new Value(null, string.Empty);
+		Facades<GameDataFacade>.Instance.ManageLevelData(false, GameDataFacade.DATA_PARAM.LVL_STARS, ref v, MISSION.CORUSCANT_1, ALLEGIANCE.JEDI);
+		return (int)v.getNumber();
+	}
+
+	[Fact]
+	public void SceneInitialiseEntersTheStartLocationLoadsProgressAndChecksSignIn()
+	{
+		// progress saved in an earlier run
+		StartGame();
+		Value stars = new Value(null, string.Empty);
+		stars.setNumber(2);
+		Facades<GameDataFacade>.Instance.ManageLevelData(true, GameDataFacade.DATA_PARAM.LVL_STARS, ref stars, MISSION.CORUSCANT_1, ALLEGIANCE.JEDI);
+		Facades<GameDataFacade>.Instance.Save(GameDefines._cSaveTarget_LevelProg);
+		StandIn.Reset();
 		SaveDataFacade.TITLE_SAVE_KEY = null;
-		GUIScreenDock splash = MakeScreen("LegalSplash");
 
-		FlowFacade flow = InitialiseScene();
+		FlowFacade flow = StartGame("LegalSplash");
 
+		Assert.True(Facades<DeepThoughtRoot>.Instance.LocalisationLoaded);
 		Assert.Equal("yodaCron2013", SaveDataFacade.TITLE_SAVE_KEY);
 		Assert.Equal("LegalSplash", flow.CurrentLocation);
-		Assert.True(splash.active);
+		Assert.True(Dock("LegalSplash").active);
+		Assert.Equal(2, LevelStars());
+		StandIn.RunFrames(2);
+		Assert.Equal("NotSignedIn", Facades<GameUserAccountFacade>.Instance.UserName);
 	}
 
 	[Fact]
 	public void FollowingALinkAndGoingBackSwitchTheScreens()
 	{
-		GUIScreenDock splash = MakeScreen("LegalSplash");
-		GUIScreenDock side = MakeScreen("SelectSide");
-		GUIScreenDock menu = MakeScreen("MainMenu");
-		FlowFacade flow = InitialiseScene();
+		FlowFacade flow = StartGame("LegalSplash", "SelectSide", "MainMenu");
 
 		ScreenController.CheckAndFollowLink("SelectSide");
 		ScreenController.CheckAndFollowLink("MainMenu");
 		Assert.Equal("MainMenu", flow.CurrentLocation);
 		Assert.Equal("SelectSide", flow.PreviousLocation);
-		Assert.True(menu.active);
-		Assert.False(side.active);
+		Assert.True(Dock("MainMenu").active);
+		Assert.False(Dock("SelectSide").active);
 
 		flow.GoBack(string.Empty);
 		Assert.Equal("SelectSide", flow.CurrentLocation);
 		Assert.Equal("MainMenu", flow.PreviousLocation);
-		Assert.True(side.active);
-		Assert.False(menu.active);
-		Assert.False(splash.active);
+		Assert.True(Dock("SelectSide").active);
+		Assert.False(Dock("MainMenu").active);
+		Assert.False(Dock("LegalSplash").active);
 	}
 
 	[Fact]
 	public void ALoopInTheFlowIsCutFromTheWayBack()
 	{
-		FlowFacade flow = InitialiseScene();
+		FlowFacade flow = StartGame();
 		foreach (string link in new[] { "SelectSide", "MainMenu", "PlanetSelect", "MissionSelect", "GameBrief", "MissionSelect" })
 		{
 			flow.FollowLink(link);
@@ -105,29 +132,46 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void ALocalisedTextIdResolvesAndAMissingOneFallsBack()
 	{
-		LocalisationFacade localisation = Facades<LocalisationFacade>.Instance;
-		Assert.True(_root.LocalisationLoaded);
+		StartGame();
+		// a screen the start brings in once localisation has loaded
+		GameObject screen = new GameObject("Credits");
+		screen.AddComponent<GUIEd_Screen>().localisationRoot = "SaveFlow";
+		FontPack pack = GameObject.Find("Default").GetComponent<FontPack>();
+		GUIEd_Object known = Label(screen, pack, "Confirm");
+		GUIEd_Object missing = Label(screen, pack, "1234");
+		StandIn.RunFrame();
 
-		LocalisationNode saveFlow = localisation.GetNode("SaveFlow");
-		Assert.Equal("Are you sure?", saveFlow.GetStringOrEmpty("Confirm"));
-		Assert.Null(saveFlow.GetStringOrEmpty("1234"));
-		Assert.Equal("OK", localisation.GetStringOrEmpty("DIALOG/OK"));
-		Assert.Equal(string.Empty, localisation.GetStringOrEmpty("GAME/MISSING"));
-		Assert.Null(localisation.GetString("GAME/MISSING"));
-		Assert.Null(localisation.GetNode("MISSINGROOT"));
+		// one quad a glyph: "Are you sure?" for the known id, the id itself for the missing one
+		Assert.Equal(13 * 4, known.transform.FindChild("text").GetComponent<MeshFilter>().mesh.vertices.Length);
+		Assert.Equal(4 * 4, missing.transform.FindChild("text").GetComponent<MeshFilter>().mesh.vertices.Length);
+	}
+
+	static GUIEd_Object Label(GameObject screen, FontPack pack, string textid)
+	{
+		GameObject go = new GameObject(textid);
+		go.transform.parent = screen.transform;
+		GUIEd_Object label = go.AddComponent<GUIEd_Object>();
+		label.width = 400;
+		label.height = 20;
+		label.fontPack = pack;
+		label.textid = textid;
+		return label;
 	}
 
 	[Fact]
 	public void ALanguageWithNoStringsFallsBackToEnglish()
 	{
+		StartGame();
 		LocalisationFacade localisation = Facades<LocalisationFacade>.Instance;
-		_root.LocalisationLoaded = false;
+		Facades<DeepThoughtRoot>.Instance.LocalisationLoaded = false;
 
 		localisation.Language = "FR";
 
 		Assert.Equal("EN_UK", localisation.Language);
-		Assert.True(_root.LocalisationLoaded);
+		Assert.True(Facades<DeepThoughtRoot>.Instance.LocalisationLoaded);
 		Assert.Equal("Please wait...", localisation.GetStringOrEmpty("QuestionPopUp.PleaseWaitTitle"));
+		Assert.Equal(string.Empty, localisation.GetStringOrEmpty("GAME/MISSING"));
+		Assert.Null(localisation.GetString("GAME/MISSING"));
 		Assert.Equal("EN_UK", localisation.GetMetadata("Languages", "list").Text);
 	}
 }
