@@ -99,6 +99,43 @@ public class DataTests : IDisposable
 	}
 
 	[Fact]
+	public void SaveKeyIndexHoldsEachSectionOnceAndClearingAllSavesForgetsThem()
+	{
+		string progress = "yodaCron2013_levelProgression_local", menu = "yodaCron2013_menuData_local";
+		SetLevel(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_1, ALLEGIANCE.JEDI, 3);
+		_data.Save(GameDefines._cSaveTarget_LevelProg);
+		_data.Save(GameDefines._cSaveTarget_LevelProg);
+		_data.Save(GameDefines._cSaveTarget_MenuData);
+		Assert.Equal(new[] { progress, menu }, SaveDataFacade.GetTitleSaveKeys());
+
+		// the page's "clear all saves" empties every indexed key: loading finds no progress to bring back
+		GameObject native = new GameObject("ExternalMessageHandler");
+		native.AddComponent<ExternalMessageHandler>();
+		native.SendMessage("ClearAllSaves");
+		Assert.False(PlayerPrefs.HasKey(progress) || PlayerPrefs.HasKey(menu));
+		Assert.DoesNotContain(progress, SaveDataFacade.GetTitleSaveKeys() ?? new string[0]);
+		SetLevel(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_1, ALLEGIANCE.JEDI, 1);
+		_data.LoadAllData();
+		Assert.Equal(1, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_1, ALLEGIANCE.JEDI));
+	}
+
+	[Fact]
+	public void OldRootWrappedSaveLoadsAndAForeignOneIsRefused()
+	{
+		PlayerPrefs.SetString("yodaCron2013_levelProgression_local", "<node name=\"root\"><node name=\"levelProgression\"><node name=\"CORUSCANT_3\">" +
+			"<node name=\"progSith\"><node name=\"lvlUnlocked\" value=\"1\"/><node name=\"lvlStars\" value=\"2\"/></node></node></node></node>");
+		PlayerPrefs.SetString("yodaCron2013_menuData_local", "<node name=\"options\"><node name=\"continueMissionJedi\" value=\"3\"/></node>");
+
+		_data.LoadAllData();
+
+		Assert.Equal(2, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_3, ALLEGIANCE.SITH));
+		Assert.Equal(1, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.CORUSCANT_3, ALLEGIANCE.SITH));
+		Assert.Equal(1, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.CORUSCANT_1, ALLEGIANCE.SITH));
+		Assert.Equal(0, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.CORUSCANT_3, ALLEGIANCE.JEDI));
+		Assert.Equal(0, GlobalInGameData._pContinueMission);
+	}
+
+	[Fact]
 	public void ProgressDataPerMissionSideAndPlanet()
 	{
 		_data.LoadAllData();
