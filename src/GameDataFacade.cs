@@ -585,6 +585,7 @@ public class GameDataFacade : Neuron
 		}
 		
 		// get all bonus level unlock nodes
+		_dummyList.Clear();
 		_dummyNeuron.getChildren( _dummyList );
 		if( (_dummyList == null) || (_dummyList.Count == 0) )
 		{

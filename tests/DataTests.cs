@@ -167,6 +167,10 @@ public class DataTests : IDisposable
 		Assert.False(GlobalInGameData._pHasUnlockedBonusMissions);
 		Assert.Equal((int)MISSION.CORUSCANT_1, GlobalInGameData._pContinueMission);
 		Assert.Equal(PLANET.CORUSCANT, GlobalInGameData._pCurrentPlanet);
+		GlobalInGameData._pCurrentMission = MISSION.CORUSCANT_4;
+		_data.UnlockBonusLevelsForCurrentMission();
+		Assert.Equal(1, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.BONUS_2, ALLEGIANCE.SITH));
+		Assert.Equal(0, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.BONUS_1, ALLEGIANCE.SITH));
 
 		// rank tables, characters and weapons
 		Assert.Equal(10, GlobalInGameData._pRankEnemiesToKill);
