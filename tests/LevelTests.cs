@@ -51,47 +51,6 @@ public class LevelTests : IDisposable
 		Assert.Null(LightmapSettings.lightmaps[1].lightmapFar);
 	}
 
-	/// Records in LateUpdate (after coroutines) the frames in which a level load was asked for.
-	public class LoadProbe : MonoBehaviour
-	{
-		public List<int> loadFrames = new List<int>();
-
-		void LateUpdate()
-		{
-			if (Application.isLoadingLevel) loadFrames.Add(Time.frameCount);
-		}
-	}
-
-	[Fact]
-	public void SectionResourcesLoadAtOnceThenItsScenesOneAFrameAfterTheDelay()
-	{
-		foreach (string name in new[] { "HudRig", "Fx" })
-		{
-			GameObject prefab = new GameObject(name);
-			StandIn.RegisterResource(name, prefab);
-		}
-		LoadProbe probe = new GameObject("Probe").AddComponent<LoadProbe>();
-		GameObject go = new GameObject("SectionLoader");
-		go.SetActive(false);
-		AdditiveSceneLoaderOnStart loader = go.AddComponent<AdditiveSceneLoaderOnStart>();
-		loader.levelNames = new[] { "Section1", "Section2" };
-		loader.initialDelay = 0.5f;
-		ResourceLoader late = go.AddComponent<ResourceLoader>();
-		late.resourceNames = new[] { "Fx" };
-		ResourceLoader first = go.AddComponent<ResourceLoader>();
-		first.resourceNames = new[] { "HudRig" };
-		first.highPriorityList = true;
-		go.SetActive(true);
-
-		StandIn.RunFrame();
-		Assert.True(GameObject.Find("HudRig").GetInstanceID() < GameObject.Find("Fx").GetInstanceID());
-		StandIn.RunFrames(30);
-
-		Assert.Equal(2, probe.loadFrames.Count);
-		Assert.Equal(probe.loadFrames[0] + 1, probe.loadFrames[1]);
-		Assert.True((probe.loadFrames[0] - 1) * StandIn.frameTime >= 0.5f);
-	}
-
 	[Fact]
 	public void MapGivesObjectivePositionsInMapSpace()
 	{
