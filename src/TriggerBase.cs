@@ -236,8 +236,8 @@ public abstract class TriggerBase : MonoBehaviour
 		// on an exit trigger we can fire the character on exit		
 		if ( _triggerOnExit == true )
 		{
-			if ( ((_specificUnitCountToTrigger == false ) && ( _numUnitsInTrigger >= _numUnitsToTrigger ) ) || 
-			     ( ( _specificUnitCountToTrigger == true ) && ( _numUnitsInTrigger == _numUnitsToTrigger ) ) )
+			if ( ((_specificUnitCountToTrigger == false ) && ( _numUnitsThatHaveExited >= _numUnitsToTrigger ) ) || 
+			     ( ( _specificUnitCountToTrigger == true ) && ( _numUnitsThatHaveExited == _numUnitsToTrigger ) ) )
 			{
 				StartTrigger();
 			}

@@ -33,7 +33,8 @@ static class GameLevel
 		Prefab("Lifebar", typeof(Lifebar));
 		GameObject sound = new GameObject("SoundManager");
 		sound.SetActive(false);
-		sound.AddComponent<SoundManager>();
+		SoundManager sounds = sound.AddComponent<SoundManager>();
+		sounds.allSFXClips = sounds.allGuiClips = sounds.allHudClips = new AudioClip[0];
 		sound.SetActive(true);
 
 		List<PrefabPool.PrefabSpawnerInfo> pooled = new List<PrefabPool.PrefabSpawnerInfo>();
@@ -216,10 +217,26 @@ static class GameLevel
 		});
 	}
 
-	/// Walks an actor to a point on the ground at once (its agent takes it from there).
+	/// A build point as the level places it: its spawn controller beside it, Jedi and Sith graphics under it, offering
+	/// these characters to either side.
+	internal static BuildPoint BuildPoint(Vector3 pos, params CHARACTER[] characters)
+	{
+		return Place<BuildPoint>("BuildPoint", pos, delegate(BuildPoint b)
+		{
+			b.gameObject.layer = GameDefines._cLayerBuildPoint;
+			b.JEDI_Characters = b.SITH_Characters = characters;
+			b.jediGraphics = Child(b.gameObject, "JediGraphics", Vector3.zero).gameObject;
+			b.sithGraphics = Child(b.gameObject, "SithGraphics", Vector3.zero).gameObject;
+			foreach (CHARACTER c in characters) CharacterPrefab(c);
+		});
+	}
+
+	/// Puts an actor at a point on the ground and orders it to stay there.
 	internal static void Teleport(Actor actor, float x, float z)
 	{
-		actor.transform.position = new Vector3(x, 0, z);
+		Vector3 to = new Vector3(x, 0, z);
+		actor.transform.position = to;
+		actor.IssueMoveOrder(ref to);
 	}
 }
 

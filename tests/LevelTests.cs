@@ -213,3 +213,171 @@ public class LevelTests : IDisposable
 		Assert.True(hilt.GetComponent<MeshRenderer>().enabled);
 	}
 }
+
+/// Trigger volumes with actors spawned from the game data walking through them.
+[Collection("Game")]
+public class TriggerTests : IDisposable
+{
+	static readonly Vector3 _cBox = new Vector3(4, 4, 4);
+
+	public TriggerTests()
+	{
+		GameLevel.Start();
+	}
+
+	public void Dispose()
+	{
+		GameLevel.End();
+	}
+
+	[Fact]
+	public void VolumeFiresWhenEnoughOfItsSideAreInsideAfterItsDelayThenIsSpent()
+	{
+		GameObject bridge = new GameObject("Bridge");
+		bridge.SetActive(false);
+		ActivateTrigger trigger = GameLevel.Volume<ActivateTrigger>(new Vector3(0, 0, 10), _cBox, t =>
+		{
+			t.otherObjects = new[] { bridge };
+			t._numUnitsToTrigger = 2;
+			t._triggerDelay = 0.5f;
+		});
+		Actor first = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0), second = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 2, 0);
+		Actor droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 10);
+		GameLevel.Teleport(first, 0, 10);
+		StandIn.RunFrames(20);
+		Assert.False(bridge.activeSelf);
+
+		GameLevel.Teleport(second, 1, 10);
+		StandIn.RunFrames(10);
+		Assert.False(bridge.activeSelf);
+		StandIn.RunFrames(10);
+
+		Assert.True(bridge.activeSelf);
+		Assert.False(trigger.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ExitVolumeFiresWhenItsUnitLeavesAndSpecificOneOnlyForItsCharacter()
+	{
+		GameObject wall = new GameObject("Wall"), gate = new GameObject("Gate");
+		GameLevel.Volume<DeactivateTrigger>(new Vector3(0, 0, 10), _cBox, t =>
+		{
+			t.otherObjects = new[] { wall };
+			t._triggerOnExit = true;
+		});
+		GameLevel.Volume<DeactivateTriggerSpecificCharacter>(new Vector3(0, 0, 20), _cBox, t =>
+		{
+			t.otherObjects = new[] { gate };
+			t.triggerableCharacter = CHARACTER.OBI_WAN;
+		});
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 10);
+		StandIn.RunFrames(2);
+		Assert.True(wall.activeSelf);
+
+		GameLevel.Teleport(clone, 0, 20);
+		StandIn.RunFrames(2);
+		Assert.False(wall.activeSelf);
+		Assert.True(gate.activeSelf);
+
+		GameLevel.Teleport(GameLevel.Spawn(CHARACTER.OBI_WAN, 0, 0), 1, 20);
+		StandIn.RunFrames(2);
+		Assert.False(gate.activeSelf);
+	}
+
+	[Fact]
+	public void UnitsInsideVolumesAreBuffedBurntAndDespawned()
+	{
+		GameLevel.Volume<BuffUnitTrigger>(new Vector3(0, 0, 10), _cBox, t => t.damageReduction = 0.5f);
+		GameLevel.Volume<DotTrigger>(new Vector3(10, 0, 0), _cBox, t =>
+		{
+			t.dps = 6f;
+			t._numTimesToTrigger = -1;
+		});
+		GameLevel.Volume<DespawnTrigger>(new Vector3(-10, 0, 0), _cBox, t =>
+		{
+			t._triggerOnPlayer = false;
+			t._triggerOnEnemy = true;
+		});
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 10), droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 0);
+		float full = clone._pHealthMax;
+		StandIn.RunFrames(2);
+		clone.TakeDamage(10f, DAMAGE_TYPE.LAZER, clone.transform.position, Vector3.forward);
+		Assert.Equal(full - 5f, clone._pHealth, 3);
+
+		GameLevel.Teleport(clone, 10, 0);
+		StandIn.RunFrames(30);
+		float burnt = clone._pHealth;
+		Assert.InRange(burnt, full - 5f - 3.2f, full - 5f - 2.8f);
+		GameLevel.Teleport(clone, 20, 0);
+		StandIn.RunFrames(30);
+		Assert.InRange(clone._pHealth, burnt - 0.11f, burnt);
+
+		GameLevel.Teleport(droid, -10, 0);
+		StandIn.RunFrames(2);
+		Assert.False(droid.gameObject.activeSelf);
+		Assert.Null(droid._pCharacter);
+	}
+
+	[Fact]
+	public void VolumesOpenDoorsEnableBuildPointsAndCarryObjects()
+	{
+		GameObject doorway = new GameObject("Doorway");
+		BoxCollider blocker = doorway.AddComponent<BoxCollider>();
+		Animation anim = new GameObject("DoorVisual").AddComponent<Animation>();
+		anim.clip = new AnimationClip();
+		anim.AddClip(anim.clip, "Open");
+		GameLevel.Volume<DoorTrigger>(new Vector3(0, 0, 10), _cBox, t =>
+		{
+			t.targetCollider = blocker;
+			t.doorVisual = anim.gameObject;
+		});
+		BuildPoint point = GameLevel.BuildPoint(new Vector3(20, 0, 0), CHARACTER.CLONE_TROOPER);
+		point._pEnabled = false;
+		GameLevel.Volume<EnableBuildPointTrigger>(new Vector3(0, 0, 20), _cBox, t => t.otherObjects = new[] { point });
+		GameObject flag = new GameObject("Flag");
+		GameLevel.Volume<AttachObjectToActor>(new Vector3(0, 0, 30), _cBox, t => t.objectToAttach = flag);
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+
+		GameLevel.Teleport(clone, 0, 10);
+		StandIn.RunFrames(2);
+		Assert.False(blocker.enabled);
+		Assert.True(anim.isPlaying);
+		GameLevel.Teleport(clone, 0, 20);
+		StandIn.RunFrames(2);
+		Assert.True(point._pEnabled);
+		GameLevel.Teleport(clone, 0, 30);
+		StandIn.RunFrames(2);
+		Assert.Same(clone.transform, flag.transform.parent);
+		Assert.Equal(clone._pTargetPos, flag.transform.position);
+	}
+
+	[Fact]
+	public void GeometryBetweenCameraAndSquadFadesOutAndBackWhenTheyLeave()
+	{
+		Material opaque = new Material(Shader.Find("Diffuse")), seeThrough = new Material(Shader.Find("Transparent/Diffuse"));
+		GameObject roof = new GameObject("Roof");
+		MeshRenderer roofRenderer = roof.AddComponent<MeshRenderer>();
+		roofRenderer.sharedMaterial = opaque;
+		GameLevel.Volume<GeometryHideSection>(new Vector3(0, 0, 10), _cBox, t =>
+		{
+			t.opaqueMaterial = opaque;
+			t.transparentMaterial = seeThrough;
+			t.targetObjects = new[] { roof };
+			t.fadeTime = 0.5f;
+			t._numTimesToTrigger = -1;
+		});
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 10);
+		StandIn.RunFrames(8);
+		Assert.True(roofRenderer.enabled);
+		Assert.True(roofRenderer.material.color.a < 1f);
+		StandIn.RunFrames(15);
+		Assert.False(roofRenderer.enabled);
+
+		GameLevel.Teleport(clone, 0, 0);
+		StandIn.RunFrames(8);
+		Assert.True(roofRenderer.enabled);
+		Assert.True(roofRenderer.material.color.a > 0f);
+		StandIn.RunFrames(15);
+		Assert.Same(opaque, roofRenderer.sharedMaterial);
+	}
+}
