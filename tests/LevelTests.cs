@@ -380,4 +380,81 @@ public class TriggerTests : IDisposable
 		StandIn.RunFrames(15);
 		Assert.Same(opaque, roofRenderer.sharedMaterial);
 	}
+
+	/// A neuron a level event is aimed at: it keeps the names of the messages it gets.
+	public class EventProbe : DeepThought.Neuron
+	{
+		public List<string> received = new List<string>();
+
+		public EventProbe(DeepThought.Neuron parent, DeepThought.CreationParameters parameters) : base(parent, parameters) { }
+
+		public override void onMessage(DeepThought.Neuron messageItem, DeepThought.Neuron resultItem)
+		{
+			base.onMessage(messageItem, resultItem);
+			received.Add(messageItem.getName() + ":" + messageItem.getText("door"));
+		}
+	}
+
+	static ReceiverItem Receiver(Component target, string action = "OnSignal", float delay = 0f)
+	{
+		return new ReceiverItem { receiver = target.gameObject, action = action, delay = delay };
+	}
+
+	static SignalSender Signals(bool onlyOnce, params ReceiverItem[] receivers)
+	{
+		return new SignalSender { onlyOnce = onlyOnce, receivers = receivers };
+	}
+
+	[Fact]
+	public void SignalsWireTheLevelTogether()
+	{
+		DeepThought.NeuronFactoryStore.add<EventProbe>("eventProbe");
+		EventProbe probe = (EventProbe)Facades<DeepThoughtRoot>.Instance.add("<eventProbe name=\"levelProbe\"/>");
+		GameObject door = new GameObject("Door");
+		door.SetActive(false);
+		DestroyObjectOnMultiSourceTrigger gate = door.AddComponent<DestroyObjectOnMultiSourceTrigger>();
+		PlayMusicOnSignal music = GameLevel.Place<PlayMusicOnSignal>("Music", Vector3.zero, m => m.soundName = "mu_L05_desert");
+		FadeMusicOnSignal fade = GameLevel.Place<FadeMusicOnSignal>("Fade", Vector3.zero, f => f.fadeTime = 0.5f);
+		SendEventsOnSignal events = GameLevel.Place<SendEventsOnSignal>("OpenDoorEvent", Vector3.zero, e =>
+		{
+			e.events = new[] { new GUIEd_Event { target = "/levelProbe", message = "doorOpened", arguments = new[] { new GUIEd_EventArg { key = "door", value = "east" } } } };
+			e.onLoadComplete = Signals(false, Receiver(fade));
+		});
+		SendSignalsOnTrigger plate = GameLevel.Volume<SendSignalsOnTrigger>(new Vector3(0, 0, 10), new Vector3(4, 4, 4), p =>
+		{
+			p.layer = "Jedi";
+			p.signals = Signals(true, Receiver(gate, "MarkForDestroy"), Receiver(events));
+		});
+		AdditiveSceneLoader loader = GameLevel.Place<AdditiveSceneLoader>("SectionLoader", Vector3.zero, l =>
+		{
+			l.levelName = "Section2";
+			l.onLoadComplete = Signals(false, Receiver(gate, "MarkForDestroy"));
+		});
+		SendSignalsOnSignal relay = GameLevel.Place<SendSignalsOnSignal>("MusicCue", Vector3.zero, r => r.signals = Signals(false, Receiver(music)));
+		gate.requiredObjects = new[] { plate.gameObject, loader.gameObject };
+		door.SetActive(true);
+		GameLevel.Place<SendSignalsOnAwake>("LevelStart", Vector3.zero, a => a.signals = Signals(false, Receiver(loader), Receiver(relay, "OnSignal", 1f)));
+
+		StandIn.RunFrames(3);
+		Assert.True(door != null);
+		Assert.False(SoundManager.Instance.CurrentMusicPlaying);
+		StandIn.RunFrames(30);
+		Assert.Equal("mu_L05_desert", SoundManager.Instance.CurrentMusic);
+		Assert.True(SoundManager.Instance.CurrentMusicPlaying);
+
+		Actor droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 10);
+		StandIn.RunFrames(2);
+		Assert.True(door != null);
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 1, 10);
+		StandIn.RunFrames(2);
+		Assert.True(door == null);
+		Assert.Equal(new[] { "doorOpened:east" }, probe.received);
+		Assert.True(StandIn.RunUntil(() => !SoundManager.Instance.CurrentMusicPlaying, 30));
+
+		GameLevel.Teleport(clone, 5, 5);
+		StandIn.RunFrames(2);
+		GameLevel.Teleport(clone, 1, 10);
+		StandIn.RunFrames(2);
+		Assert.Single(probe.received);
+	}
 }
