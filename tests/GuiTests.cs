@@ -26,15 +26,16 @@ public class GuiTests : System.IDisposable
 	const float W = 800, H = 600;
 
 	GUILayoutFacade _layout;
+	FontPack _font;
 
 	public GuiTests()
 	{
 		StandIn.Reset();
 		DeepThoughtApplicationBinder.StaticInitialise();
 		GameObject fontGo = new GameObject("Default");
-		FontPack pack = fontGo.AddComponent<FontPack>();
-		pack.fontsets = new[] { new FontSet { name = "Default", font = Resources.Load("Fonts/Default") as TextAsset } };
-		GUIFont.StaticInitialise(-1, new[] { pack });
+		_font = fontGo.AddComponent<FontPack>();
+		_font.fontsets = new[] { new FontSet { name = "Default", font = Resources.Load("Fonts/Default") as TextAsset } };
+		GUIFont.StaticInitialise(-1, new[] { _font });
 
 		// the root XML's gui and services sections, as the start generates them
 		string rootXml = (Resources.Load("root") as TextAsset).text;
@@ -243,7 +244,23 @@ public class GuiTests : System.IDisposable
 	[Fact]
 	public void TextIdIsLocalisedAndLaidOutOneQuadPerGlyph()
 	{
-		// TODO: localisation data
+		GuiTestScreen credits = Screen("Credits");
+		credits.GetComponent<GUIEd_Screen>().localisationRoot = "SaveFlow";
+		GUIEd_Object label = Element("label", credits.transform, 0, 0, 400, 20);
+		label.fontPack = _font;
+		StandIn.RunFrame();
+		Go("", "Credits");
+
+		label._object.guiText = "Confirm";
+		Mesh mesh = label.transform.FindChild("text").GetComponent<MeshFilter>().mesh;
+		Assert.Equal("Are you sure?".Length * 4, mesh.vertices.Length);
+		Assert.Equal("Are you sure?".Length * 6, mesh.triangles.Length);
+
+		// an element's own localisation root, and a text id written straight onto the element
+		label._pOverrideLocalisationRoot = "Other";
+		label.textid = "RateThisGameTitle";
+		StandIn.RunFrame();
+		Assert.Equal("Rate this game".Length * 4, mesh.vertices.Length);
 	}
 
 	[Fact]
@@ -251,7 +268,7 @@ public class GuiTests : System.IDisposable
 	{
 		GuiTestScreen menu = Screen("MainMenu");
 		GUIEd_Object label = Element("label", menu.transform, 0, 0, 59, 16);
-		label.fontPack = GameObject.Find("Default").GetComponent<FontPack>();
+		label.fontPack = _font;
 		label.textfitting = GUIObjectTextData.Fitting.FIT_SMALLER;
 		StandIn.RunFrame();
 
