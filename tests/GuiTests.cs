@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using DeepThought;
 using UnityEngine;
@@ -49,6 +50,11 @@ public class GuiTests : System.IDisposable
 	public void Dispose()
 	{
 		GUILayoutFacade.IS_MONO_SCREEN_MODE = false;
+		GUIFont.StaticInitialise(-1, null);
+		Facades<DeepThoughtRoot>.Register(null);
+		Facades<GUILayoutFacade>.Register(null);
+		Facades<GUIRenderFacade>.Register(null);
+		Facades<LocalisationFacade>.Register(null);
 		StandIn.Reset();
 	}
 
@@ -179,6 +185,11 @@ public class GuiTests : System.IDisposable
 		Click(105, 105);
 		Assert.Null(menu.pressed);
 
+		round._object.active = false;
+		Click(150, 150);
+		Assert.Null(menu.pressed);
+
+		round._object.active = true;
 		round._object.interactive = false;
 		Click(150, 150);
 		Assert.Null(menu.pressed);
@@ -264,18 +275,26 @@ public class GuiTests : System.IDisposable
 	}
 
 	[Fact]
-	public void TextFitsItsElementWhenAskedTo()
+	public void TextWrapsAndFitsItsElementWhenAskedTo()
 	{
 		GuiTestScreen menu = Screen("MainMenu");
 		GUIEd_Object label = Element("label", menu.transform, 0, 0, 59, 16);
 		label.fontPack = _font;
 		label.textfitting = GUIObjectTextData.Fitting.FIT_SMALLER;
+		GUIEd_Object wrapped = Element("wrapped", menu.transform, 0, 50, 30, 40);
+		wrapped.fontPack = _font;
+		wrapped.wordwrap = true;
 		StandIn.RunFrame();
 
+		// ten glyphs 12 apart, each 10 wide from 1 in: 118 wide in a 59 wide element
 		label._object.guiText = "ABCDEFGHIJ";
+		Assert.Equal(0.5f, label.transform.FindChild("text").localScale.x, 3);
 
-		Transform text = label.transform.FindChild("text");
-		Assert.Equal(0.5f, text.localScale.x, 3);
+		// two words, 16 high lines of 14 high glyphs from 1 down
+		wrapped._object.guiText = "AB CD";
+		Vector3[] vertices = wrapped.transform.FindChild("text").GetComponent<MeshFilter>().mesh.vertices;
+		Assert.Equal(30f, vertices.Max(v => v.y) - vertices.Min(v => v.y));
+		Assert.Equal(1f, wrapped.transform.FindChild("text").localScale.x);
 	}
 
 	[Fact]
