@@ -214,6 +214,53 @@ public class DataTests : IDisposable
 	}
 
 	[Fact]
+	public void KillsRaiseTheRankAndLeavingTheLevelSavesIt()
+	{
+		_data.LoadAllData();
+		GameObject monitor = new GameObject(GameDefines._cNameRankMonitor);
+		monitor.AddComponent<RankMonitor>();
+		StandIn.RunFrame();
+		Assert.True(GlobalInGameData._pIsMonitoringRank);
+
+		GlobalInGameData._pKillCount += 9;
+		StandIn.RunFrame();
+		Assert.Equal(1, GlobalInGameData._pRankPlayerCurrent);
+		GlobalInGameData._pKillCount += 1;
+		StandIn.RunFrame();
+		Assert.Equal(2, GlobalInGameData._pRankPlayerCurrent);
+		Assert.Equal(0, GlobalInGameData._pRankEnemiesKilled);
+		Assert.True(GlobalInGameData._pNewRankThisMission);
+		Assert.Equal(1.1f, GlobalInGameData.GetRankMultiplier(RANK_EFFECT.HEALTH, GROUP.TROOP), 3);
+
+		UnityEngine.Object.Destroy(monitor);
+		StandIn.RunFrame();
+		Assert.False(GlobalInGameData._pIsMonitoringRank);
+		StandIn.Reset();
+		BuildTree();
+		_data.LoadAllData();
+		Assert.Equal(2, GlobalInGameData._pRankPlayerCurrent);
+	}
+
+	[Fact]
+	public void RankThresholdsComeFromTheRankTableAndStopAtNine()
+	{
+		_data.LoadAllData();
+		new GameObject(GameDefines._cNameRankMonitor).AddComponent<RankMonitor>();
+		GlobalInGameData._pRankPlayerCurrent = 5;
+		GlobalInGameData.ResetAllegianceDependantData();
+		Assert.Equal(50, GlobalInGameData._pRankEnemiesToKill);
+		GlobalInGameData._pRankEnemiesKilled = 49;
+		StandIn.RunFrame();
+		Assert.Equal(5, GlobalInGameData._pRankPlayerCurrent);
+
+		GlobalInGameData._pRankPlayerCurrent = 9;
+		GlobalInGameData.ResetAllegianceDependantData();
+		GlobalInGameData._pRankEnemiesKilled = 1000;
+		StandIn.RunFrames(2);
+		Assert.Equal(9, GlobalInGameData._pRankPlayerCurrent);
+	}
+
+	[Fact]
 	public void CheatCodesUnlockLevelsAndSetFlags()
 	{
 		ResetCheats();
@@ -271,13 +318,8 @@ public class DataTests : IDisposable
 	[Fact]
 	public void AudioPlaysMusicPerMenuAndMissionSoundsFadesAndMutes()
 	{
-		GameObject go = new GameObject("SoundManager");
-		go.SetActive(false);
-		SoundManager sound = go.AddComponent<SoundManager>();
-		sound.allSFXClips = new[] { AudioClip.Create("sfx_blast", 44100, 1, 44100, false, false) };
-		sound.allGuiClips = new[] { AudioClip.Create("gu_back_01", 44100, 1, 44100, false, false) };
-		sound.allHudClips = new[] { AudioClip.Create("hu_mission_complete", 44100, 1, 44100, false, false) };
-		go.SetActive(true);
+		SoundManager sound = MakeSoundManager();
+		GameObject go = sound.gameObject;
 
 		GlobalInGameData.restartMenuMusic();
 		Assert.Equal("mu_menu_jedi", sound.CurrentMusic);
@@ -306,6 +348,19 @@ public class DataTests : IDisposable
 		sound.PlayMusicStandAlone(AudioClip.Create("jingle", 44100, 1, 44100, false, false));
 		Assert.False(sound.CurrentMusicPlaying);
 		Assert.All(go.GetComponentsInChildren<AudioSource>(), s => Assert.True(s.mute || s.gameObject.name == "LoopingAudio"));
+	}
+
+	/// The sound manager as the game's prefab holds it, with one clip of each kind.
+	static SoundManager MakeSoundManager()
+	{
+		GameObject go = new GameObject("SoundManager");
+		go.SetActive(false);
+		SoundManager sound = go.AddComponent<SoundManager>();
+		sound.allSFXClips = new[] { AudioClip.Create("sfx_blast", 44100, 1, 44100, false, false) };
+		sound.allGuiClips = new[] { AudioClip.Create("gu_back_01", 44100, 1, 44100, false, false) };
+		sound.allHudClips = new[] { AudioClip.Create("hu_mission_complete", 44100, 1, 44100, false, false) };
+		go.SetActive(true);
+		return sound;
 	}
 
 	static int Playing(GameObject soundManager, string clip)
