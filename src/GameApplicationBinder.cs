@@ -15,6 +15,7 @@ public class GameApplicationBinder : DeepThoughtApplicationBinder
         NeuronFactoryStore.add<SaveDataFacade>( "SaveDataFacade" );
 		//Add Game data repository
         NeuronFactoryStore.add<GameDataFacade>( "GameDataFacade" ); //global in game data syncing
+        NeuronFactoryStore.add<AchievementSystem>( "AchievementSystem" );
 
 
         Debug.Log( "Game application Neurons added to Neuron Factory" );
