@@ -24,20 +24,14 @@ public class SquadController : MonoBehaviour
 			return;
 		}
 
-		Vector3 pressed = Input.mousePosition;
-		Vector3 rayStart = cam.ScreenToWorldPoint(new Vector3(pressed.x, pressed.y, cam.nearClipPlane));
-		Vector3 rayEnd = cam.ScreenToWorldPoint(new Vector3(pressed.x, pressed.y, cam.farClipPlane));
-		Vector3 rayDir = rayEnd - rayStart;
-		float rayLength = rayDir.magnitude;
-		rayDir *= 1.0f / rayLength;
-
+		Ray ray = cam.ScreenPointToRay(Input.mousePosition);
 		RaycastHit hit;
-		if (Physics.Raycast(rayStart, rayDir, out hit, rayLength, _cLayerMaskTapTargets) && OnTap(hit.collider))
+		if (Physics.Raycast(ray, out hit, cam.farClipPlane, _cLayerMaskTapTargets) && OnTap(hit.collider))
 		{
 			return;
 		}
 
-		if (Physics.Raycast(rayStart, rayDir, out hit, rayLength, _cLayerMaskGround))
+		if (Physics.Raycast(ray, out hit, cam.farClipPlane, _cLayerMaskGround))
 		{
 			SquadPlayer._pInstance.MoveTo(hit.point);
 		}
