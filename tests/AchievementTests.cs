@@ -41,13 +41,15 @@ public class AchievementTests : System.IDisposable
 	}
 
 	/// The start of the game: the neuron tree from the root XML, then the saved data loaded.
-	static void StartGame()
+	internal static void StartGame()
 	{
 		StandIn.Reset();
+		ActorAllegiance._pPlayerAllegiance = GlobalDefines.ALLEGIANCE.JEDI;
 		GameObject deepThought = new GameObject("DeepThought");
-		deepThought.AddComponent<GameApplicationBinder>();
+		deepThought.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
 		deepThought.SendMessage("BindApplicationNeurons");
-		Neuron.generate((Resources.Load("root") as TextAsset).text);
+		(Neuron.generate((Resources.Load("root") as TextAsset).text) as DeepThoughtRoot).Initialise(null);
+		GlobalInGameData.ResetGameData();
 
 		SaveDataFacade.TITLE_SAVE_KEY = "yodaCron2013";
 		Facades<GameDataFacade>.Instance.LoadAllData();
