@@ -15,7 +15,7 @@ public class SquadBase
 {
 	#region Fields
 	internal Dictionary<int, SquadMember> _members = new Dictionary<int, SquadMember>();
-	internal Dictionary<int, SquadTarget> _targets = new Dictionary<int, SquadTarget>();
+	private Dictionary<int, SquadTarget> _targets = new Dictionary<int, SquadTarget>();
 
 	/// <summary>
 	/// Member ids in joining order; the index used by GetMemberActorByIndex and the formation.
