@@ -38,6 +38,7 @@ public class SquadAi : SquadBase
 
 	protected override bool IsValidTarget(int targetIdActor)
 	{
+		_dummyActor = null;
 		Actor.FindActor(targetIdActor, ref _dummyActor);
 
 		if (_dummyActor == null)

@@ -108,7 +108,7 @@ public class SquadTests : System.IDisposable
 	}
 
 	[Fact]
-	public void AnAiSquadPutsAtMostFourOnATargetAndDropsTheDead()
+	public void AnAiSquadPutsAtMostFourOnATargetAndDropsTheDeadAndTheGone()
 	{
 		Actor near = Spawn(_cJedi, new Vector3(0, 0, 0));
 		Actor far = Spawn(_cJedi, new Vector3(40, 0, 0));
@@ -118,18 +118,21 @@ public class SquadTests : System.IDisposable
 			droids[i] = Spawn(_cSith, new Vector3(i, 0, 5));
 		}
 		StandIn.RunFrame();
-		System.Console.WriteLine("DBG near=" + near._pIdActor + " far=" + far._pIdActor + " t=" + string.Join(",", System.Array.ConvertAll(droids, d => d._pBrain._pIdActorBestTarget + "/" + d._pIdActor + "/" + d._pAllegiance)) + " ai=" + SquadAi._pInstance._pNumMembers + " pl=" + SquadPlayer._pInstance._pNumMembers + " actors=" + Actor._pListActors.Count);
 
 		Assert.Equal(4, System.Array.FindAll(droids, d => d._pBrain._pIdActorBestTarget == near._pIdActor).Length);
 		Assert.Single(droids, d => d._pBrain._pIdActorBestTarget == far._pIdActor);
 		Assert.Equal(droids[0]._pIdActor, near._pBrain._pIdActorBestTarget);
 
-		near.TakeDamage(1000, GlobalDefines.DAMAGE_TYPE.LAZER, near.transform.position, Vector3.forward);
+		Object.Destroy(near.gameObject);
 		StandIn.RunFrame();
-		System.Console.WriteLine("DBG near=" + near._pIdActor + " far=" + far._pIdActor + " t=" + string.Join(",", System.Array.ConvertAll(droids, d => d._pBrain._pIdActorBestTarget + "/" + d._pIdActor + "/" + d._pAllegiance)) + " ai=" + SquadAi._pInstance._pNumMembers + " pl=" + SquadPlayer._pInstance._pNumMembers + " actors=" + Actor._pListActors.Count);
 
 		Assert.Equal(4, System.Array.FindAll(droids, d => d._pBrain._pIdActorBestTarget == far._pIdActor).Length);
 		Assert.Single(droids, d => d._pBrain._pIdActorBestTarget == -1);
+
+		far.TakeDamage(1000, GlobalDefines.DAMAGE_TYPE.LAZER, far.transform.position, Vector3.forward);
+		StandIn.RunFrame();
+
+		Assert.All(droids, d => Assert.Equal(-1, d._pBrain._pIdActorBestTarget));
 	}
 
 	[Fact]
