@@ -126,7 +126,7 @@ public static class Host
 			{
 				sb.Append(" \"").Append(text).Append('"');
 			}
-			if (button && !element.isInteractive)
+			if (button && !Interactive(element))
 			{
 				sb.Append(" (off)");
 			}
@@ -201,6 +201,20 @@ public static class Host
 			}
 		}
 		return null;
+	}
+
+	/// An element takes presses while it and the elements it sits in are interactive.
+	private static bool Interactive(GUIEd_Object element)
+	{
+		for (Transform t = element.transform; t != null; t = t.parent)
+		{
+			GUIEd_Object e = t.GetComponent<GUIEd_Object>();
+			if (e != null && !e.isInteractive)
+			{
+				return false;
+			}
+		}
+		return true;
 	}
 
 	/// The element's text as shown: its text id looked up under its localisation root, or the id itself.

@@ -134,7 +134,7 @@ public class ScreenControllerPlanetSelect : ScreenController {
             // Coming soon text
             if (_planetElements[slotIndex]._comingSoonText != null) {
                 _planetElements[slotIndex]._comingSoonText.active = GlobalDefines.GameDefines.IsPlanetNew((GlobalDefines.PLANET) _pPlanetIndexLeft);
-                leftOfCheck = GlobalDefines.GameDefines.IsPlanetImplemented((GlobalDefines.PLANET) _pPlanetIndexCentre);
+                leftOfCheck = GlobalDefines.GameDefines.IsPlanetImplemented((GlobalDefines.PLANET) _pPlanetIndexLeft);
 
                 if (_planetElements[slotIndex]._comingSoonText.active && _planetElements[slotIndex]._comingSoonText_Ed != null) {
                     // Hide the NEW planet text and show play at Lego or NEW! depending on the version
@@ -264,7 +264,7 @@ public class ScreenControllerPlanetSelect : ScreenController {
             // Coming soon text
             if (_planetElements[slotIndex]._comingSoonText != null) {
                 _planetElements[slotIndex]._comingSoonText.active = GlobalDefines.GameDefines.IsPlanetNew((GlobalDefines.PLANET) _pPlanetIndexRight);
-                rightOfCheck = GlobalDefines.GameDefines.IsPlanetImplemented((GlobalDefines.PLANET) _pPlanetIndexCentre);
+                rightOfCheck = GlobalDefines.GameDefines.IsPlanetImplemented((GlobalDefines.PLANET) _pPlanetIndexRight);
 
                 if (_planetElements[slotIndex]._comingSoonText.active && _planetElements[slotIndex]._comingSoonText_Ed != null) {
                     // Hide the NEW planet text and show play at Lego or NEW! depending on the version
