@@ -142,7 +142,7 @@ public class ScreenControllerFadeIn : ScreenController
         _fadeLastRealTime = Time.realtimeSinceStartup;
 
         // if we're fading in, then just add - otherwise subtract
-        _pCurrentFadeAlpha += (timeBetweenFrames * _cOneOverFadeOutTime * (_pShouldFadeIn ? 1.0f : -1.0f));
+        _pCurrentFadeAlpha += (timeBetweenFrames * (_pShouldFadeIn ? _cOneOverFadeInTime : -_cOneOverFadeOutTime));
 
         // We are doing a fade to transparent so the screen is NOT fading
         // and shouldn't be rendered anymore until we aren't transparent anymore as that would be

@@ -293,4 +293,26 @@ public class ScreensTests : IDisposable
 		Press("play");
 		Assert.Equal("BuildingScreen", Host.CurrentLocation);
 	}
+
+	[Fact]
+	public void FadeScreenUncoversAScreenThatFadesInAndCoversForAReturn()
+	{
+		Go("MainMenu");
+		ScreenController.CheckAndFollowLink("BuildingScreen");
+		ScreenControllerFadeIn fade = ScreenControllerFadeIn._pInstance;
+		Assert.True(Facades<GUILayoutFacade>.Instance.GetDock("FadeIn").active);
+		StandIn.RunFrames(20);
+		Assert.True(fade._pIsFading);
+		StandIn.RunFrames(6);
+		Assert.False(fade._pIsFading);
+		Assert.Equal(0f, fade._pCurrentFadeAlpha);
+		Assert.False(fade.GetComponentInChildren<MeshRenderer>().enabled);
+
+		// covering the screen (as before a return to a checkpoint) takes a quarter of a second
+		ScreenController.ShowFadeIn();
+		Assert.True(ScreenController._pIsScreenFading);
+		StandIn.RunFrames(8);
+		Assert.Equal(1f, fade._pCurrentFadeAlpha);
+		Assert.False(ScreenController._pIsScreenFading);
+	}
 }
