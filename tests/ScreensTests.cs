@@ -316,3 +316,172 @@ public class ScreensTests : IDisposable
 		Assert.False(ScreenController._pIsScreenFading);
 	}
 }
+
+/// The screen-side behaviours, on objects as a scene holds them.
+[Collection("Game")]
+public class ScreenBehavioursTests : IDisposable
+{
+	public ScreenBehavioursTests()
+	{
+		StandIn.Reset();
+	}
+
+	public void Dispose()
+	{
+		GlobalInGameData._pBuildScreenActive = false;
+		StandIn.Reset();
+	}
+
+	static T Behaviour<T>(GameObject go, Action<T> setUp) where T : Component
+	{
+		go.SetActive(false);
+		T behaviour = go.AddComponent<T>();
+		setUp(behaviour);
+		go.SetActive(true);
+		return behaviour;
+	}
+
+	static float Progress(SplashScreen splash)
+	{
+		return (float)typeof(SplashScreen).GetField("_lastProgress", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(splash);
+	}
+
+	[Fact]
+	public void SplashScreenBarRisesAStepAFrameTowardTheLoadAndANewerSplashReplacesIt()
+	{
+		SceneLoader loader = new GameObject("Loader").AddComponent<SceneLoader>();
+		loader.levelName = "Main";
+		SplashScreen old = Behaviour<SplashScreen>(new GameObject("Old"), s => s.defaultSplashImageLocation = "Fonts/Default_0");
+		SplashScreen splash = Behaviour<SplashScreen>(new GameObject("Splash"), s =>
+		{
+			s.sceneLoader = loader;
+			s.loadingBar = new Texture2D(100, 8);
+			s.defaultSplashImageLocation = "Fonts/Default_0";
+		});
+		StandIn.RunFrames(3);
+
+		Assert.True(old == null);
+		Assert.Same(splash, SplashScreen.Instance);
+		Assert.Equal(0.03f, Progress(splash), 4);
+
+		// it stays over the level it waited for
+		loader.gameObject.SendMessage("OnSignal");
+		StandIn.RunFrames(2);
+		Assert.Equal("Main", Application.loadedLevelName);
+		Assert.Same(splash, SplashScreen.Instance);
+		Assert.False(splash == null);
+	}
+
+	[Fact]
+	public void LifebarKeepsItsScreenSizeOverItsUnitAndShowsHealth()
+	{
+		new GameObject("Camera").AddComponent<Camera>().tag = "MainCamera";
+		GameObject unit = new GameObject("Unit");
+		unit.transform.position = new Vector3(2, 1, 20);
+		Lifebar bar = Behaviour<Lifebar>(unit, b => { b.width = 50; b.height = 5; });
+		bar.SetEnabled(true);
+		bar.SetHealth(0.25f);
+		StandIn.RunFrame();
+
+		Transform quad = unit.transform.FindChild("LifebarRenderer");
+		Mesh mesh = quad.GetComponent<MeshFilter>().mesh;
+		Camera cam = Camera.main;
+		Vector3 left = cam.WorldToScreenPoint(quad.TransformPoint(mesh.vertices[0]));
+		Vector3 right = cam.WorldToScreenPoint(quad.TransformPoint(mesh.vertices[2]));
+		Assert.Equal(2 * 50 * 1024 / 700f, right.x - left.x, 1);
+		Assert.Equal(cam.WorldToScreenPoint(unit.transform.position).x, cam.WorldToScreenPoint(quad.position).x, 2);
+		Assert.Equal(0.25f, mesh.colors[0].r);
+
+		bar.SetEnabled(false);
+		Assert.False(quad.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void CursorEffectsShowAClickForItsTimeAndSwapForAnInvalidOne()
+	{
+		GameObject click = new GameObject("click"), invalid = new GameObject("invalid"), target = new GameObject("target");
+		CursorFX fx = Behaviour<CursorFX>(new GameObject("CursorFX"), c =>
+		{
+			c.clickPFX = click;
+			c.invalidPFX = invalid;
+			c.targetPFX = target;
+		});
+		fx.OnValidTerrainClick(new Vector3(1, 0, 1), Vector3.up);
+		Assert.True(click.activeSelf);
+		Assert.Equal(new Vector3(1, 0.1f, 1), click.transform.position);
+
+		fx.OnInValidTerrainClick(Vector3.zero, Vector3.up);
+		Assert.False(click.activeSelf);
+		Assert.True(invalid.activeSelf);
+		StandIn.RunFrames(32);
+		Assert.False(invalid.activeSelf);
+
+		fx.OnTargetDeselected();
+		Assert.False(target.activeSelf);
+	}
+
+	[Fact]
+	public void CameraFadeLerpsVisibilityOverItsTimeThenCallsBack()
+	{
+		CameraFade fade = new GameObject("Camera").AddComponent<CameraFade>();
+		int called = 0;
+		fade.FadeOut(0.1f, () => called++);
+		StandIn.RunFrames(3);
+		Assert.Equal(1f, fade.visibility);
+		StandIn.RunFrames(9);
+		Assert.Equal(0.4f, fade.visibility, 2);
+		StandIn.RunFrames(10);
+		Assert.Equal(0f, fade.visibility);
+		Assert.Equal(1, called);
+
+		fade.FadeIn(0);
+		StandIn.RunFrames(16);
+		Assert.Equal(1f, fade.visibility);
+		Assert.False(fade.IsFading());
+	}
+
+	[Fact]
+	public void MaterialFrameTickScrollsAndWrapsExceptUnderTheBuildScreen()
+	{
+		Material material = new Material(Shader.Find("Diffuse"));
+		MaterialFrameTick tick = new GameObject("Water").AddComponent<MaterialFrameTick>();
+		tick.material = material;
+		tick.axis = new Vector2(0.25f, 0.5f);
+		StandIn.RunFrames(3);
+		Assert.Equal(new Vector2(0.75f, 0.5f), material.mainTextureOffset);
+
+		GlobalInGameData._pBuildScreenActive = true;
+		StandIn.RunFrames(2);
+		Assert.Equal(new Vector2(0.75f, 0.5f), material.mainTextureOffset);
+		GlobalInGameData._pBuildScreenActive = false;
+		StandIn.RunFrames(2);
+		Assert.Equal(new Vector2(0.25f, 0.5f), material.mainTextureOffset);
+	}
+
+	[Fact]
+	public void MeshBehavioursBuildTheMovieQuadTheCombinedInstancesAndTheDistanceFieldScale()
+	{
+		MovieTextureQuad movie = new GameObject("Movie").AddComponent<MovieTextureQuad>();
+		Mesh quad = movie.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(new Vector3(1, -1, 1.1f), quad.vertices[3]);
+		Assert.Equal(new[] { 0, 1, 2, 2, 1, 3 }, quad.triangles);
+
+		Transform a = new GameObject("A").transform, b = new GameObject("B").transform;
+		b.position = new Vector3(10, 0, 0);
+		Behaviour<SkinnedMeshInstance>(new GameObject("Crowd"), s =>
+		{
+			s.gameObject.AddComponent<SkinnedMeshRenderer>().sharedMesh = quad;
+			s.outputTransforms = new[] { a, b };
+		});
+		StandIn.RunFrame();
+		Mesh combined = GameObject.Find("CombinedObject").GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(8, combined.vertices.Length);
+		Assert.Equal(new Vector3(11, -1, 1.1f), combined.vertices[7]);
+
+		GameObject text = new GameObject("Text");
+		text.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Custom/DistanceField")) { mainTexture = new Texture2D(64, 32) };
+		text.AddComponent<DistanceFieldTextureScaling>();
+		StandIn.RunFrame();
+		Assert.Equal(new Vector4(64, 32, 1 / 64f, 1 / 32f), text.renderer.material.GetVector("_TexturePixelScaling"));
+	}
+}
