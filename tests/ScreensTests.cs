@@ -33,6 +33,7 @@ public class ScreensTests : IDisposable
 		StandIn.Reset();
 		File.Delete(prefsFile);
 		StandIn.playerPrefsPath = prefsFile;
+		Facades<FlowFacade>.Register(null);
 		Host.LoadMainScene();
 	}
 
@@ -207,6 +208,30 @@ public class ScreensTests : IDisposable
 		Assert.Contains("Application.OpenURL: http://cookies.example/", console);
 		Assert.Contains("Application.OpenURL: http://terms.example/", console);
 		Assert.Equal("MainMenu", Host.CurrentLocation);
+	}
+
+	[Fact]
+	public void CoolStuffShowsTheSidesIconAndLogsItsLinksOut()
+	{
+		ActorAllegiance._pPlayerAllegiance = ALLEGIANCE.SITH;
+		Go("MainMenu");
+		Go("CoolStuff");
+		Assert.True(Shown("sithIcon"));
+		Assert.False(Shown("jediIcon"));
+		Press("bios");
+		Press("videos");
+		Press("news");
+		Assert.Contains("LINK OUT - News", _console.ToString());
+		Press("back");
+		Assert.Equal("MainMenu", Host.CurrentLocation);
+	}
+
+	[Fact]
+	public void CutSceneSkipGoesToTheBrief()
+	{
+		Go("CutScene");
+		Press("skip");
+		Assert.Equal("GameBrief", Host.CurrentLocation);
 	}
 
 	[Fact]
