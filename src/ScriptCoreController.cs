@@ -101,7 +101,7 @@ public class ScriptCoreController : MonoBehaviour
 						GlobalInGameData._pRateAppPrompt = true;
 					}
 				}
-				if( iNumberOfStars > 0 && (int)GlobalInGameData._pCurrentMission < 14 )
+				if( iNumberOfStars > 0 && (int)GlobalInGameData._pCurrentMission <= 14 )
 				{
 					// unlock the new planet if we just finished the last level on this planet
 					if( GlobalInGameData._pCurrentMission != GlobalDefines.MISSION.CORUSCANT2_4 && GlobalDefines.GameDefines.IsLastMissionOnPlanet( GlobalInGameData._pCurrentMission ) )

@@ -214,6 +214,61 @@ public class DataTests : IDisposable
 	}
 
 	[Fact]
+	public void ALevelStartsWithItsMusicAndItsFinishSavesTheStarsOpensThePlanetAndGoesBackToTheMenu()
+	{
+		_data.LoadAllData();
+		SoundManager sound = MakeSoundManager();
+		ScriptCoreController core = new GameObject("Core").AddComponent<ScriptCoreController>();
+		GlobalInGameData._pCurrentMission = MISSION.CORUSCANT_4;
+		GlobalInGameData._pCurrentPlanet = PLANET.CORUSCANT;
+
+		// the end of the loading screen starts the level
+		GameObject.Find(GameDefines._cNameScriptCoreController).SendMessage("OnLevelStart");
+		Assert.True(GlobalInGameData._pIsInLevel);
+		Assert.Equal("mu_L04_jedi_temple_vault", sound.CurrentMusic);
+
+		AchievementSystem.Instance.stats.SetStatBoolean("level4Star1Jedi", true);
+		AchievementSystem.Instance.stats.SetStatBoolean("level4Star3Jedi", true);
+		core.OnLevelFinish(false);
+		StandIn.RunFrame();
+
+		Assert.False(GlobalInGameData._pIsInLevel);
+		Assert.Equal("Empty", Application.loadedLevelName);
+		Assert.Equal(1, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.BONUS_2, ALLEGIANCE.JEDI));
+		Assert.True(GlobalInGameData._pJustUnlockedNewPlanet);
+
+		// a restart finds the stars, the next planet and the mission to continue with
+		StandIn.Reset();
+		BuildTree();
+		_data.LoadAllData();
+		Assert.Equal(2, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_4, ALLEGIANCE.JEDI));
+		Assert.Equal(PLANET.TATOOINE, GlobalInGameData._pCurrentPlanet);
+		Assert.Equal((int)MISSION.TATOOINE_1, GlobalInGameData._pContinueMission);
+	}
+
+	[Fact]
+	public void StarsAreKeptAtTheirBestAndTheLastMainMissionSavesThemToo()
+	{
+		_data.LoadAllData();
+		ScriptCoreController core = new GameObject("Core").AddComponent<ScriptCoreController>();
+		GlobalInGameData._pCurrentMission = MISSION.CORUSCANT2_4;
+		AchievementSystem.Instance.stats.SetStatBoolean("level15Star1Jedi", true);
+		AchievementSystem.Instance.stats.SetStatBoolean("level15Star2Jedi", true);
+		AchievementSystem.Instance.stats.SetStatBoolean("level15Star3Jedi", true);
+		core.OnLevelFinish(false);
+
+		// played again for one star: the three stay, in the game and in the save
+		AchievementSystem.Instance.SetToDefaults();
+		AchievementSystem.Instance.stats.SetStatBoolean("level15Star1Jedi", true);
+		core.OnLevelFinish(false);
+		Assert.Equal(3, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT2_4, ALLEGIANCE.JEDI));
+		StandIn.Reset();
+		BuildTree();
+		_data.LoadAllData();
+		Assert.Equal(3, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT2_4, ALLEGIANCE.JEDI));
+	}
+
+	[Fact]
 	public void KillsRaiseTheRankAndLeavingTheLevelSavesIt()
 	{
 		_data.LoadAllData();
