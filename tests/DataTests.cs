@@ -46,6 +46,21 @@ public class DataTests : IDisposable
 		StandIn.Reset();
 		StandIn.playerPrefsPath = null;
 		File.Delete(_prefsFile);
+		SaveDataFacade.TITLE_SAVE_KEY = null;
+		ResetCheats();
+		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
+		GlobalInGameData._pIsInLevel = true;
+		GlobalInGameData._pJustUnlockedNewPlanet = false;
+		Facades<DeepThoughtRoot>.Register(null);
+		Facades<GameDataFacade>.Register(null);
+		Facades<SaveDataFacade>.Register(null);
+		Facades<GameUserAccountFacade>.Register(null);
+		Facades<UserAccountFacade>.Register(null);
+		Facades<LEGOIDFacade>.Register(null);
+		Facades<TrackingFacade>.Register(null);
+		Facades<LocalisationFacade>.Register(null);
+		Facades<GUILayoutFacade>.Register(null);
+		Facades<GUIRenderFacade>.Register(null);
 		GlobalInGameData.ResetGameData();
 	}
 
@@ -318,7 +333,6 @@ public class DataTests : IDisposable
 	[Fact]
 	public void CheatCodesUnlockLevelsAndSetFlags()
 	{
-		ResetCheats();
 		CheatMonitor cheats = CheatMonitor._pInstance;
 
 		Assert.Equal("LEVELS_UNLOCKED", cheats.CheckEnteredCode(new[] { 1, 6, 1, 2 }));
@@ -346,7 +360,6 @@ public class DataTests : IDisposable
 	[Fact]
 	public void DeveloperCodesStayEditorOnlyAndEasyReplacesHard()
 	{
-		ResetCheats();
 		CheatMonitor cheats = CheatMonitor._pInstance;
 		cheats.CheckEnteredCode(new[] { 1, 6, 1, 2 });
 
