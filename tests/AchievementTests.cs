@@ -34,6 +34,7 @@ public class AchievementTests : System.IDisposable
 	public void Dispose()
 	{
 		GlobalInGameData._pCurrentMission = GlobalDefines.MISSION.CORUSCANT_1;
+		GlobalInGameData._pCurrency = 0;
 		GlobalInGameData.ResetGameData();
 		StandIn.Reset();
 		StandIn.playerPrefsPath = _oldPrefsPath;
