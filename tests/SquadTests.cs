@@ -10,6 +10,8 @@ public class SquadTests : System.IDisposable
 	public SquadTests()
 	{
 		AchievementTests.StartGame();
+		SquadPlayer._pInstance.ClearAllMembers(true);
+		SquadAi._pInstance.ClearAllMembers(true);
 		GameObject pools = new GameObject("PrefabPool");
 		pools.SetActive(false);
 		pools.AddComponent<PrefabPool>().prefabList = new PrefabPool.PrefabSpawnerInfo[0];
