@@ -17,11 +17,15 @@ static class GameLevel
 	internal static CameraControllerDEV _camera;
 
 	static readonly string[] _cFx = { GameDefines._cPfxName_MiniFigHit, GameDefines._cPfxName_VehicleFigHit, "healingFX", "jediSpawnFX",
-		"sithSpawnFX", "deathFX" };
+		"sithSpawnFX", "minifigDeathFX" };
+
+	static readonly string _prefsFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "GameplayTests.PlayerPrefs.txt");
 
 	internal static void Start(ALLEGIANCE side = ALLEGIANCE.JEDI, MISSION mission = MISSION.NO_MISSION)
 	{
 		StandIn.Reset();
+		System.IO.File.Delete(_prefsFile);
+		StandIn.playerPrefsPath = _prefsFile;
 		ActorAllegiance._pPlayerAllegiance = side;
 		GlobalInGameData._pCurrentMission = mission;
 		GameObject binder = new GameObject("DeepThought");
@@ -47,6 +51,7 @@ static class GameLevel
 		pool.AddComponent<PrefabPool>().prefabList = pooled.ToArray();
 		pool.SetActive(true);
 
+		new GameObject("ScriptCoreController").AddComponent<ScriptCoreController>();
 		GameObject rig = new GameObject("CameraRig");
 		GameObject cam = new GameObject("Main Camera");
 		cam.SetActive(false);
@@ -61,6 +66,8 @@ static class GameLevel
 	/// What the level's end leaves behind for the next test: the pools emptied, the globals reset, the world cleared.
 	internal static void End()
 	{
+		SquadPlayer._pInstance.ClearAllMembers(true);
+		SquadAi._pInstance.ClearAllMembers(true);
 		Actor.FreeAllActors();
 		AmmoPool._pInstance.ClearAmmoPool();
 		WeaponPool._pInstance.ClearWeaponPool();
@@ -74,6 +81,8 @@ static class GameLevel
 		GlobalInGameData._pBuildScreenActive = false;
 		GlobalInGameData._pIsInLevel = false;
 		StandIn.Reset();
+		StandIn.playerPrefsPath = null;
+		System.IO.File.Delete(_prefsFile);
 		Facades<GameDataFacade>.Register(null);
 		Facades<DeepThoughtRoot>.Register(null);
 	}
@@ -274,5 +283,61 @@ public class GameplayTests : IDisposable
 		Assert.Null(clone._pCharacter);
 		Assert.Same(clone, GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 0));
 		Assert.Equal(ALLEGIANCE.SITH, clone._pAllegiance);
+	}
+
+	[Fact]
+	public void DamageRulesGodModeBuildPointSafetySaberOneHitAndNeutrals()
+	{
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0), droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 5);
+		Actor obiWan = GameLevel.Spawn(CHARACTER.OBI_WAN, 5, 0, false, true), artoo = GameLevel.Spawn(CHARACTER.ARTOO, 5, 5, true);
+		StandIn.RunFrames(2);
+		float full = clone._pHealth;
+
+		GlobalInGameData._pGodModeAll = true;
+		clone.TakeDamage(5f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		GlobalInGameData._pGodModeAll = false;
+		GlobalInGameData._pInBuildPoint = true;
+		clone.TakeDamage(5f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		GlobalInGameData._pInBuildPoint = false;
+		Assert.Equal(full, clone._pHealth);
+		clone.TakeDamage(5f, DAMAGE_TYPE.LAZER, new Vector3(0, 1, -3), Vector3.forward);
+		Assert.Equal(full - 5f, clone._pHealth);
+		Assert.NotNull(GameObject.Find(GameDefines._cPfxName_MiniFigHit));
+
+		artoo.TakeDamage(5f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		Assert.Equal(artoo._pHealthMax, artoo._pHealth);
+		obiWan.TakeDamage(1f, DAMAGE_TYPE.SABER, Vector3.zero, Vector3.forward);
+		Assert.Equal(obiWan._pHealthMax - 1f, obiWan._pHealth);
+		droid.TakeDamage(1f, DAMAGE_TYPE.SABER, Vector3.zero, Vector3.forward);
+		Assert.False(droid._pIsAlive);
+	}
+
+	[Fact]
+	public void DeathCountsTheKillDropsStudsThatFlyToTheSquadAndFreesTheActor()
+	{
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0), droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 4);
+		StandIn.RunFrames(2);
+		Assert.Equal(1, SquadPlayer._pInstance._pNumMembers);
+		Assert.Equal(1, SquadAi._pInstance._pNumMembers);
+
+		droid.TakeDamage(droid._pHealthMax, DAMAGE_TYPE.LAZER, droid._pTargetPos, Vector3.forward);
+
+		Assert.Equal(1, GlobalInGameData._pKillCount);
+		Assert.Equal(0, SquadAi._pInstance._pNumMembers);
+		Assert.False(droid.gameObject.activeSelf);
+		Assert.NotNull(GameObject.Find("minifigDeathFX"));
+		Assert.NotNull(GameObject.Find(GameLevel._cStud));
+		Assert.True(StandIn.RunUntil(() => GlobalInGameData._pCurrency == 1, 60));
+		Assert.Null(GameObject.Find(GameLevel._cStud));
+
+		// a squad member's death drops duds that are never collected, and counts no kill
+		clone.TakeDamage(clone._pHealthMax, DAMAGE_TYPE.LAZER, clone._pTargetPos, Vector3.forward);
+		Assert.Equal(1, GlobalInGameData._pKillCount);
+		Assert.True(GlobalInGameData._pPlayerWasKilledThisMission);
+		Assert.True(GameObject.Find(GameLevel._cStud).GetComponent<Pickup>()._pIsDud);
+		GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		StandIn.RunFrames(90);
+		Assert.Equal(1, GlobalInGameData._pCurrency);
+		Assert.Null(GameObject.Find(GameLevel._cStud));
 	}
 }
