@@ -68,11 +68,6 @@ static class GameLevel
 	{
 		SquadPlayer._pInstance.ClearAllMembers(true);
 		SquadAi._pInstance.ClearAllMembers(true);
-		Actor.FreeAllActors();
-		AmmoPool._pInstance.ClearAmmoPool();
-		WeaponPool._pInstance.ClearWeaponPool();
-		CharacterPool._pInstance.ClearCharacterPool();
-		ActorPool._pInstance.ClearActorPool();
 		GlobalInGameData.ResetGameData();
 		GlobalInGameData._pActiveCamera = null;
 		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
@@ -80,9 +75,15 @@ static class GameLevel
 		GlobalInGameData._pInBuildPoint = false;
 		GlobalInGameData._pBuildScreenActive = false;
 		GlobalInGameData._pIsInLevel = false;
+		GlobalInGameData._pPreInitialisedCharacters = false;
 		StandIn.Reset();
 		StandIn.playerPrefsPath = null;
 		System.IO.File.Delete(_prefsFile);
+		// the pools and the checkpoint list live as long as the game: a new game makes them anew
+		foreach (Type pool in new[] { typeof(ActorPool), typeof(CharacterPool), typeof(WeaponPool), typeof(AmmoPool), typeof(CheckpointMonitor) })
+		{
+			pool.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		}
 		Facades<GameDataFacade>.Register(null);
 		Facades<DeepThoughtRoot>.Register(null);
 	}
@@ -226,6 +227,33 @@ static class GameLevel
 		});
 	}
 
+	/// What the end of the loading screen does once the level is in: the pools pre-make the characters the level's
+	/// spawners and build points offer (spawners of the other side go), then the script core starts the level.
+	internal static void BeginLevel()
+	{
+		ScreenControllerBuilding loading = new GameObject("BuildingScreen").AddComponent<ScreenControllerBuilding>();
+		typeof(ScreenControllerBuilding).GetMethod("CreateCharacterPoolInstances", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(loading, null);
+		GlobalInGameData._pPreInitialisedCharacters = true;
+		GameObject.Find(GameDefines._cNameScriptCoreController).SendMessage("OnLevelStart");
+	}
+
+	/// A spawner as the level places it: its characters (prefabs made from the data) and its points, and the timing and
+	/// limits set.
+	internal static SpawnController Spawner(string name, Vector3[] points, CHARACTER[] types, float[] weights, Action<SpawnController> setup)
+	{
+		return Place<SpawnController>(name, Vector3.zero, delegate(SpawnController s)
+		{
+			s.characterList = new SpawnController.SpawnControllerCharacterData[types.Length];
+			for (int i = 0; i < types.Length; i++)
+			{
+				CharacterPrefab(types[i]);
+				s.characterList[i] = new SpawnController.SpawnControllerCharacterData { type = types[i], weight = weights[i] };
+			}
+			s.spawnpointData = Array.ConvertAll(points, p => new SpawnController.SpawnControllerSpawnPointData { spawnPosition = p, spawnRotation = Quaternion.identity });
+			setup(s);
+		});
+	}
+
 	/// A build point as the level places it: its spawn controller beside it, Jedi and Sith graphics under it, offering
 	/// these characters to either side.
 	internal static BuildPoint BuildPoint(Vector3 pos, params CHARACTER[] characters)
@@ -339,5 +367,98 @@ public class GameplayTests : IDisposable
 		StandIn.RunFrames(90);
 		Assert.Equal(1, GlobalInGameData._pCurrency);
 		Assert.Null(GameObject.Find(GameLevel._cStud));
+	}
+
+	static List<Actor> Alive(CHARACTER type)
+	{
+		return Actor._pListActors.FindAll(a => a != null && a._pIsAlive && a._pCharacterType == type);
+	}
+
+	[Fact]
+	public void SpawnerSendsWeightedWavesToItsPointsWithinItsCapsAndReportsWhenEmptied()
+	{
+		Transform vault = new GameObject("Vault").transform;
+		MapSystem map = GameLevel.Place<MapSystem>("Map", Vector3.zero, m => m.useObjective = new[] { true });
+		SpawnController wave = GameLevel.Spawner("Wave", new[] { new Vector3(10, 0, 10), new Vector3(-10, 0, 10) },
+			new[] { CHARACTER.BATTLE_DROID_LIGHT, CHARACTER.BATTLE_DROID_HEAVY }, new[] { 0f, 1f }, s =>
+			{
+				s.spawnpointData[0].maxSpawn = s.spawnpointData[1].maxSpawn = 1;
+				s.maxUnitsToSpawn = 3;
+				s.numUnitsPerSpawn = 3;
+				s.minSpawnTime = s.maxSpawnTime = 0.5f;
+			});
+		ObjectiveTriggerOnEmptySpawner reaction = wave.gameObject.AddComponent<ObjectiveTriggerOnEmptySpawner>();
+		reaction.objectives = new[] { vault };
+		reaction.useObjective = new[] { true };
+		GameLevel.BeginLevel();
+
+		StandIn.RunFrames(20);
+		List<Actor> droids = Alive(CHARACTER.BATTLE_DROID_HEAVY);
+		Assert.Equal(2, droids.Count);
+		Assert.Empty(Alive(CHARACTER.BATTLE_DROID_LIGHT));
+		Assert.Contains(droids, d => d.transform.position == new Vector3(10, 0, 10));
+		Assert.Contains(droids, d => d.transform.position == new Vector3(-10, 0, 10));
+		StandIn.RunFrames(20);
+		Assert.Equal(2, wave.GetNumUnitsSpawned());
+
+		droids[0].TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		Assert.True(StandIn.RunUntil(() => wave.GetNumUnitsSpawned() == 2 && wave.GetNumUnitsLeftToSpawn() == 0, 20));
+		foreach (Actor droid in Alive(CHARACTER.BATTLE_DROID_HEAVY)) droid.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		StandIn.RunFrames(2);
+
+		Assert.Equal(0, wave.GetNumUnitsSpawned());
+		Assert.Same(vault, map.objectives[0]);
+	}
+
+	static int Premade(string prefab)
+	{
+		int n = 0;
+		foreach (Transform t in GameObject.Find("xxxUnusedCharacters").transform)
+		{
+			if (t.name == prefab + "(Clone)") n++;
+		}
+		return n;
+	}
+
+	[Fact]
+	public void LevelStartPremakesWhatItOffersAndChainedPausedSpawnersWaitTheirTurn()
+	{
+		Vector3[] gate = { new Vector3(0, 0, 20) };
+		SpawnController first = GameLevel.Spawner("First", gate, new[] { CHARACTER.BATTLE_DROID_LIGHT }, new[] { 1f }, s =>
+		{
+			s.maxUnitsToSpawn = 1;
+			s.minSpawnTime = s.maxSpawnTime = 0.2f;
+		});
+		SpawnController second = GameLevel.Spawner("Second", gate, new[] { CHARACTER.BATTLE_DROID_LIGHT }, new[] { 1f }, s =>
+		{
+			s.maxUnitsToSpawn = 1;
+			s.minSpawnTime = s.maxSpawnTime = 0.2f;
+			s.otherSpawners = new[] { first };
+			s.canOnlySpawnIfOthersDone = true;
+		});
+		SpawnController theirs = GameLevel.Spawner("SithOnly", gate, new[] { CHARACTER.DOOKU }, new[] { 1f }, s =>
+		{
+			s.playerSideForThisSpawner = ALLEGIANCE.SITH;
+			s.maxUnitsToSpawn = 1;
+		});
+		GameLevel.BuildPoint(Vector3.zero, CHARACTER.CLONE_TROOPER);
+		GameLevel.BeginLevel();
+
+		Assert.True(GlobalInGameData._pIsInLevel);
+		Assert.Equal(10, Premade("Battle_Droid_Light"));
+		Assert.Equal(5, Premade("Clone_Trooper"));
+		Assert.Equal(0, Premade("Count_Dooku"));
+		StandIn.RunFrames(30);
+		Assert.True(theirs == null);
+		Assert.Equal(1, first.GetNumUnitsSpawned());
+		Assert.Equal(0, second.GetNumUnitsSpawned());
+
+		second.Pause();
+		Alive(CHARACTER.BATTLE_DROID_LIGHT)[0].TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		StandIn.RunFrames(30);
+		Assert.Equal(0, second.GetNumUnitsSpawned());
+		second.Resume(true);
+		StandIn.RunFrames(30);
+		Assert.Equal(1, second.GetNumUnitsSpawned());
 	}
 }
