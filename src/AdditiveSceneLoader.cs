@@ -25,11 +25,13 @@ public class AdditiveSceneLoader : MonoBehaviour
         {
             levelToLoad = GlobalInGameData._pLevelToLoad;
         }
+		GlobalInGameData._pLevelLoading = true;
 		AsyncOperation levelLoader = Application.LoadLevelAdditiveAsync(levelToLoad);
 		
 		// Yielding the AsyncOperation resumes this coroutine only after the scene has finished
 		// loading, so listeners are signalled once its objects exist.
 		yield return(levelLoader);
+		GlobalInGameData._pLevelLoading = false;
 		
 		onLoadComplete.SendSignals(this);
 	}

@@ -124,6 +124,8 @@ public class ScreenControllerBuilding : ScreenController
 
 		//save the player data for this user!
 		GlobalInGameData._pGameDataFacade.Save(GlobalDefines.GameDefines._cSaveTarget_LevelProg);
+		// start loading the level (the screen's AdditiveSceneLoader loads GlobalInGameData._pLevelToLoad)
+		SendMessage("OnSignal", SendMessageOptions.DontRequireReceiver);
 		_levelHasStartedLoading = (GlobalInGameData._pLevelLoading == true);
 	}
 

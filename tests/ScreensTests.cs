@@ -40,7 +40,7 @@ public class ScreensTests : IDisposable
 	/// Forgets the game's statics that outlive its objects.
 	internal static void ResetGame(string prefsFile)
 	{
-		StandIn.Reset();
+		GameLevel.End();
 		StandIn.playerPrefsPath = null;
 		File.Delete(prefsFile);
 		ActorAllegiance._pPlayerAllegiance = ALLEGIANCE.JEDI;
@@ -72,6 +72,41 @@ public class ScreensTests : IDisposable
 	static GUIEd_Object Element(string name) { return Element(Host.CurrentLocation, name); }
 	static string Text(string name) { return Element(name).textid; }
 	static bool Shown(string name) { return Element(name).gameObject.activeInHierarchy; }
+
+	/// Coruscant's first mission started from the brief, in a level as its scene would hold it: a game camera over a
+	/// build point offering clone troopers and Rex. Runs until the HUD shows.
+	static BuildPoint StartMission()
+	{
+		GameLevel.Prefab("Lifebar", typeof(Lifebar));
+		GameObject cam = new GameObject("Main Camera");
+		cam.SetActive(false);
+		cam.transform.parent = new GameObject("CameraRig").transform;
+		cam.transform.position = new Vector3(0, 20, -10);
+		cam.transform.forward = new Vector3(0, -1, 1);
+		cam.AddComponent<Camera>().tag = "MainCamera";
+		cam.AddComponent<CameraControllerDEV>();
+		cam.SetActive(true);
+		BuildPoint point = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER, CHARACTER.REX);
+		point.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 1, 4);
+
+		Go("MainMenu");
+		Go("MissionSelect");
+		Press("mission1");
+		Press("play");
+		Assert.True(StandIn.RunUntil(() => Host.CurrentLocation == "Game", 100));
+		StandIn.RunFrames(5);
+		return point;
+	}
+
+	/// A touch on the HUD at the screen point where the game camera sees the world point.
+	static void Tap(Vector3 world)
+	{
+		Vector3 at = GlobalInGameData._pActiveCamera.GetComponent<Camera>().WorldToScreenPoint(world);
+		StandIn.SetMouse(at, true);
+		StandIn.RunFrame();
+		StandIn.SetMouse(at, false);
+		StandIn.RunFrames(5);
+	}
 
 	static void SetLevel(GameDataFacade.DATA_PARAM param, MISSION mission, float value)
 	{
@@ -141,7 +176,7 @@ public class ScreensTests : IDisposable
 		Assert.Equal("MiniMissionSelect", Host.CurrentLocation);
 		Go("MainMenu");
 		Press("continue");
-		Assert.Equal("BuildingScreen", Host.CurrentLocation);
+		Assert.Equal("BuildingScreen", Facades<FlowFacade>.Instance.PreviousLocation);
 		Assert.Equal(MISSION.CORUSCANT_2, GlobalInGameData._pCurrentMission);
 		Assert.Equal(GameDefines._cMissionLevelNames[(int)MISSION.CORUSCANT_2], GlobalInGameData._pLevelToLoad);
 	}
@@ -316,16 +351,182 @@ public class ScreensTests : IDisposable
 		Assert.Equal("MiniMissionSelect", Host.CurrentLocation);
 		Press("bonusCJedi");
 		Press("play");
-		Assert.Equal("BuildingScreen", Host.CurrentLocation);
+		Assert.Equal("BuildingScreen", Facades<FlowFacade>.Instance.PreviousLocation);
 	}
 
 	[Fact]
-	public void FadeScreenUncoversAScreenThatFadesInAndCoversForAReturn()
+	public void AchievementsShowThePlanetsTilesWithLocksAndOpenTheirDetail()
 	{
 		Go("MainMenu");
+		GlobalInGameData._pCurrentMission = MISSION.CORUSCANT_1;
+		GlobalInGameData._pCurrency = 1000;
+		Go("Achievements");
+		Assert.Equal("CORUSCANT", Text("planet"));
+		Assert.Equal("1", Text("earned"));
+		Assert.Equal("1", Text("total"));
+		Assert.False(Shown("lock"));
+		Assert.False(Shown("achievementBtn_01"));
+		// the partner version shows Coruscant only
+		Assert.False(Shown("right"));
+
+		Press("achievementBtn_00");
+		Assert.Equal("AchievementsDetail", Host.CurrentLocation);
+		Assert.Equal("planet1Studs_NAME", Text("name"));
+		Assert.Equal("planet1Studs_DESC", Text("description"));
+		Assert.True(Shown("icon0"));
+		Assert.False(Shown("icon1"));
+		Press("close");
+		Assert.Equal("Achievements", Host.CurrentLocation);
+		Press("back");
+		Assert.Equal("MainMenu", Host.CurrentLocation);
+	}
+
+	[Fact]
+	public void GameBriefShowsTheGoalsAndEarnedStarsAndPlaysTheMission()
+	{
+		Go("MainMenu");
+		AchievementSystem.Instance.stats.SetStatBoolean("level1Star2Jedi", true);
+		Go("MissionSelect");
+		Press("mission1");
+		Assert.Equal("JEDI_CORUSCANT1_1", Text("goal1"));
+		Assert.Equal("JEDI_CORUSCANT1_3", Text("goal3"));
+		Assert.False(Shown("tick1"));
+		Assert.True(Shown("tick2"));
+		Assert.False(Shown("cross2"));
+		Assert.True(Element("timeGoal")._object.visible);
+		Assert.False(Element("studGoal")._object.visible);
+		Assert.False(Shown("resume"));
+
+		Press("back");
+		Assert.Equal("MissionSelect", Host.CurrentLocation);
+		Press("mission1");
+		Press("play");
+		Assert.Equal("BuildingScreen", Facades<FlowFacade>.Instance.PreviousLocation);
+		Assert.Equal("Game", Host.CurrentLocation);
+	}
+
+	[Fact]
+	public void BuildingScreenUnlocksTheNextMissionLoadsTheLevelAndStartsIt()
+	{
+		GlobalInGameData._pCurrentMission = MISSION.CORUSCANT_1;
+		GlobalInGameData._pLevelToLoad = GameDefines._cMissionLevelNames[(int)MISSION.CORUSCANT_1];
+		Go("MainMenu");
 		ScreenController.CheckAndFollowLink("BuildingScreen");
+		Assert.Equal("BuildingScreen", Host.CurrentLocation);
+		Assert.True(GlobalInGameData._pLevelLoading);
+		Assert.StartsWith("HINT_", Text("hint"));
+		Assert.True(GlobalInGameData._pHasPlayedAMission);
+		Assert.True(GlobalInGameData._pGameDataFacade.ManageLevelData(false, GameDataFacade.DATA_PARAM.DATA_START_LEVELS, ref GameDefines._globalDummyValue, MISSION.CORUSCANT_2));
+		Assert.Equal(1f, GameDefines._globalDummyValue.getNumber());
+
+		Assert.True(StandIn.RunUntil(() => Host.CurrentLocation == "Game", 60));
+		Assert.True(GlobalInGameData._pIsInLevel);
+		Assert.False(GlobalInGameData._pLevelLoading);
+	}
+
+	[Fact]
+	public void HudShowsCurrencyTimeAndAchievementsAndOpensTheMapAndABuildPoint()
+	{
+		BuildPoint point = StartMission();
+		GlobalInGameData._pCurrency = 1000;
+		StandIn.RunFrames(2);
+		Assert.Equal("1000", Text("currency"));
+		Assert.Matches(@"^00:00:0\d$", Text("timer"));
+		Assert.True(Shown("achievement"));
+		Assert.Equal("planet1Studs_NAME", Text("achievementText"));
+		StandIn.RunFrames(110);
+		Assert.False(Shown("achievement"));
+
+		Press("map");
+		Assert.Equal("Map", Host.CurrentLocation);
+		Press("close");
+		Assert.Equal("Game", Host.CurrentLocation);
+
+		Tap(point.transform.position);
+		Assert.Equal("UnitBuildScreen", Host.CurrentLocation);
+		Assert.Same(point, GlobalInGameData._pCurrentBuildPoint);
+	}
+
+	[Fact]
+	public void UnitBuildScreenBuildsAndSellsUnitsForCurrencyAndReturnsToTheGame()
+	{
+		BuildPoint point = StartMission();
+		GlobalInGameData._pCurrency = 500;
+		Tap(point.transform.position);
+		Assert.True(GlobalInGameData._pBuildScreenActive);
+		Assert.False(Shown("units"));
+		Assert.True(Shown("jediTroops"));
+		Assert.False(Shown("sithTroops"));
+		Assert.True(Element("troops").isInteractive);
+		Assert.False(Element("vehicles").isInteractive);
+
+		Press("troops");
+		CharacterData clone = GameDefines._cCharacterData[(int)CHARACTER.CLONE_TROOPER];
+		Assert.True(Shown("units"));
+		Assert.Equal(("UNITNAME_" + clone.name).ToUpper(), Text("name1"));
+		Assert.Equal(clone.purchaseValue.ToString(), Text("cost1"));
+		Press("plusBtn_1");
+		Assert.Equal(500 - clone.purchaseValue, GlobalInGameData._pCurrency);
+		Assert.Equal("1", Text("count1"));
+		Assert.True(StandIn.RunUntil(() => SquadPlayer._pInstance._pNumMembers == 1, 60));
+		Assert.Equal("1/5", Text("squadSize"));
+
+		Press("minusBtn_1");
+		Assert.Equal(500 - clone.purchaseValue + clone.sellValue, GlobalInGameData._pCurrency);
+		Assert.Equal("0", Text("count1"));
+		Press("plusBtn_1");
+		Assert.True(StandIn.RunUntil(() => SquadPlayer._pInstance._pNumMembers == 1, 60));
+		Press("tick");
+		Assert.Equal("Game", Host.CurrentLocation);
+		Assert.True(GlobalInGameData._pHasBuilt);
+		Assert.True(Shown("pause"));
+	}
+
+	[Fact]
+	public void PauseFreezesTheGameAndResumesShowsTheBriefReplaysAndQuits()
+	{
+		StartMission();
+		Press("pause");
+		Assert.Equal("Pause_MOBILE", Host.CurrentLocation);
+		Assert.Equal(0f, Time.timeScale);
+		Press("resume");
+		Assert.Equal("Game", Host.CurrentLocation);
+		Assert.Equal(1f, Time.timeScale);
+
+		Press("pause");
+		Press("help");
+		Assert.Equal("GameBrief", Host.CurrentLocation);
+		Assert.True(Shown("resume"));
+		Assert.False(Shown("play"));
+		Press("resume");
+		Assert.Equal("Game", Host.CurrentLocation);
+
+		Press("pause");
+		Press("replay");
+		Assert.Equal("BuildingScreen", Facades<FlowFacade>.Instance.PreviousLocation);
+		Assert.Equal("Game", Host.CurrentLocation);
+
+		Press("pause");
+		Press("quit");
+		Assert.Equal("MissionSelect", Host.CurrentLocation);
+		Assert.False(GlobalInGameData._pIsInLevel);
+	}
+
+	[Fact]
+	public void FadeScreenCoversAndUncoversAtItsRatesAndALinkIntoAFadingScreenUncoversIt()
+	{
+		Go("MainMenu");
+		// covering the screen (as before a return to a checkpoint) takes a quarter of a second
+		ScreenController.ShowFadeIn();
 		ScreenControllerFadeIn fade = ScreenControllerFadeIn._pInstance;
 		Assert.True(Facades<GUILayoutFacade>.Instance.GetDock("FadeIn").active);
+		Assert.True(ScreenController._pIsScreenFading);
+		StandIn.RunFrames(8);
+		Assert.Equal(1f, fade._pCurrentFadeAlpha);
+		Assert.False(ScreenController._pIsScreenFading);
+
+		// uncovering it takes 0.8 s, then the fade stops drawing
+		ScreenController.ShowFadeOut();
 		StandIn.RunFrames(20);
 		Assert.True(fade._pIsFading);
 		StandIn.RunFrames(6);
@@ -333,12 +534,9 @@ public class ScreensTests : IDisposable
 		Assert.Equal(0f, fade._pCurrentFadeAlpha);
 		Assert.False(fade.GetComponentInChildren<MeshRenderer>().enabled);
 
-		// covering the screen (as before a return to a checkpoint) takes a quarter of a second
-		ScreenController.ShowFadeIn();
-		Assert.True(ScreenController._pIsScreenFading);
-		StandIn.RunFrames(8);
+		ScreenController.CheckAndFollowLink("BuildingScreen");
+		Assert.True(fade._pIsFading);
 		Assert.Equal(1f, fade._pCurrentFadeAlpha);
-		Assert.False(ScreenController._pIsScreenFading);
 	}
 }
 
