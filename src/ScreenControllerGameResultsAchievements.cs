@@ -101,7 +101,7 @@ public class ScreenControllerGameResultsAchievements : ScreenController
 		if(_carouselLeft != null)
 		{
 			//if we are on the first page, we need to remove the left carousel
-			if(_pageTotal <= 1 || _pageCurrent == 0)
+			if(_pageTotal <= 1 || _pageCurrent == 1)
 			{
 				_carouselLeft.active = false;
 			}
@@ -241,7 +241,7 @@ public class ScreenControllerGameResultsAchievements : ScreenController
 	// carousel buttons 
 	private void OnRight()
 	{
-		if(_pageTotal >= 1)
+		if(_pageTotal <= 1)
 		{
 			return;
 		}
@@ -254,7 +254,7 @@ public class ScreenControllerGameResultsAchievements : ScreenController
 	
 	private void OnLeft()
 	{	
-		if(_pageTotal >= 1)
+		if(_pageTotal <= 1)
 		{
 			return;
 		}

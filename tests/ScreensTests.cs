@@ -513,6 +513,100 @@ public class ScreensTests : IDisposable
 	}
 
 	[Fact]
+	public void MapMarksTheSquadTheObjectivesInUseAndTheBuildPoints()
+	{
+		BuildPoint point = StartMission();
+		GameLevel.Spawn(CHARACTER.CLONE_TROOPER, -10, -10);
+		GameLevel.Place<MapSystem>("MapSystem", Vector3.zero, m =>
+		{
+			m.topLeft = GameLevel.Child(m.gameObject, "TopLeft", new Vector3(-20, 0, 20));
+			m.topRight = GameLevel.Child(m.gameObject, "TopRight", new Vector3(20, 0, 20));
+			m.bottomLeft = GameLevel.Child(m.gameObject, "BottomLeft", new Vector3(-20, 0, -20));
+			m.bottomRight = GameLevel.Child(m.gameObject, "BottomRight", new Vector3(20, 0, -20));
+			m.mapTexture = new Texture2D(64, 64);
+			m.objectives = new[] { GameLevel.Child(m.gameObject, "Bridge", new Vector3(10, 0, 0)), GameLevel.Child(m.gameObject, "Gate", Vector3.zero) };
+			m.useObjective = new[] { true, false };
+			m.bonusObjectives = new Transform[0];
+			m.useBonusObjective = new bool[0];
+			m.buildPoints = new[] { point };
+		});
+		StandIn.RunFrame();
+
+		Press("map");
+		Assert.Equal(0f, Time.timeScale);
+		// the map is 600 pixels square at (212, 84); a marker is 5% of it
+		Assert.Equal(new Rect(662, 384, 30, 30), Element("objective1")._object.screenBounds);
+		Assert.False(Shown("objective2"));
+		Assert.Equal(new Rect(512, 234, 30, 30), Element("jediPoint1")._object.screenBounds);
+		Assert.True(Shown("jediPoint1"));
+		Assert.False(Shown("sithPoint1"));
+		Assert.False(Shown("jediPoint2"));
+		Assert.True(Shown("jediGround"));
+		Assert.False(Shown("jediAir"));
+		Assert.Equal(new Vector2(0.25f, 0.75f), new Vector2(Element("jediGround").xoffset, Element("jediGround").yoffset));
+
+		Press("close");
+		Assert.Equal("Game", Host.CurrentLocation);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void MissionResultsShowTheGoalsMetThenTheNewAchievementsPageByPage()
+	{
+		StartMission();
+		AchievementSystem.Instance.stats.SetStatBoolean("level1Star1Jedi", true);
+		ScreenController.CheckAndFollowLink("GameResults_Win");
+		Assert.Equal("JEDI_CORUSCANT1_1", Text("goal1"));
+		Assert.True(Shown("met1"));
+		Assert.False(Shown("missed1"));
+		Assert.True(Shown("missed2"));
+		Press("next");
+		Assert.Equal("MissionSelect", Host.CurrentLocation);
+
+		foreach (string stat in new[] { "planet2Studs", "planet2SpeedRescue", "planet2Shortcut", "planet3Tunnel" })
+		{
+			AchievementSystem.Instance.stats.SetStatBoolean(stat, true);
+		}
+		Go("GameResults_Win");
+		Press("next");
+		Assert.Equal("GameResults_Achievements", Host.CurrentLocation);
+		Assert.Equal("planet2Studs_NAME", Text("title1"));
+		Assert.Equal("planet2Shortcut_DESC", Text("description3"));
+		Assert.False(Shown("left"));
+		Press("right");
+		Assert.Equal("planet3Tunnel_NAME", Text("title1"));
+		Assert.False(Shown("achievement2"));
+		Assert.False(Shown("right"));
+		Press("left");
+		Assert.Equal("planet2Studs_NAME", Text("title1"));
+
+		Press("replay");
+		Assert.Equal("BuildingScreen", Facades<FlowFacade>.Instance.PreviousLocation);
+		Assert.Equal("Game", Host.CurrentLocation);
+	}
+
+	[Fact]
+	public void BonusResultShowsTheRankAndLeadsBackIntoTheGameOrOn()
+	{
+		StartMission();
+		new GameObject("RankMonitor").AddComponent<RankMonitor>();
+		StandIn.RunFrame();
+		Press("pause");
+		Press("help");
+		Assert.Equal("MiniLevel_Result", Host.CurrentLocation);
+		Assert.Equal("ONE", Text("rank"));
+		Assert.Equal("RANK_TITLE", Text("rankTitle"));
+		Assert.False(Shown("next"));
+		Press("resume");
+		Assert.Equal("Game", Host.CurrentLocation);
+
+		// the level's end
+		ScreenController.CheckAndFollowLink("MiniLevel_Result");
+		Press("next");
+		Assert.Equal("MiniMissionSelect", Host.CurrentLocation);
+	}
+
+	[Fact]
 	public void FadeScreenCoversAndUncoversAtItsRatesAndALinkIntoAFadingScreenUncoversIt()
 	{
 		Go("MainMenu");
