@@ -714,7 +714,7 @@ public class ScreenBehavioursTests : IDisposable
 	}
 
 	[Fact]
-	public void CursorEffectsShowAClickForItsTimeAndSwapForAnInvalidOne()
+	public void CursorEffectsShowAClickForItsTimeAnInvalidOneInsteadAndFollowATargetUntilItDies()
 	{
 		GameObject click = new GameObject("click"), invalid = new GameObject("invalid"), target = new GameObject("target");
 		CursorFX fx = Behaviour<CursorFX>(new GameObject("CursorFX"), c =>
@@ -733,8 +733,24 @@ public class ScreenBehavioursTests : IDisposable
 		StandIn.RunFrames(32);
 		Assert.False(invalid.activeSelf);
 
-		fx.OnTargetDeselected();
+		// the target marker follows a selected unit until it dies
+		GameLevel.Start();
+		fx = Behaviour<CursorFX>(new GameObject("CursorFX"), c =>
+		{
+			c.clickPFX = new GameObject("click");
+			c.invalidPFX = new GameObject("invalid");
+			c.targetPFX = target = new GameObject("target");
+		});
+		Actor droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 5, 5);
+		fx.OnTargetSelected(droid.transform, droid);
+		droid.transform.position = new Vector3(6, 0, 5);
+		StandIn.RunFrame();
+		Assert.True(target.activeSelf);
+		Assert.Equal(droid.transform.position, target.transform.position);
+		droid.TakeDamage(1000f, DAMAGE_TYPE.LAZER, droid.transform.position, Vector3.forward);
+		StandIn.RunFrames(2);
 		Assert.False(target.activeSelf);
+		GameLevel.End();
 	}
 
 	[Fact]
