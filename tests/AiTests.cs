@@ -46,7 +46,7 @@ static class AiLevel
 		foreach (CHARACTER c in new[] { CHARACTER.CLONE_TROOPER, CHARACTER.BATTLE_DROID_LIGHT, CHARACTER.DOOKU, CHARACTER.RANCOR,
 			CHARACTER.TIE_FIGHTER, CHARACTER.JEK_14_STARFIGHTER, CHARACTER.ARTOO })
 		{
-			CharacterPrefab(GameDefines.GetCharacterNameFromType(c));
+			CharacterPrefab(GameDefines.GetCharacterNameFromType(c), c == CHARACTER.DOOKU || c == CHARACTER.RANCOR);
 		}
 		WeaponPrefab<WeaponRanged>(WEAPON.BLASTER_LIGHT_01_RED);
 		WeaponPrefab<WeaponMelee>(WEAPON.LIGHTSABER_02);
@@ -103,15 +103,22 @@ static class AiLevel
 		return go;
 	}
 
-	/// A minifig: a 1x2x1 box on the floor, a hand marker for its weapon and an aim point at its chest.
-	static void CharacterPrefab(string name)
+	/// A minifig: a 1x2x1 box on the floor, a hand marker for its weapon and an aim point at its chest; a melee one
+	/// is animated and swings its hand forward in its one-shot.
+	static void CharacterPrefab(string name, bool melee)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.center = new Vector3(0, 1, 0);
 		box.size = new Vector3(1, 2, 1);
-		Transform hand = Child(go, "hand", new Vector3(0.4f, 1, 0.3f));
+		Transform hand = Child(go, "hand", new Vector3(0.4f, 1, 0));
+		if (melee)
+		{
+			go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+			go.AddComponent<CharacterMecanimHandler>();
+			go.AddComponent<MeleeSwingClip>().hand = hand;
+		}
 		Character character = go.AddComponent<Character>();
 		character._weaponMarkers = new List<Transform> { hand };
 		Set(character, typeof(Character), "_target", Child(go, "target", new Vector3(0, 1, 0)));
@@ -132,8 +139,8 @@ static class AiLevel
 		{
 			BoxCollider blade = go.AddComponent<BoxCollider>();
 			blade.isTrigger = true;
-			blade.center = new Vector3(0, 0, 0.6f);
-			blade.size = new Vector3(0.2f, 0.2f, 1.2f);
+			blade.center = new Vector3(0, 0, 0.3f);
+			blade.size = new Vector3(0.2f, 0.2f, 0.6f);
 		}
 		StandIn.RegisterResource(name, go);
 		go.SetActive(true);
@@ -147,6 +154,23 @@ static class AiLevel
 		return t;
 	}
 
+	/// A path network as a level lays it out: nodes at the points given, each linked to the nodes listed for it.
+	internal static PathNodeGroup Path(Vector3[] points, int[][] links)
+	{
+		GameObject go = new GameObject("Path");
+		go.SetActive(false);
+		PathNodeGroup group = go.AddComponent<PathNodeGroup>();
+		group.pathNodes = new PathNode[points.Length];
+		for (int i = 0; i < points.Length; i++)
+		{
+			PathNode node = Child(go, "node" + i, points[i]).gameObject.AddComponent<PathNode>();
+			node.nodeLinkData = Array.ConvertAll(links[i], id => new NodeLink { linkToNodeId = id });
+			group.pathNodes[i] = node;
+		}
+		go.SetActive(true);
+		return group;
+	}
+
 	internal static void Set(object target, Type type, string field, object value)
 	{
 		type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
@@ -158,6 +182,31 @@ static class AiLevel
 		Actor actor = Actor.CreateActor(type, new Vector3(x, 0, z), Quaternion.identity, null, 0, neutral, false, false);
 		Assert.NotNull(actor);
 		return actor;
+	}
+}
+
+/// The melee one-shot as a character's animation asset plays it: asked for a one-shot, the animator enters it and the
+/// hand swings forward; half a second on it is back to moving, the hand at rest and the request cleared.
+public class MeleeSwingClip : MonoBehaviour
+{
+	public Transform hand;
+
+	void Update()
+	{
+		Animator animator = GetComponent<Animator>();
+		AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
+		if (!state.IsTag("OneShot") && animator.GetInteger("OneShotAnim") != 0)
+		{
+			animator.Play("OneShot");
+			hand.localPosition += Vector3.forward;
+		}
+		else if (state.IsTag("OneShot") && state.normalizedTime >= 0.5f)
+		{
+			animator.Play("Move");
+			animator.SetInteger("OneShotAnim", 0);
+			GetComponent<CharacterMecanimHandler>().triggerOneShotAnimation = 0;
+			hand.localPosition -= Vector3.forward;
+		}
 	}
 }
 
@@ -188,5 +237,38 @@ public class AiTests : IDisposable
 
 		Assert.True(near._pHealth < health);
 		Assert.Equal(far._pHealthMax, far._pHealth);
+	}
+
+	[Fact]
+	public void MeleeAttackerClosesAndStrikes()
+	{
+		Actor clone = AiLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		Actor dooku = AiLevel.Spawn(CHARACTER.DOOKU, 0, 10);
+		float health = clone._pHealth;
+
+		Assert.True(StandIn.RunUntil(() => clone._pHealth < health, 300));
+
+		Assert.InRange(Vector3.Distance(dooku.transform.position, clone.transform.position), 1f, 2f);
+		Assert.Equal(1, dooku._pBrain.getRequestedMelee());
+	}
+
+	[Fact]
+	public void RancorWalksThePitTowardTheSquadThenRoamsFreeAndBites()
+	{
+		Actor clone = AiLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		Actor rancor = AiLevel.Spawn(CHARACTER.RANCOR, 1, 23);
+		PathNodeGroup pit = AiLevel.Path(new[] { new Vector3(0, 0, 20), new Vector3(-2, 0, 12), new Vector3(8, 0, 20) },
+			new[] { new[] { 1, 2 }, new[] { 0 }, new[] { 0 } });
+		rancor._pBrain.PushBehaviour(BEHAVIOUR.VCS_TRAVERS_LINK_RANCOR_IN_PIT, BTYPE.MOVE, false);
+		rancor._pBrain.VogonConstructorScriptEnter(ref pit);
+		float health = clone._pHealth, eastmost = 0;
+
+		Assert.True(StandIn.RunUntil(() => rancor.transform.position.z < 13f, 150));
+		Assert.Equal(BEHAVIOUR.VCS_TRAVERS_LINK_RANCOR_IN_PIT, rancor._pBrain._pMoveBehaviour._pBehaviour);
+		Assert.True(StandIn.RunUntil(() => { eastmost = Mathf.Max(eastmost, rancor.transform.position.x); return clone._pHealth < health; }, 300));
+
+		Assert.Equal(BEHAVIOUR.MOVE_RANCOR_FREE, rancor._pBrain._pMoveBehaviour._pBehaviour);
+		Assert.True(eastmost < 1.5f);
+		Assert.Contains(rancor._pBrain.getRequestedMelee(), new[] { 1, 2 });
 	}
 }

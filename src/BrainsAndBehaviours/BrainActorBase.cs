@@ -242,7 +242,8 @@ namespace BrainsAndBehaviours
 		}
 
 		/// <summary>
-		/// Joins the path network at the node nearest the owner. A traverse behaviour already on top
+		/// Joins the path network at the node nearest the owner, which also counts as the node last left.
+		/// A traverse behaviour already on top
 		/// of the MOVE slot walks it; otherwise the default traverse is pushed.
 		/// </summary>
 		public void VogonConstructorScriptEnter(ref PathNodeGroup group)
@@ -259,6 +260,7 @@ namespace BrainsAndBehaviours
 			_vcsInfo.Reset();
 			_vcsInfo._isOnVcs = true;
 			_vcsInfo._pathNodeCurrent = node;
+			_vcsInfo._pathNodePrevious = node; // nowhere to turn back to yet but the entry node
 
 			if (_pMoveBehaviour is VCSBehaveBase) { return; }
 
