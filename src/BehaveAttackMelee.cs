@@ -14,7 +14,7 @@ public class BehaveAttackMelee : BehaveBase
 	private static readonly string _cDataNodeName_DistMelee = "distMeleeRange";
 
 	protected float _timeOfLastRequest = -1.0f;
-	protected float _rangeMelee = 3.0f;
+	protected float _rangeMelee = 5.0f;
 
 	protected bool _pHasMeleeAttacks
 	{

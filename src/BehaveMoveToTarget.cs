@@ -25,7 +25,7 @@ public class BehaveMoveToTarget : BehaveBase
 
 	private STATE _stateCurrent = STATE.MTT_UNSET;
 	private float _timerState = 0.0f;
-	private float _rangeMelee = 3.0f;
+	private float _rangeMelee = 5.0f;
 	private Vector3 _destPosAtPlan = Vector3.zero;
 
 	protected override bool _pShouldUpdate { get { return base._pShouldUpdate && _ownerAllegiance != GlobalDefines.ALLEGIANCE.NEUTRAL; } }

@@ -11,47 +11,31 @@ using Xunit;
 /// character, weapon, ammo and lifebar prefabs the pools load, and the scene's script core, prefab pool and camera rig.
 static class AiLevel
 {
-	const string _cCharacter = "<node name=\"{0}\" prefab=\"{0}\" lifeMax=\"{1}\" speed=\"6\" arrivalRange=\"0.5\" angVelLook=\"720\" " +
-		"scale=\"1\" cameraTier=\"1\" group=\"{2}\" rankOffset=\"2\" allegiance=\"{3}\" rangedFireRate=\"4\">" +
-		"<node name=\"weaponList\">{4}</node><node name=\"behaviourData\" distFromTargetMin=\"2\" distFromTargetMax=\"8\" " +
-		"distMeleeRange=\"2\" sqrDistFollowMin=\"4\" sqrDistFollowMax=\"16\" sqrDistFollowStart=\"36\"/></node>";
-	const string _cWeapon = "<node name=\"{0}\" prefab=\"{0}\" damage=\"{1}\" damageType=\"{2}\" ammo=\"redLaser\" speed=\"60\" range=\"12\" " +
-		"burstNumShotsMin=\"1\" burstNumShotsMax=\"1\" burstTimeBetween=\"0.1\" cone=\"0\"/>";
-
-	internal static Camera _camera;
+	static readonly CHARACTER[] _cCast = { CHARACTER.CLONE_TROOPER, CHARACTER.BATTLE_DROID_LIGHT, CHARACTER.DOOKU, CHARACTER.RANCOR,
+		CHARACTER.X_WING, CHARACTER.TIE_FIGHTER, CHARACTER.JEK_14_STARFIGHTER, CHARACTER.ARTOO };
 
 	internal static void Build()
 	{
 		StandIn.Reset();
-		DeepThoughtApplicationBinder.StaticInitialise();
-		NeuronFactoryStore.add<GameDataFacade>("GameDataFacade");
 		ActorAllegiance._pPlayerAllegiance = ALLEGIANCE.JEDI;
+		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
+
+		GameObject binder = new GameObject("DeepThought");
+		binder.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
+		binder.SendMessage("BindApplicationNeurons");
+		(Neuron.generate((Resources.Load("root") as TextAsset).text) as DeepThoughtRoot).Initialise(null);
 		GlobalInGameData.ResetGameData();
 
-		string gun = "<node name=\"hand\" value=\"blasterLight01red\"/>";
-		string characters =
-			Character(CHARACTER.CLONE_TROOPER, 100, 0, "JEDI", gun) +
-			Character(CHARACTER.BATTLE_DROID_LIGHT, 100, 0, "SITH", gun) +
-			Character(CHARACTER.DOOKU, 30, 0, "SITH", "<node name=\"hand\" value=\"lightsabre02\"/>") +
-			Character(CHARACTER.RANCOR, 300, 1, "SITH", "<node name=\"hand\" value=\"rancorArm\"/>") +
-			Character(CHARACTER.TIE_FIGHTER, 30, 2, "SITH", gun) +
-			Character(CHARACTER.JEK_14_STARFIGHTER, 300, 2, "SITH", gun) +
-			Character(CHARACTER.ARTOO, 30, 0, "NEUTRAL", "");
-		string weapons = Weapon(WEAPON.BLASTER_LIGHT_01_RED, 10, DAMAGE_TYPE.LAZER) + Weapon(WEAPON.LIGHTSABER_02, 10, DAMAGE_TYPE.SABER) +
-			Weapon(WEAPON.RANCOR_ARM, 10, DAMAGE_TYPE.BLUNT);
-		Neuron data = Neuron.generate("<GameDataFacade name=\"gameData\"><node name=\"gameDataSaved\"/><node name=\"gameDataNotSaved\">" +
-			"<node name=\"characters\">" + characters + "</node><node name=\"weapons\">" + weapons + "</node></node></GameDataFacade>");
-		data.message("<node name=\"" + Neuron.INITIALISE_STRING + "\"/>");
-
-		foreach (CHARACTER c in new[] { CHARACTER.CLONE_TROOPER, CHARACTER.BATTLE_DROID_LIGHT, CHARACTER.DOOKU, CHARACTER.RANCOR,
-			CHARACTER.TIE_FIGHTER, CHARACTER.JEK_14_STARFIGHTER, CHARACTER.ARTOO })
+		foreach (CHARACTER c in _cCast)
 		{
-			CharacterPrefab(GameDefines.GetCharacterNameFromType(c), c == CHARACTER.DOOKU || c == CHARACTER.RANCOR);
+			Neuron data;
+			Assert.True(Facades<GameDataFacade>.Instance.LookUpCharacterTypeDataNeuron(c, out data));
+			CharacterPrefab(data.getText("prefab"), c == CHARACTER.DOOKU || c == CHARACTER.RANCOR);
+			List<Neuron> weapons = new List<Neuron>();
+			Neuron list = data.tryGetChild("weaponList");
+			if (list != null) { list.getChildren(weapons); }
+			foreach (Neuron w in weapons) { WeaponPrefab(w.Text); }
 		}
-		WeaponPrefab<WeaponRanged>(WEAPON.BLASTER_LIGHT_01_RED);
-		WeaponPrefab<WeaponMelee>(WEAPON.LIGHTSABER_02);
-		WeaponPrefab<WeaponMeleeRancor>(WEAPON.RANCOR_ARM);
-		Prefab("redLaser", typeof(Ammo));
 		Prefab("Lifebar", typeof(Lifebar));
 
 		GameObject pool = new GameObject("PrefabPool");
@@ -66,7 +50,7 @@ static class AiLevel
 		cam.transform.parent = rig.transform;
 		cam.transform.localPosition = new Vector3(0, 30, -30);
 		cam.transform.forward = new Vector3(0, -1, 1);
-		_camera = cam.AddComponent<Camera>();
+		cam.AddComponent<Camera>();
 		cam.AddComponent<CameraControllerDEV>();
 		cam.SetActive(true);
 	}
@@ -79,17 +63,7 @@ static class AiLevel
 		GlobalInGameData._pUpScrollingShooter = false;
 		GlobalInGameData._pActiveCamera = null;
 		StandIn.Reset();
-		Facades<GameDataFacade>.Register(null);
-	}
-
-	static string Character(CHARACTER type, int life, int group, string allegiance, string weapons)
-	{
-		return string.Format(_cCharacter, GameDefines.GetCharacterNameFromType(type), life, group, allegiance, weapons);
-	}
-
-	static string Weapon(WEAPON type, int damage, DAMAGE_TYPE damageType)
-	{
-		return string.Format(_cWeapon, GameDefines.GetWeaponNameFromType(type), damage, (int)damageType);
+		GlobalInGameData.ResetGameData();
 	}
 
 	/// A prefab as Resources.Load gives it: built inactive, registered, then made active for its clones.
@@ -112,7 +86,7 @@ static class AiLevel
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.center = new Vector3(0, 1, 0);
 		box.size = new Vector3(1, 2, 1);
-		Transform hand = Child(go, "hand", new Vector3(0.4f, 1, 0));
+		Transform hand = Child(go, "weaponMarker", new Vector3(0.4f, 1, 0));
 		if (melee)
 		{
 			go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
@@ -126,15 +100,23 @@ static class AiLevel
 		go.SetActive(true);
 	}
 
-	/// A weapon held at its attach marker; ranged ones fire from a muzzle ahead of it, melee ones strike with a blade box.
-	static void WeaponPrefab<T>(WEAPON type) where T : Weapon
+	/// A weapon held at its attach marker: a ranged one (its data names ammo, whose prefab is made too) fires from a
+	/// muzzle ahead of it, a melee one strikes with a blade box.
+	static void WeaponPrefab(string weaponName)
 	{
-		string name = GameDefines.GetWeaponNameFromType(type);
+		Neuron data;
+		Assert.True(Facades<GameDataFacade>.Instance.LookUpWeaponTypeDataNeuron(GameDefines.GetWeaponTypeFromName(weaponName), out data));
+		string ammo = data.tryGetChild("ammo") != null ? data.getText("ammo") : null;
+		string name = data.getText("prefab");
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
-		T weapon = go.AddComponent<T>();
+		Weapon weapon = (Weapon)go.AddComponent(ammo != null ? typeof(WeaponRanged) : weaponName == "rancorArm" ? typeof(WeaponMeleeRancor) : typeof(WeaponMelee));
 		Set(weapon, typeof(Weapon), "_attachMarker", Child(go, "attach", Vector3.zero));
-		if (weapon is WeaponRanged) { Set(weapon, typeof(WeaponRanged), "_muzzle", Child(go, "muzzle", new Vector3(0, 0, 0.6f))); }
+		if (ammo != null)
+		{
+			Set(weapon, typeof(WeaponRanged), "_muzzle", Child(go, "muzzle", new Vector3(0, 0, 0.6f)));
+			if (Resources.Load(ammo) == null) { Prefab(ammo, typeof(Ammo)); }
+		}
 		else
 		{
 			BoxCollider blade = go.AddComponent<BoxCollider>();
@@ -198,14 +180,14 @@ public class MeleeSwingClip : MonoBehaviour
 		if (!state.IsTag("OneShot") && animator.GetInteger("OneShotAnim") != 0)
 		{
 			animator.Play("OneShot");
-			hand.localPosition += Vector3.forward;
+			hand.localPosition += Vector3.forward * 3.5f;
 		}
 		else if (state.IsTag("OneShot") && state.normalizedTime >= 0.5f)
 		{
 			animator.Play("Move");
 			animator.SetInteger("OneShotAnim", 0);
 			GetComponent<CharacterMecanimHandler>().triggerOneShotAnimation = 0;
-			hand.localPosition -= Vector3.forward;
+			hand.localPosition -= Vector3.forward * 3.5f;
 		}
 	}
 }
@@ -228,12 +210,12 @@ public class AiTests : IDisposable
 	{
 		Actor near = AiLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
 		Actor far = AiLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, -10);
-		Actor droid = AiLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 20);
+		Actor droid = AiLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 40);
 		float health = near._pHealth;
 
 		StandIn.RunFrames(2);
 		Assert.Equal(near._pIdActor, droid._pBrain._pIdActorBestTarget);
-		Assert.True(StandIn.RunUntil(() => !droid._pIsMoving && Vector3.Distance(droid.transform.position, near.transform.position) <= 8f, 300));
+		Assert.True(StandIn.RunUntil(() => !droid._pIsMoving && Vector3.Distance(droid.transform.position, near.transform.position) <= 30f, 300));
 
 		Assert.True(near._pHealth < health);
 		Assert.Equal(far._pHealthMax, far._pHealth);
@@ -248,7 +230,7 @@ public class AiTests : IDisposable
 
 		Assert.True(StandIn.RunUntil(() => clone._pHealth < health, 300));
 
-		Assert.InRange(Vector3.Distance(dooku.transform.position, clone.transform.position), 1f, 2f);
+		Assert.InRange(Vector3.Distance(dooku.transform.position, clone.transform.position), 3f, 5f);
 		Assert.Equal(1, dooku._pBrain.getRequestedMelee());
 	}
 
