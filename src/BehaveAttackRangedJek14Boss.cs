@@ -42,7 +42,7 @@ public class BehaveAttackRangedJek14Boss : BehaveBase
         {
 			return;
         }
-        if (_pOwnerBrain._pMoveBehaviour._pBehaviour == BrainsAndBehaviours.BEHAVIOUR.MOVE_JEK14_STARSHIP_CONFRONTATION)
+        if (_pOwnerBrain._pMoveBehaviour._pBehaviour != BrainsAndBehaviours.BEHAVIOUR.MOVE_JEK14_STARSHIP_CONFRONTATION)
         {
             return;
         }

@@ -79,7 +79,7 @@ public class BehaveMoveJek14StarShipConfrontation : BehaveBase
 
     public BehaveMoveJek14StarShipConfrontation()       
     {
-        _behave					= BrainsAndBehaviours.BEHAVIOUR.MOVE_JEK14_STARSHIP_FLEE;
+        _behave					= BrainsAndBehaviours.BEHAVIOUR.MOVE_JEK14_STARSHIP_CONFRONTATION;
         _stateCurrent			= STATE.MJSC_UNSET;
         _statePrev				= STATE.MJSC_UNSET;
         _timerBehaviour			= 0.0f;

@@ -40,7 +40,7 @@ static class AiLevel
 
 		GameObject pool = new GameObject("PrefabPool");
 		pool.SetActive(false);
-		pool.AddComponent<PrefabPool>().prefabList = new PrefabPool.PrefabSpawnerInfo[0];
+		pool.AddComponent<PrefabPool>().prefabList = new[] { new PrefabPool.PrefabSpawnerInfo { sourcePrefab = Prefab("ExplosiveMine") } };
 		pool.SetActive(true);
 		new GameObject("ScriptCoreController").AddComponent<ScriptCoreController>();
 
@@ -158,6 +158,17 @@ static class AiLevel
 		type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 
+	/// Pooled objects of this name out in the level.
+	internal static int CountOut(string name)
+	{
+		int count = 0;
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+		{
+			if (t.name == name && t.parent == null && t.gameObject.activeInHierarchy) { count++; }
+		}
+		return count;
+	}
+
 	/// An actor spawned the way spawners and build points do it; with a side given it is put on that side.
 	internal static Actor Spawn(CHARACTER type, float x, float z, bool neutral = false)
 	{
@@ -252,5 +263,59 @@ public class AiTests : IDisposable
 		Assert.Equal(BEHAVIOUR.MOVE_RANCOR_FREE, rancor._pBrain._pMoveBehaviour._pBehaviour);
 		Assert.True(eastmost < 1.5f);
 		Assert.Contains(rancor._pBrain.getRequestedMelee(), new[] { 1, 2 });
+	}
+
+	[Fact]
+	public void EnemyShipSweepsPastTheSquadAndBackShootingAsItComes()
+	{
+		Actor xWing = AiLevel.Spawn(CHARACTER.X_WING, 0, 0);
+		Actor tie = AiLevel.Spawn(CHARACTER.TIE_FIGHTER, 5, 40);
+		float health = xWing._pHealth;
+
+		Assert.Equal(BEHAVIOUR.MOVE_STARSHIP_SWEEP, tie._pBrain._pMoveBehaviour._pBehaviour);
+		Assert.True(StandIn.RunUntil(() => tie.transform.position.z < -10f, 150));
+		Assert.True(StandIn.RunUntil(() => tie.transform.position.z > 10f, 150));
+
+		Assert.True(xWing._pHealth < health);
+	}
+
+	[Fact]
+	public void UpScrollerShipShootsFliesOnScreenThenRamsTheSquad()
+	{
+		GlobalInGameData._pUpScrollingShooter = true;
+		Actor xWing = AiLevel.Spawn(CHARACTER.X_WING, 0, 0);
+		Actor tie = AiLevel.Spawn(CHARACTER.TIE_FIGHTER, 5, 40);
+		xWing._pBrain.PushBehaviour(BEHAVIOUR.NONE, BTYPE.ATTACK, true);
+		tie._pBrain.PushBehaviour(BEHAVIOUR.ATTACK_SHIP_SPACE, BTYPE.ATTACK, true);
+		float health = xWing._pHealth;
+
+		Assert.Equal(BEHAVIOUR.MOVE_STARSHIP_SCROLLER, tie._pBrain._pMoveBehaviour._pBehaviour);
+		Assert.True(StandIn.RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(Ammo)).Length > 0, 60));
+		Assert.True(tie._pIsAlive);
+		Assert.True(StandIn.RunUntil(() => !tie._pIsAlive, 150));
+
+		Assert.True(xWing._pHealth <= health - 50);
+	}
+
+	[Fact]
+	public void Jek14DodgesAndFleesThenConfrontsLayingMines()
+	{
+		AiLevel.Spawn(CHARACTER.X_WING, 0, 0);
+		Actor jek = AiLevel.Spawn(CHARACTER.JEK_14_STARFIGHTER, 0, 30);
+		BrainActorBase brain = jek._pBrain;
+		brain.PushBehaviour(BEHAVIOUR.MOVE_JEK14_STARSHIP_FLEE, BTYPE.MOVE);
+		brain.PushBehaviour(BEHAVIOUR.ATTACK_RANGED_JEK14_BOSS, BTYPE.ATTACK, true);
+
+		Assert.True(StandIn.RunUntil(() => jek.transform.position.x < -8f, 60));
+		Assert.True(StandIn.RunUntil(() => jek.transform.position.x > 8f, 120));
+		Assert.True(StandIn.RunUntil(() => jek.transform.position.z > 48f, 300));
+		Assert.Equal(0, AiLevel.CountOut("ExplosiveMine"));
+
+		brain.PopBehaviour(BEHAVIOUR.MOVE_JEK14_STARSHIP_FLEE, BTYPE.MOVE);
+		brain.PushBehaviour(BEHAVIOUR.MOVE_JEK14_STARSHIP_CONFRONTATION, BTYPE.MOVE);
+		Assert.True(StandIn.RunUntil(() => AiLevel.CountOut("ExplosiveMine") > 0, 60));
+
+		brain.PopBehaviour(BEHAVIOUR.MOVE_JEK14_STARSHIP_CONFRONTATION, BTYPE.MOVE);
+		Assert.Equal(BEHAVIOUR.MOVE_STARSHIP_SWEEP, brain._pMoveBehaviour._pBehaviour);
 	}
 }
