@@ -318,4 +318,51 @@ public class AiTests : IDisposable
 		brain.PopBehaviour(BEHAVIOUR.MOVE_JEK14_STARSHIP_CONFRONTATION, BTYPE.MOVE);
 		Assert.Equal(BEHAVIOUR.MOVE_STARSHIP_SWEEP, brain._pMoveBehaviour._pBehaviour);
 	}
+
+	[Fact]
+	public void NeutralFollowsTheSquadWithinRangeAndEnemySeeksItUntilInRange()
+	{
+		Actor clone = AiLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		Actor artoo = AiLevel.Spawn(CHARACTER.ARTOO, 3, 5, true);
+		Actor droid = AiLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 45);
+		artoo._pBrain.PushBehaviour(BEHAVIOUR.NEUTRAL_FOLLOW_SQUAD_IN_RANGE, BTYPE.MOVE);
+		droid._pBrain.PushBehaviour(BEHAVIOUR.SEEK_PLAYER, BTYPE.MOVE);
+		StandIn.RunFrames(2);
+		SquadPlayer._pInstance._pPosition = new Vector3(-10, 0, -10);
+
+		Assert.True(StandIn.RunUntil(() => droid._pBrain._pMoveBehaviour._pBehaviour != BEHAVIOUR.SEEK_PLAYER, 300));
+		Assert.Equal(BEHAVIOUR.MOVE_WITHIN_RANGE, droid._pBrain._pMoveBehaviour._pBehaviour);
+		Assert.True(droid._pBrain._pHasTargetValid);
+		Assert.True(droid.transform.position.z < 40f);
+
+		Assert.True(StandIn.RunUntil(() => !artoo._pIsMoving && Vector3.Distance(artoo.transform.position, clone.transform.position) < 8f, 300));
+		Assert.InRange(Vector3.Distance(artoo.transform.position, SquadPlayer._pInstance._pPosition), Mathf.Sqrt(10), Mathf.Sqrt(30));
+	}
+
+	[Fact]
+	public void PatrolWalksThePathNodeToNodeWaitingOnAThreatAndStoppingAtAStopNode()
+	{
+		AiLevel.Spawn(CHARACTER.CLONE_TROOPER, -40, 0);
+		Actor droid = AiLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 28, -2);
+		BrainActorBase brain = droid._pBrain;
+		PathNodeGroup path = AiLevel.Path(new[] { new Vector3(30, 0, 0), new Vector3(34, 0, 20), new Vector3(30, 0, 40) },
+			new[] { new[] { 1 }, new[] { 0, 2 }, new[] { 1 } });
+		path.pathNodes[1].atNodeBehaviour = BEHAVIOUR.VCS_AT_NODE_DEFAULT;
+		brain.PushBehaviour(BEHAVIOUR.VCS_TRAVERS_LINK_WAIT_ON_THREAT, BTYPE.MOVE);
+		brain.VogonConstructorScriptEnter(ref path);
+
+		Assert.True(StandIn.RunUntil(() => droid.transform.position.z > 2f, 60));
+		SquadPlayer._pInstance.ForceSquadPosition(new Vector3(10, 0, 8));
+		StandIn.RunFrames(10);
+		Vector3 held = droid.transform.position;
+		StandIn.RunFrames(30);
+		Assert.Equal(held, droid.transform.position);
+
+		SquadPlayer._pInstance.ForceSquadPosition(new Vector3(-40, 0, 0));
+		Assert.True(StandIn.RunUntil(() => brain._pMoveBehaviour._pBehaviour == BEHAVIOUR.VCS_AT_NODE_DEFAULT, 200));
+		Assert.InRange(droid.transform.position.z, 18f, 20f);
+		Assert.True(StandIn.RunUntil(() => brain._pMoveBehaviour._pBehaviour == BEHAVIOUR.VCS_TRAVERS_LINK_DEFAULT, 90));
+		Assert.True(StandIn.RunUntil(() => brain._pMoveBehaviour._pBehaviour == BEHAVIOUR.MOVE_WITHIN_RANGE, 200));
+		Assert.True(droid.transform.position.z > 38f);
+	}
 }
