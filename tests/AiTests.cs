@@ -158,6 +158,21 @@ static class AiLevel
 		type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 
+	/// A trigger volume of the given kind round a point that enemy units set off.
+	internal static T Trigger<T>(Vector3 at) where T : TriggerBase
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.position = at;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(4, 4, 4);
+		T trigger = go.AddComponent<T>();
+		trigger._triggerOnPlayer = false;
+		trigger._triggerOnEnemy = true;
+		return trigger;
+	}
+
 	/// Pooled objects of this name out in the level.
 	internal static int CountOut(string name)
 	{
@@ -364,5 +379,87 @@ public class AiTests : IDisposable
 		Assert.True(StandIn.RunUntil(() => brain._pMoveBehaviour._pBehaviour == BEHAVIOUR.VCS_TRAVERS_LINK_DEFAULT, 90));
 		Assert.True(StandIn.RunUntil(() => brain._pMoveBehaviour._pBehaviour == BEHAVIOUR.MOVE_WITHIN_RANGE, 200));
 		Assert.True(droid.transform.position.z > 38f);
+	}
+
+	[Fact]
+	public void MoveToPositionAndReturnHomeOrdersFinishOnArrival()
+	{
+		Actor droid = AiLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 0);
+		MoveToPositionNoDelayTrigger move = AiLevel.Trigger<MoveToPositionNoDelayTrigger>(Vector3.zero);
+		move._position = new Vector3(6, 0, 9);
+		move.gameObject.SetActive(true);
+
+		Assert.True(StandIn.RunUntil(() => droid._pBrain._pMoveBehaviour._pBehaviour == BEHAVIOUR.MOVE_TO_POSIITON, 10));
+		Assert.True(StandIn.RunUntil(() => droid._pBrain._pMoveBehaviour._pBehaviour != BEHAVIOUR.MOVE_TO_POSIITON, 150));
+		Assert.True(Vector3.Distance(droid.transform.position, move._position) < 1.5f);
+
+		AiLevel.Trigger<ReturnHomeTrigger>(droid.transform.position).gameObject.SetActive(true);
+		Assert.True(StandIn.RunUntil(() => droid._pBrain._pMoveBehaviour._pBehaviour == BEHAVIOUR.RETURN_HOME, 10));
+		Assert.True(StandIn.RunUntil(() => droid._pBrain._pMoveBehaviour._pBehaviour != BEHAVIOUR.RETURN_HOME, 150));
+		Assert.True(droid.transform.position.magnitude < 1.5f);
+		Assert.Equal(BEHAVIOUR.MOVE_WITHIN_RANGE, droid._pBrain._pMoveBehaviour._pBehaviour);
+	}
+
+	[Fact]
+	public void StackedAndBuildScreenPausedBehavioursHoldTheirUnitsAndResume()
+	{
+		AiLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		Actor droid = AiLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 45);
+		Actor rancor = AiLevel.Spawn(CHARACTER.RANCOR, 20, 45);
+		BrainActorBase brain = droid._pBrain;
+		StandIn.RunFrames(10);
+		Assert.True(droid._pIsMoving && rancor._pIsMoving);
+
+		brain.PushBehaviour(BEHAVIOUR.NONE, BTYPE.MOVE);
+		brain.PushBehaviour(BEHAVIOUR.NO_CHANGE, BTYPE.MOVE);
+		StandIn.RunFrames(5);
+		Assert.Null(brain._pMoveBehaviour);
+		Assert.False(droid._pIsMoving);
+		brain.PopBehaviour(BEHAVIOUR.NONE, BTYPE.NUM_BTYPE);
+		brain.PushBehaviour(BEHAVIOUR.USE_DEFAULT, BTYPE.MOVE);
+		StandIn.RunFrames(5);
+		Assert.True(droid._pIsMoving);
+		brain.PopBehaviour(BEHAVIOUR.MOVE_WITHIN_RANGE, BTYPE.MOVE);
+		Assert.Null(brain._pMoveBehaviour);
+		brain.PushBehaviour(BEHAVIOUR.USE_DEFAULT, BTYPE.MOVE);
+
+		GlobalInGameData._pBuildScreenActive = true;
+		StandIn.RunFrames(5);
+		Vector3 droidAt = droid.transform.position, rancorAt = rancor.transform.position;
+		StandIn.RunFrames(10);
+		Assert.Equal(droidAt, droid.transform.position);
+		Assert.NotEqual(rancorAt, rancor.transform.position);
+
+		GlobalInGameData._pBuildScreenActive = false;
+		StandIn.RunFrames(10);
+		Assert.NotEqual(droidAt, droid.transform.position);
+	}
+
+	[Fact]
+	public void OnlyEnemiesInRangeAreValidTargetsAndDummyTargetsAbsorbHits()
+	{
+		Actor droid = AiLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 10);
+		Actor ally = AiLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 3, 10);
+		Actor artoo = AiLevel.Spawn(CHARACTER.ARTOO, 0, 0, true);
+		Actor near = AiLevel.Spawn(CHARACTER.CLONE_TROOPER, -3, 0);
+		Actor far = AiLevel.Spawn(CHARACTER.CLONE_TROOPER, -3, 60);
+		ActorDummyTarget dummy = new GameObject("Dummy").AddComponent<ActorDummyTarget>();
+		BrainActorBase brain = droid._pBrain;
+
+		foreach (Actor other in new[] { ally, artoo, far })
+		{
+			brain._pIdActorBestTarget = other._pIdActor;
+			Assert.True(brain._pHasTarget);
+			Assert.False(brain._pHasTargetValid);
+		}
+		brain._pIdActorBestTarget = near._pIdActor;
+		Assert.True(brain._pHasTargetValid);
+		artoo._pBrain._pIdActorBestTarget = near._pIdActor;
+		Assert.False(artoo._pBrain._pHasTargetValid);
+
+		brain._pIdActorBestTarget = dummy._pIdActor;
+		Assert.True(brain._pHasTargetValid && brain._pTargetInfo._dummyTarget);
+		dummy.TakeDamage(10, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		Assert.True(dummy._pIsAlive);
 	}
 }
