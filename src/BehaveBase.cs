@@ -31,7 +31,6 @@ public class BehaveBase
 	#region PROPERTIES
 	public BEHAVIOUR _pBehaviour { get { return _behave; } }
 	public BrainActorBase _pOwnerBrain { get { return _ownerBrain; } }
-	internal bool _pIsPaused { get { return _paused; } }
 
 	/// <summary>
 	/// Runs only with an owner brain and actor, and while not paused. Subclasses add conditions.

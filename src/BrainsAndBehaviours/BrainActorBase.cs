@@ -22,7 +22,7 @@ namespace BrainsAndBehaviours
 		/// Enemies within this distance (or the owner's longest ranged weapon reach, if longer) are
 		/// sensed, and a target is only valid within it.
 		/// </summary>
-		protected const float _cRangeSenseMin = 30.0f;
+		private const float _cRangeSenseMin = 30.0f;
 		#endregion
 
 		#region VARIABLES
@@ -171,8 +171,8 @@ namespace BrainsAndBehaviours
 			_shouldUpdate = !_isShutDown && _ownerActor != null && _ownerActor._pIsAlive;
 			if (!_shouldUpdate) { return; }
 
-			UpdateKnowledge();
 			RefreshTargetInfo();
+			UpdateKnowledge();
 
 			for (int i = 0; i < _behaviours.Length && !_isShutDown; i++)
 			{
@@ -184,7 +184,7 @@ namespace BrainsAndBehaviours
 		/// <summary>
 		/// NO_CHANGE does nothing, USE_DEFAULT means this class's default for the slot and NONE an
 		/// empty entry that leaves the slot idle until popped. Pushing the behaviour already on top
-		/// of the slot changes nothing unless popOthers is set.
+		/// of the slot (or NONE onto an empty one) changes nothing unless popOthers is set.
 		/// </summary>
 		public void PushBehaviour(BEHAVIOUR behaviour, BTYPE type, bool popOthers = false)
 		{
@@ -194,7 +194,7 @@ namespace BrainsAndBehaviours
 			if (behaviour == BEHAVIOUR.USE_DEFAULT) { behaviour = GetDefaultBehaviour(type); }
 
 			List<BehaveBase> stack = _behaviours[(int)type];
-			if (!popOthers && stack.Count > 0 && IsBehaviour(stack[stack.Count - 1], behaviour)) { return; }
+			if (!popOthers && (stack.Count > 0 ? IsBehaviour(stack[stack.Count - 1], behaviour) : behaviour == BEHAVIOUR.NONE)) { return; }
 
 			BehaveBase newBehaviour = null;
 			if (behaviour != BEHAVIOUR.NONE)
@@ -576,7 +576,6 @@ namespace BrainsAndBehaviours
 				}
 			}
 
-			RefreshTargetInfo();
 			if (bestId != -1 && !_hasTargetValid) { _pIdActorBestTarget = bestId; }
 		}
 
