@@ -99,6 +99,43 @@ public class DataTests : IDisposable
 	}
 
 	[Fact]
+	public void SaveKeyIndexHoldsEachSectionOnceAndClearingAllSavesForgetsThem()
+	{
+		string progress = "yodaCron2013_levelProgression_local", menu = "yodaCron2013_menuData_local";
+		SetLevel(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_1, ALLEGIANCE.JEDI, 3);
+		_data.Save(GameDefines._cSaveTarget_LevelProg);
+		_data.Save(GameDefines._cSaveTarget_LevelProg);
+		_data.Save(GameDefines._cSaveTarget_MenuData);
+		Assert.Equal(new[] { progress, menu }, SaveDataFacade.GetTitleSaveKeys());
+
+		// the page's "clear all saves" empties every indexed key: loading finds no progress to bring back
+		GameObject native = new GameObject("ExternalMessageHandler");
+		native.AddComponent<ExternalMessageHandler>();
+		native.SendMessage("ClearAllSaves");
+		Assert.False(PlayerPrefs.HasKey(progress) || PlayerPrefs.HasKey(menu));
+		Assert.DoesNotContain(progress, SaveDataFacade.GetTitleSaveKeys() ?? new string[0]);
+		SetLevel(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_1, ALLEGIANCE.JEDI, 1);
+		_data.LoadAllData();
+		Assert.Equal(1, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_1, ALLEGIANCE.JEDI));
+	}
+
+	[Fact]
+	public void OldRootWrappedSaveLoadsAndAForeignOneIsRefused()
+	{
+		PlayerPrefs.SetString("yodaCron2013_levelProgression_local", "<node name=\"root\"><node name=\"levelProgression\"><node name=\"CORUSCANT_3\">" +
+			"<node name=\"progSith\"><node name=\"lvlUnlocked\" value=\"1\"/><node name=\"lvlStars\" value=\"2\"/></node></node></node></node>");
+		PlayerPrefs.SetString("yodaCron2013_menuData_local", "<node name=\"options\"><node name=\"continueMissionJedi\" value=\"3\"/></node>");
+
+		_data.LoadAllData();
+
+		Assert.Equal(2, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_3, ALLEGIANCE.SITH));
+		Assert.Equal(1, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.CORUSCANT_3, ALLEGIANCE.SITH));
+		Assert.Equal(1, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.CORUSCANT_1, ALLEGIANCE.SITH));
+		Assert.Equal(0, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.CORUSCANT_3, ALLEGIANCE.JEDI));
+		Assert.Equal(0, GlobalInGameData._pContinueMission);
+	}
+
+	[Fact]
 	public void ProgressDataPerMissionSideAndPlanet()
 	{
 		_data.LoadAllData();
@@ -130,6 +167,10 @@ public class DataTests : IDisposable
 		Assert.False(GlobalInGameData._pHasUnlockedBonusMissions);
 		Assert.Equal((int)MISSION.CORUSCANT_1, GlobalInGameData._pContinueMission);
 		Assert.Equal(PLANET.CORUSCANT, GlobalInGameData._pCurrentPlanet);
+		GlobalInGameData._pCurrentMission = MISSION.CORUSCANT_4;
+		_data.UnlockBonusLevelsForCurrentMission();
+		Assert.Equal(1, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.BONUS_2, ALLEGIANCE.SITH));
+		Assert.Equal(0, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.BONUS_1, ALLEGIANCE.SITH));
 
 		// rank tables, characters and weapons
 		Assert.Equal(10, GlobalInGameData._pRankEnemiesToKill);
@@ -170,6 +211,53 @@ public class DataTests : IDisposable
 		bool redeemed = false;
 		Facades<GameUserAccountFacade>.Instance.RedeemCode("ABCD-1234", () => redeemed = true);
 		Assert.False(redeemed);
+	}
+
+	[Fact]
+	public void KillsRaiseTheRankAndLeavingTheLevelSavesIt()
+	{
+		_data.LoadAllData();
+		GameObject monitor = new GameObject(GameDefines._cNameRankMonitor);
+		monitor.AddComponent<RankMonitor>();
+		StandIn.RunFrame();
+		Assert.True(GlobalInGameData._pIsMonitoringRank);
+
+		GlobalInGameData._pKillCount += 9;
+		StandIn.RunFrame();
+		Assert.Equal(1, GlobalInGameData._pRankPlayerCurrent);
+		GlobalInGameData._pKillCount += 1;
+		StandIn.RunFrame();
+		Assert.Equal(2, GlobalInGameData._pRankPlayerCurrent);
+		Assert.Equal(0, GlobalInGameData._pRankEnemiesKilled);
+		Assert.True(GlobalInGameData._pNewRankThisMission);
+		Assert.Equal(1.1f, GlobalInGameData.GetRankMultiplier(RANK_EFFECT.HEALTH, GROUP.TROOP), 3);
+
+		UnityEngine.Object.Destroy(monitor);
+		StandIn.RunFrame();
+		Assert.False(GlobalInGameData._pIsMonitoringRank);
+		StandIn.Reset();
+		BuildTree();
+		_data.LoadAllData();
+		Assert.Equal(2, GlobalInGameData._pRankPlayerCurrent);
+	}
+
+	[Fact]
+	public void RankThresholdsComeFromTheRankTableAndStopAtNine()
+	{
+		_data.LoadAllData();
+		new GameObject(GameDefines._cNameRankMonitor).AddComponent<RankMonitor>();
+		GlobalInGameData._pRankPlayerCurrent = 5;
+		GlobalInGameData.ResetAllegianceDependantData();
+		Assert.Equal(50, GlobalInGameData._pRankEnemiesToKill);
+		GlobalInGameData._pRankEnemiesKilled = 49;
+		StandIn.RunFrame();
+		Assert.Equal(5, GlobalInGameData._pRankPlayerCurrent);
+
+		GlobalInGameData._pRankPlayerCurrent = 9;
+		GlobalInGameData.ResetAllegianceDependantData();
+		GlobalInGameData._pRankEnemiesKilled = 1000;
+		StandIn.RunFrames(2);
+		Assert.Equal(9, GlobalInGameData._pRankPlayerCurrent);
 	}
 
 	[Fact]
@@ -230,13 +318,8 @@ public class DataTests : IDisposable
 	[Fact]
 	public void AudioPlaysMusicPerMenuAndMissionSoundsFadesAndMutes()
 	{
-		GameObject go = new GameObject("SoundManager");
-		go.SetActive(false);
-		SoundManager sound = go.AddComponent<SoundManager>();
-		sound.allSFXClips = new[] { AudioClip.Create("sfx_blast", 44100, 1, 44100, false, false) };
-		sound.allGuiClips = new[] { AudioClip.Create("gu_back_01", 44100, 1, 44100, false, false) };
-		sound.allHudClips = new[] { AudioClip.Create("hu_mission_complete", 44100, 1, 44100, false, false) };
-		go.SetActive(true);
+		SoundManager sound = MakeSoundManager();
+		GameObject go = sound.gameObject;
 
 		GlobalInGameData.restartMenuMusic();
 		Assert.Equal("mu_menu_jedi", sound.CurrentMusic);
@@ -265,6 +348,19 @@ public class DataTests : IDisposable
 		sound.PlayMusicStandAlone(AudioClip.Create("jingle", 44100, 1, 44100, false, false));
 		Assert.False(sound.CurrentMusicPlaying);
 		Assert.All(go.GetComponentsInChildren<AudioSource>(), s => Assert.True(s.mute || s.gameObject.name == "LoopingAudio"));
+	}
+
+	/// The sound manager as the game's prefab holds it, with one clip of each kind.
+	static SoundManager MakeSoundManager()
+	{
+		GameObject go = new GameObject("SoundManager");
+		go.SetActive(false);
+		SoundManager sound = go.AddComponent<SoundManager>();
+		sound.allSFXClips = new[] { AudioClip.Create("sfx_blast", 44100, 1, 44100, false, false) };
+		sound.allGuiClips = new[] { AudioClip.Create("gu_back_01", 44100, 1, 44100, false, false) };
+		sound.allHudClips = new[] { AudioClip.Create("hu_mission_complete", 44100, 1, 44100, false, false) };
+		go.SetActive(true);
+		return sound;
 	}
 
 	static int Playing(GameObject soundManager, string clip)
