@@ -7,8 +7,9 @@ using GlobalDefines;
 using UnityEngine;
 using Xunit;
 
-/// The level as the AI tests need it: the game data neuron the actors read their characters and weapons from, the
-/// character, weapon, ammo and lifebar prefabs the pools load, and the scene's script core, prefab pool and camera rig.
+/// The level as the AI tests need it: the game's neuron tree from the shipped root XML (the actors read their characters
+/// and weapons from its game data), the character, weapon, ammo and lifebar prefabs the pools load, and the scene's
+/// script core, prefab pool (with the boss's mines) and camera rig.
 static class AiLevel
 {
 	static readonly CHARACTER[] _cCast = { CHARACTER.CLONE_TROOPER, CHARACTER.BATTLE_DROID_LIGHT, CHARACTER.DOOKU, CHARACTER.RANCOR,
@@ -184,7 +185,7 @@ static class AiLevel
 		return count;
 	}
 
-	/// An actor spawned the way spawners and build points do it; with a side given it is put on that side.
+	/// An actor spawned the way spawners and build points do it, neutral if asked.
 	internal static Actor Spawn(CHARACTER type, float x, float z, bool neutral = false)
 	{
 		Actor actor = Actor.CreateActor(type, new Vector3(x, 0, z), Quaternion.identity, null, 0, neutral, false, false);
