@@ -19,7 +19,7 @@ namespace UnityEngine
 			get
 			{
 				Vector3 to = _destination - transform.position;
-				return !_hasPath || _stopped || to.magnitude <= stoppingDistance ? Vector3.zero : to.normalized * _speed;
+				return !_hasPath || _stopped || to.magnitude < stoppingDistance ? Vector3.zero : to.normalized * _speed;
 			}
 		}
 		public Vector3 nextPosition { get { return transform.position; } }
@@ -59,7 +59,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// One frame of movement: toward the destination at speed, halting at the stopping distance; the path ends on arrival.
+		/// One frame of movement: toward the destination at speed, halting once inside the stopping distance; the path ends on arrival.
 		internal void Step()
 		{
 			float dt = Time.deltaTime;
@@ -77,8 +77,8 @@ namespace UnityEngine
 				_hasPath = false;
 				return;
 			}
-			float move = Mathf.Min(_speed * dt, dist - stoppingDistance);
-			if (move <= 0f)
+			float move = Mathf.Min(_speed * dt, dist);
+			if (dist < stoppingDistance)
 			{
 				_velocity = Vector3.zero;
 				return;
