@@ -46,6 +46,21 @@ public class DataTests : IDisposable
 		StandIn.Reset();
 		StandIn.playerPrefsPath = null;
 		File.Delete(_prefsFile);
+		SaveDataFacade.TITLE_SAVE_KEY = null;
+		ResetCheats();
+		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
+		GlobalInGameData._pIsInLevel = true;
+		GlobalInGameData._pJustUnlockedNewPlanet = false;
+		Facades<DeepThoughtRoot>.Register(null);
+		Facades<GameDataFacade>.Register(null);
+		Facades<SaveDataFacade>.Register(null);
+		Facades<GameUserAccountFacade>.Register(null);
+		Facades<UserAccountFacade>.Register(null);
+		Facades<LEGOIDFacade>.Register(null);
+		Facades<TrackingFacade>.Register(null);
+		Facades<LocalisationFacade>.Register(null);
+		Facades<GUILayoutFacade>.Register(null);
+		Facades<GUIRenderFacade>.Register(null);
 		GlobalInGameData.ResetGameData();
 	}
 
@@ -214,6 +229,61 @@ public class DataTests : IDisposable
 	}
 
 	[Fact]
+	public void ALevelStartsWithItsMusicAndItsFinishSavesTheStarsOpensThePlanetAndGoesBackToTheMenu()
+	{
+		_data.LoadAllData();
+		SoundManager sound = MakeSoundManager();
+		ScriptCoreController core = new GameObject("Core").AddComponent<ScriptCoreController>();
+		GlobalInGameData._pCurrentMission = MISSION.CORUSCANT_4;
+		GlobalInGameData._pCurrentPlanet = PLANET.CORUSCANT;
+
+		// the end of the loading screen starts the level
+		GameObject.Find(GameDefines._cNameScriptCoreController).SendMessage("OnLevelStart");
+		Assert.True(GlobalInGameData._pIsInLevel);
+		Assert.Equal("mu_L04_jedi_temple_vault", sound.CurrentMusic);
+
+		AchievementSystem.Instance.stats.SetStatBoolean("level4Star1Jedi", true);
+		AchievementSystem.Instance.stats.SetStatBoolean("level4Star3Jedi", true);
+		core.OnLevelFinish(false);
+		StandIn.RunFrame();
+
+		Assert.False(GlobalInGameData._pIsInLevel);
+		Assert.Equal("Empty", Application.loadedLevelName);
+		Assert.Equal(1, Level(DATA_PARAM.LVL_UNLOCKED, MISSION.BONUS_2, ALLEGIANCE.JEDI));
+		Assert.True(GlobalInGameData._pJustUnlockedNewPlanet);
+
+		// a restart finds the stars, the next planet and the mission to continue with
+		StandIn.Reset();
+		BuildTree();
+		_data.LoadAllData();
+		Assert.Equal(2, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_4, ALLEGIANCE.JEDI));
+		Assert.Equal(PLANET.TATOOINE, GlobalInGameData._pCurrentPlanet);
+		Assert.Equal((int)MISSION.TATOOINE_1, GlobalInGameData._pContinueMission);
+	}
+
+	[Fact]
+	public void StarsAreKeptAtTheirBestAndTheLastMainMissionSavesThemToo()
+	{
+		_data.LoadAllData();
+		ScriptCoreController core = new GameObject("Core").AddComponent<ScriptCoreController>();
+		GlobalInGameData._pCurrentMission = MISSION.CORUSCANT2_4;
+		AchievementSystem.Instance.stats.SetStatBoolean("level15Star1Jedi", true);
+		AchievementSystem.Instance.stats.SetStatBoolean("level15Star2Jedi", true);
+		AchievementSystem.Instance.stats.SetStatBoolean("level15Star3Jedi", true);
+		core.OnLevelFinish(false);
+
+		// played again for one star: the three stay, in the game and in the save
+		AchievementSystem.Instance.SetToDefaults();
+		AchievementSystem.Instance.stats.SetStatBoolean("level15Star1Jedi", true);
+		core.OnLevelFinish(false);
+		Assert.Equal(3, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT2_4, ALLEGIANCE.JEDI));
+		StandIn.Reset();
+		BuildTree();
+		_data.LoadAllData();
+		Assert.Equal(3, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT2_4, ALLEGIANCE.JEDI));
+	}
+
+	[Fact]
 	public void KillsRaiseTheRankAndLeavingTheLevelSavesIt()
 	{
 		_data.LoadAllData();
@@ -263,7 +333,6 @@ public class DataTests : IDisposable
 	[Fact]
 	public void CheatCodesUnlockLevelsAndSetFlags()
 	{
-		ResetCheats();
 		CheatMonitor cheats = CheatMonitor._pInstance;
 
 		Assert.Equal("LEVELS_UNLOCKED", cheats.CheckEnteredCode(new[] { 1, 6, 1, 2 }));
@@ -291,7 +360,6 @@ public class DataTests : IDisposable
 	[Fact]
 	public void DeveloperCodesStayEditorOnlyAndEasyReplacesHard()
 	{
-		ResetCheats();
 		CheatMonitor cheats = CheatMonitor._pInstance;
 		cheats.CheckEnteredCode(new[] { 1, 6, 1, 2 });
 
