@@ -14,7 +14,7 @@ using UnityEngine;
 public static class Host
 {
 	#region Scene data
-	public const string _cViewFile = "Screens";
+	const string _cViewFile = "Screens";
 	const string _cFontName = "Default";
 	const int _cStartFrames = 300;
 	// frames after a press for the screen to settle (a screen takes no press in its first 0.1 s)

@@ -162,6 +162,11 @@ public class ScreensTests : IDisposable
 			Go("MainMenu");
 		}
 
+		// cool stuff needs the internet, which the sign-in stand-in never reaches
+		Press("coolStuff");
+		Assert.Equal("MainMenu", Host.CurrentLocation);
+		Assert.Contains("ShowAlert: title [Cool stuff]", _console.ToString());
+
 		Press("soundOff");
 		Assert.True(SoundManager.Instance.Mute);
 		Assert.True(Shown("soundOn"));
@@ -425,7 +430,7 @@ public class ScreensTests : IDisposable
 	}
 
 	[Fact]
-	public void HudShowsCurrencyTimeAndAchievementsAndOpensTheMapAndABuildPoint()
+	public void HudShowsCurrencyTimeAchievementsAndTutorialsAndOpensTheMapAndABuildPoint()
 	{
 		BuildPoint point = StartMission();
 		GlobalInGameData._pCurrency = 1000;
@@ -436,6 +441,18 @@ public class ScreensTests : IDisposable
 		Assert.Equal("planet1Studs_NAME", Text("achievementText"));
 		StandIn.RunFrames(110);
 		Assert.False(Shown("achievement"));
+
+		// the mission script's tutorial box slides in with its text and the side's avatar, and out again
+		ScreenControllerHud.Instance.SetTutorialText("TUTORIAL_MOVE");
+		ScreenControllerHud.Instance.ShowTutorialBox();
+		StandIn.RunFrames(8);
+		Assert.Equal(600f, Element("tutorial").yoffset);
+		Assert.Equal("TUTORIAL_MOVE", Text("tutorialText"));
+		Assert.True(Shown("jediAvatar"));
+		Assert.False(Shown("sithAvatar"));
+		ScreenControllerHud.Instance.HideTutorialBox();
+		StandIn.RunFrames(8);
+		Assert.False(Shown("tutorial"));
 
 		Press("map");
 		Assert.Equal("Map", Host.CurrentLocation);
