@@ -27,6 +27,8 @@ static class GameLevel
 		System.IO.File.Delete(_prefsFile);
 		StandIn.playerPrefsPath = _prefsFile;
 		ActorAllegiance._pPlayerAllegiance = side;
+		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
+		GlobalInGameData._pCurrency = 0;
 		GlobalInGameData._pCurrentMission = mission;
 		GameObject binder = new GameObject("DeepThought");
 		binder.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
@@ -71,6 +73,7 @@ static class GameLevel
 		GlobalInGameData.ResetGameData();
 		GlobalInGameData._pActiveCamera = null;
 		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
+		GlobalInGameData._pCurrency = 0;
 		GlobalInGameData._pGodModeAll = false;
 		GlobalInGameData._pInBuildPoint = false;
 		GlobalInGameData._pBuildScreenActive = false;

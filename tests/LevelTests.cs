@@ -298,7 +298,7 @@ public class TriggerTests : IDisposable
 			t._triggerOnPlayer = false;
 			t._triggerOnEnemy = true;
 		});
-		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 10), droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 0);
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 10);
 		float full = clone._pHealthMax;
 		StandIn.RunFrames(2);
 		clone.TakeDamage(10f, DAMAGE_TYPE.LAZER, clone.transform.position, Vector3.forward);
@@ -312,7 +312,7 @@ public class TriggerTests : IDisposable
 		StandIn.RunFrames(30);
 		Assert.InRange(clone._pHealth, burnt - 0.11f, burnt);
 
-		GameLevel.Teleport(droid, -10, 0);
+		Actor droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, -10, 0);
 		StandIn.RunFrames(2);
 		Assert.False(droid.gameObject.activeSelf);
 		Assert.Null(droid._pCharacter);
