@@ -71,7 +71,7 @@ public class LevelTests : IDisposable
 		Assert.False(map.IsObjectiveInUse(2));
 	}
 
-	static Transform Marker(string name, Vector3 pos)
+	internal static Transform Marker(string name, Vector3 pos)
 	{
 		Transform t = new GameObject(name).transform;
 		t.position = pos;
@@ -456,5 +456,101 @@ public class TriggerTests : IDisposable
 		GameLevel.Teleport(clone, 1, 10);
 		StandIn.RunFrames(2);
 		Assert.Single(probe.received);
+	}
+
+	static bool Reaches(Actor actor, float x, float z)
+	{
+		Vector3 to = new Vector3(x, 0, z);
+		return StandIn.RunUntil(() => Vector3.Distance(actor.transform.position, to) < 1.5f, 200);
+	}
+
+	[Fact]
+	public void OrderVolumesSendTheirUnitsToEachPointInTurnOnEntryOrOnCommand()
+	{
+		Transform a = LevelTests.Marker("A", new Vector3(10, 0, 10)), b = LevelTests.Marker("B", new Vector3(-10, 0, 10));
+		Transform c = LevelTests.Marker("C", new Vector3(10, 0, 30)), d = LevelTests.Marker("D", new Vector3(-10, 0, 50));
+		GameLevel.Volume<MoveToPositionListNoDelayTrigger>(new Vector3(0, 0, 10), _cBox, t =>
+		{
+			t._positionTransforms = new[] { a, b };
+			t._triggerOnPlayer = false;
+			t._triggerOnEnemy = true;
+			t._numTimesToTrigger = -1;
+		});
+		MoveToPositionListExternalTrigger pen = GameLevel.Volume<MoveToPositionListExternalTrigger>(new Vector3(0, 0, 30), _cBox, t =>
+		{
+			t._positionTransforms = new[] { c };
+			t._triggerOnPlayer = false;
+			t._triggerOnEnemy = true;
+			t._numTimesToTrigger = -1;
+		});
+		GameLevel.Volume<IssueExternalTriggerCommands>(new Vector3(100, 0, 0), _cBox, t => t.externalTrigger = pen);
+		MoveToPositionListNoDelayFromTutorialTrigger yard = GameLevel.Volume<MoveToPositionListNoDelayFromTutorialTrigger>(new Vector3(0, 0, 50), _cBox, t =>
+		{
+			t._positionTransforms = new[] { d };
+			t._triggerOnPlayer = false;
+			t._triggerOnEnemy = true;
+			t._numTimesToTrigger = -1;
+		});
+
+		Actor first = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 10);
+		Assert.True(Reaches(first, 10, 10));
+		Actor second = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 10);
+		Assert.True(Reaches(second, -10, 10));
+
+		Actor penned = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 30), held = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 50);
+		StandIn.RunFrames(30);
+		Assert.True(Vector3.Distance(penned.transform.position, new Vector3(0, 0, 30)) < 1f);
+		yard.SendMessage("ExecuteObjectOrder");
+		Assert.True(Reaches(held, -10, 50));
+		Assert.True(Vector3.Distance(penned.transform.position, new Vector3(0, 0, 30)) < 1f);
+		GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 100, 0);
+		Assert.True(Reaches(penned, 10, 30));
+	}
+
+	[Fact]
+	public void BehaviourVolumesPushPopAndSetHomeAndTheHostageIsLedOutOnRescue()
+	{
+		TutorialSystem tutorial = GameLevel.Place<TutorialSystem>("TutorialSystem", Vector3.zero);
+		GameLevel.Volume<PushPopBehaviourNoDelayTrigger>(new Vector3(0, 0, 10), _cBox, t =>
+		{
+			t._triggerOnPlayer = false;
+			t._triggerOnEnemy = true;
+			t._behaviourMove = BrainsAndBehaviours.BEHAVIOUR.SEEK_PLAYER;
+		});
+		GameLevel.Volume<PushPopBehaviourNoDelayTrigger>(new Vector3(0, 0, 20), _cBox, t =>
+		{
+			t._triggerOnPlayer = false;
+			t._triggerOnEnemy = true;
+			t._pushBehaviour = false;
+			t._behaviourMove = BrainsAndBehaviours.BEHAVIOUR.SEEK_PLAYER;
+		});
+		GameLevel.Volume<SetHomePositionTrigger>(new Vector3(0, 0, 30), _cBox, t =>
+		{
+			t._triggerOnPlayer = false;
+			t._triggerOnEnemy = true;
+		});
+		Actor droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 10);
+		StandIn.RunFrames(2);
+		Assert.Equal(BrainsAndBehaviours.BEHAVIOUR.SEEK_PLAYER, droid._pBrain._pMoveBehaviour._pBehaviour);
+		GameLevel.Teleport(droid, 0, 20);
+		StandIn.RunFrames(2);
+		Assert.NotEqual(BrainsAndBehaviours.BEHAVIOUR.SEEK_PLAYER, droid._pBrain._pMoveBehaviour._pBehaviour);
+		GameLevel.Teleport(droid, 0, 30);
+		StandIn.RunFrames(2);
+		Assert.Equal(new Vector3(0, 0, 30), droid._pBrain._pHomePosition);
+
+		Transform exit = LevelTests.Marker("Exit", new Vector3(-40, 0, 0));
+		GameLevel.Volume<HostageTrigger>(new Vector3(-30, 0, 0), _cBox, t =>
+		{
+			t.targetPosition = exit;
+			t._triggerOnNeutral = true;
+			t._numTimesToTrigger = -1;
+		});
+		Actor hostage = GameLevel.Spawn(CHARACTER.ARTOO, -30, 0, true);
+		StandIn.RunFrames(2);
+		GameLevel.Spawn(CHARACTER.CLONE_TROOPER, -29, 0);
+		Assert.True(Reaches(hostage, -40, 0));
+		Assert.Equal(1, GlobalInGameData._pHostagesSavedThisMission);
+		Assert.Equal(TutorialSystem.STATE.MISSION10_RESCUED1, tutorial._pState);
 	}
 }
