@@ -464,4 +464,55 @@ public class GameplayTests : IDisposable
 		StandIn.RunFrames(30);
 		Assert.Equal(1, second.GetNumUnitsSpawned());
 	}
+
+	[Fact]
+	public void CameraFollowsTheSquadAndAWipeReturnsItToTheNearestAffordableCheckpointOrFailsTheMission()
+	{
+		TutorialSystem tutorial = GameLevel.Place<TutorialSystem>("TutorialSystem", Vector3.zero);
+		BuildPoint home = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER);
+		BuildPoint enemy = GameLevel.BuildPoint(new Vector3(3, 0, 3), CHARACTER.CLONE_TROOPER);
+		enemy._pEnemyOwned = true;
+		BuildPoint pricey = GameLevel.BuildPoint(new Vector3(-3, 0, 3), CHARACTER.CLONE_TROOPER);
+		pricey.gameObject.AddComponent<BuildpointCostOverride>().costOverrides = new[]
+		{
+			new BuildpointCostOverride.CostOverride { characterType = CHARACTER.CLONE_TROOPER, newBuyCost = 100 }
+		};
+		BuildPoint outpost = GameLevel.BuildPoint(new Vector3(80, 0, 80), CHARACTER.CLONE_TROOPER);
+		GameLevel.Volume<WaypointTrigger>(new Vector3(60, 0, 60), new Vector3(4, 4, 4), t => t.checkpointLocation = outpost.transform);
+		GameLevel.BeginLevel();
+		GlobalInGameData._pCurrency = 10;
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		StandIn.RunFrames(5);
+
+		SquadPlayer._pInstance._pPosition = new Vector3(60, 0, 60);
+		Assert.True(StandIn.RunUntil(() => Vector3.Distance(clone.transform.position, new Vector3(60, 0, 60)) < 1.5f, 600));
+		StandIn.RunFrames(60);
+		Transform cam = GameLevel._camera.transform;
+		Vector3 toClone = clone.transform.position - cam.position;
+		Assert.True((toClone - cam.forward * Vector3.Dot(toClone, cam.forward)).magnitude < 1f);
+		Assert.InRange(toClone.magnitude, 12f, 14f);
+
+		clone.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		StandIn.RunFrames(2);
+		Assert.Same(outpost, GlobalInGameData._pCurrentBuildPoint);
+		Assert.Equal(outpost.transform.position, SquadPlayer._pInstance._pPosition);
+
+		// the build screen the return opened is closed again
+		GlobalInGameData._pInBuildPoint = false;
+		outpost._pEnabled = false;
+		clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 70, 70);
+		StandIn.RunFrames(2);
+		clone.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		StandIn.RunFrames(2);
+		Assert.Same(home, GlobalInGameData._pCurrentBuildPoint);
+
+		GlobalInGameData._pInBuildPoint = false;
+		GlobalInGameData._pCurrency = 2;
+		clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		StandIn.RunFrames(2);
+		clone.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		StandIn.RunFrames(2);
+		Assert.True(tutorial._pState == TutorialSystem.STATE.MISSION_FAILED || tutorial._pState == TutorialSystem.STATE.MISSION_FAILED_NO_PROMPT);
+		Assert.Equal(0f, Time.timeScale);
+	}
 }
