@@ -515,4 +515,57 @@ public class GameplayTests : IDisposable
 		Assert.True(tutorial._pState == TutorialSystem.STATE.MISSION_FAILED || tutorial._pState == TutorialSystem.STATE.MISSION_FAILED_NO_PROMPT);
 		Assert.Equal(0f, Time.timeScale);
 	}
+
+	static BuildPointControlTrigger CapturePoint(BuildPoint point, TutorialSystem.STATE firstCap, SpawnController enemySpawner)
+	{
+		point._pEnemyOwned = true;
+		return GameLevel.Volume<BuildPointControlTrigger>(point.transform.position, new Vector3(6, 4, 6), t =>
+		{
+			t.buildPoint = point;
+			t._triggerOnEnemy = true;
+			t._numTimesToTrigger = -1;
+			t.onFirstCapIfThisIsUncapped = firstCap;
+			t.onPlayerCaptureState = TutorialSystem.STATE.MISSION6_EAST_POINT_CAPPED;
+			t.onEnemyCaptureState = TutorialSystem.STATE.MISSION6_EAST_UNDER_ATTACK;
+			t.enemySpawnControllerJEDI = enemySpawner;
+			t.otherBuildPointTriggers = new BuildPointControlTrigger[0];
+		});
+	}
+
+	[Fact]
+	public void CapturePointsChangeHandsHoldBackTheEnemySpawnerAndAllTakenWinsTheMission()
+	{
+		TutorialSystem tutorial = GameLevel.Place<TutorialSystem>("TutorialSystem", Vector3.zero);
+		BuildPoint east = GameLevel.BuildPoint(new Vector3(0, 0, 20), CHARACTER.CLONE_TROOPER);
+		BuildPoint west = GameLevel.BuildPoint(new Vector3(40, 0, 20), CHARACTER.CLONE_TROOPER);
+		SpawnController guards = GameLevel.Spawner("EastGuards", new[] { new Vector3(0, 0, 20) }, new[] { CHARACTER.BATTLE_DROID_LIGHT }, new[] { 1f }, s =>
+		{
+			s.maxUnitsToSpawn = 1;
+			s.minSpawnTime = s.maxSpawnTime = 0.5f;
+		});
+		BuildPointControlTrigger eastControl = CapturePoint(east, TutorialSystem.STATE.MISSION6_FIRSTCAP_EAST, guards);
+		BuildPointControlTrigger westControl = CapturePoint(west, TutorialSystem.STATE.MISSION6_FIRSTCAP_WEST, null);
+		eastControl.otherBuildPointTriggers = new[] { westControl };
+		westControl.otherBuildPointTriggers = new[] { eastControl };
+		GameLevel.BeginLevel();
+		Assert.True(StandIn.RunUntil(() => guards.GetNumUnitsSpawned() == 1, 30));
+
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 1, 20);
+		StandIn.RunFrames(2);
+		Assert.True(east._pEnemyOwned);
+		Assert.True(east.sithGraphics.activeSelf);
+		foreach (Actor droid in Alive(CHARACTER.BATTLE_DROID_LIGHT)) droid.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		StandIn.RunFrames(2);
+
+		Assert.False(east._pEnemyOwned);
+		Assert.True(east.jediGraphics.activeSelf && !east.sithGraphics.activeSelf);
+		Assert.Equal(TutorialSystem.STATE.MISSION6_FIRSTCAP_WEST, tutorial._pState);
+		Assert.Equal(60.5f, guards.minSpawnTime);
+
+		GameLevel.Teleport(clone, 40, 20);
+		StandIn.RunFrames(2);
+		Assert.False(west._pEnemyOwned);
+		Assert.Equal(TutorialSystem.STATE.MISSION_COMPLETE, tutorial._pState);
+		Assert.Equal(0f, Time.timeScale);
+	}
 }
