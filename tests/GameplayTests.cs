@@ -79,6 +79,7 @@ static class GameLevel
 		GlobalInGameData._pBuildScreenActive = false;
 		GlobalInGameData._pIsInLevel = false;
 		GlobalInGameData._pPreInitialisedCharacters = false;
+		TutorialSystem.Instance = null;
 		StandIn.Reset();
 		StandIn.playerPrefsPath = null;
 		System.IO.File.Delete(_prefsFile);
@@ -347,8 +348,9 @@ public class GameplayTests : IDisposable
 	public void DeathCountsTheKillDropsStudsThatFlyToTheSquadAndFreesTheActor()
 	{
 		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0), droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 4);
+		GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, -5);
 		StandIn.RunFrames(2);
-		Assert.Equal(1, SquadPlayer._pInstance._pNumMembers);
+		Assert.Equal(2, SquadPlayer._pInstance._pNumMembers);
 		Assert.Equal(1, SquadAi._pInstance._pNumMembers);
 
 		droid.TakeDamage(droid._pHealthMax, DAMAGE_TYPE.LAZER, droid._pTargetPos, Vector3.forward);
@@ -366,7 +368,6 @@ public class GameplayTests : IDisposable
 		Assert.Equal(1, GlobalInGameData._pKillCount);
 		Assert.True(GlobalInGameData._pPlayerWasKilledThisMission);
 		Assert.True(GameObject.Find(GameLevel._cStud).GetComponent<Pickup>()._pIsDud);
-		GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
 		StandIn.RunFrames(90);
 		Assert.Equal(1, GlobalInGameData._pCurrency);
 		Assert.Null(GameObject.Find(GameLevel._cStud));

@@ -554,3 +554,108 @@ public class TriggerTests : IDisposable
 		Assert.Equal(TutorialSystem.STATE.MISSION10_RESCUED1, tutorial._pState);
 	}
 }
+
+/// The mission script inside the game as the player starts it (the main scene from Host, the mission chosen and
+/// played from its brief), in a level holding the tutorial system, its tutorial objects, triggers and a build point.
+[Collection("Game")]
+public class TutorialTests : IDisposable
+{
+	static readonly string _prefsFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TutorialTests.PlayerPrefs.txt");
+
+	public TutorialTests()
+	{
+		ScreensTests.StartGame(_prefsFile);
+	}
+
+	public void Dispose()
+	{
+		Time.timeScale = 1f;
+		ScreensTests.ResetGame(_prefsFile);
+	}
+
+	static TutorialObject Thing(string id, bool startEnabled)
+	{
+		return GameLevel.Place<TutorialObject>(id, Vector3.zero, o =>
+		{
+			o.objectID = id;
+			o.startEnabled = startEnabled;
+		});
+	}
+
+	static string Shown(TutorialSystem tutorial)
+	{
+		return GameLevel.Get<string>(tutorial, "_lastMessageSent");
+	}
+
+	[Fact]
+	public void MissionScriptShowsItsMessagesMovesTheSquadThroughItsObjectsAndEndsOnTheResults()
+	{
+		GameLevel.Prefab("Lifebar", typeof(Lifebar));
+		GameObject cam = new GameObject("Main Camera");
+		cam.SetActive(false);
+		cam.transform.parent = new GameObject("CameraRig").transform;
+		cam.transform.position = new Vector3(0, 20, -10);
+		cam.transform.forward = new Vector3(0, -1, 1);
+		cam.AddComponent<Camera>().tag = "MainCamera";
+		cam.AddComponent<CameraControllerDEV>();
+		cam.SetActive(true);
+		TutorialSystem tutorial = GameLevel.Place<TutorialSystem>("TutorialSystem", Vector3.zero);
+		TutorialObject arrow = Thing("TUTORIAL_MOVE_ARROW", false), buildHere = Thing("TUTORIAL_BUILDPOINT", false);
+		SpawnController wave = GameLevel.Spawner("G3_JEDI_WAVE1", new[] { new Vector3(0, 0, 60) }, new[] { CHARACTER.BATTLE_DROID_LIGHT }, new[] { 1f }, s =>
+		{
+			s.automaticSpawning = false;
+			s.maxUnitsToSpawn = 1;
+			s.gameObject.AddComponent<TutorialObject>().objectID = "G3_JEDI_WAVE1";
+		});
+		GameLevel.Place<TimedTutorialTrigger>("Welcome", Vector3.zero, t => t.triggerState = TutorialSystem.STATE.TUTORIAL_WELCOME);
+		GameLevel.Volume<TutorialTrigger>(new Vector3(0, 0, 20), new Vector3(4, 4, 4), t =>
+		{
+			t.triggerState = TutorialSystem.STATE.TUTORIAL_BUILD;
+			t.OnlyTriggerIfGateKeeperState = true;
+			t.gateKeeperState = TutorialSystem.STATE.TUTORIAL_MOVE;
+		});
+		BuildPoint point = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER);
+		point.gameObject.AddComponent<TutorialTrigger>().enterableTrigger = false;
+		point.GetComponent<TutorialTrigger>().triggerState = TutorialSystem.STATE.TUTORIAL_FIND;
+
+		Facades<FlowFacade>.Instance.FollowLink("MainMenu");
+		StandIn.RunFrames(5);
+		Facades<FlowFacade>.Instance.FollowLink("MissionSelect");
+		StandIn.RunFrames(5);
+		Assert.True(Host.Press("mission1") && Host.Press("play"));
+		Assert.True(StandIn.RunUntil(() => Host.CurrentLocation == "Game" && tutorial._pState == TutorialSystem.STATE.TUTORIAL_WELCOME, 400));
+		StandIn.RunFrames(10);
+
+		Assert.Equal("TUTORIAL_WELCOME_JEDI", Shown(tutorial));
+		Assert.True(ScreenControllerHud.Instance.tutorialBox.gameObject.activeInHierarchy);
+		Assert.False(GlobalInGameData._pCanMove);
+		Assert.True(Host.Press("tutorial"));
+		Assert.Equal(TutorialSystem.STATE.TUTORIAL_LEARN_WITH_ME, tutorial._pState);
+		StandIn.RunFrames(20 * 30);
+		Assert.Equal(TutorialSystem.STATE.TUTORIAL_MOVE, tutorial._pState);
+		Assert.Equal("TUTORIAL_MOVE_MOBILE", Shown(tutorial));
+		Assert.True(GlobalInGameData._pCanMove);
+		Assert.True(arrow.gameObject.activeSelf);
+
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 20);
+		StandIn.RunFrames(2);
+		Assert.Equal(TutorialSystem.STATE.TUTORIAL_BUILD, tutorial._pState);
+		Assert.False(arrow.gameObject.activeSelf);
+		Assert.True(buildHere.gameObject.activeSelf);
+		point.BuildUnit(CHARACTER.CLONE_TROOPER);
+		StandIn.RunFrames(10);
+		Assert.Equal(TutorialSystem.STATE.TUTORIAL_FIND, tutorial._pState);
+		Assert.Equal("TUTORIAL_FIND_JEDI", Shown(tutorial));
+		Assert.False(buildHere.gameObject.activeSelf);
+
+		tutorial.ChangeState(TutorialSystem.STATE.MISSION_G3_WAVE1);
+		Assert.True(wave.IsActive());
+
+		tutorial.ChangeState(TutorialSystem.STATE.MISSION_COMPLETE);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(GlobalInGameData._pCanMove);
+		Assert.True(AchievementSystem.Instance.stats.GetStatBoolean("level1CompleteJedi"));
+		Assert.True(GlobalInGameData._pThisMissionStar1);
+		Assert.True(StandIn.RunUntil(() => Host.CurrentLocation == "GameResults_Win", 200));
+	}
+}
