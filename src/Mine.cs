@@ -8,6 +8,7 @@ using UnityEngine;public class Mine : MonoBehaviour {
     private Vector3 _dummyVector;
     void Update()
     {
+        _dummyVector = transform.position;
         int actorID = SquadPlayer._pInstance.GetNearestSquadMember(ref _dummyVector, -1);
         if (Actor.FindActor(actorID, ref _dummyActor))
         {

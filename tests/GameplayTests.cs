@@ -569,4 +569,48 @@ public class GameplayTests : IDisposable
 		Assert.Equal(TutorialSystem.STATE.MISSION_COMPLETE, tutorial._pState);
 		Assert.Equal(0f, Time.timeScale);
 	}
+
+	[Fact]
+	public void BlasterBoltsFlyFromThePoolAndHitAndASabreSendsSomeBack()
+	{
+		UnityEngine.Random.seed = 7;
+		Actor obiWan = GameLevel.Spawn(CHARACTER.OBI_WAN, 0, 0), droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 4);
+		obiWan._pBrain.PushBehaviour(BrainsAndBehaviours.BEHAVIOUR.NONE, BrainsAndBehaviours.BTYPE.MOVE);
+		obiWan._pBrain.PushBehaviour(BrainsAndBehaviours.BEHAVIOUR.NONE, BrainsAndBehaviours.BTYPE.ATTACK);
+		Assert.True(obiWan._pCharacter._pHasWeaponToReflectLazers);
+
+		Assert.True(StandIn.RunUntil(() => GameObject.Find("redLaser(Clone)") != null, 120));
+		Ammo bolt = GameObject.Find("redLaser(Clone)").GetComponent<Ammo>();
+		Assert.True(bolt.transform.forward.z < -0.9f);
+		float hit = 0f, reflected = 0f;
+		Assert.True(StandIn.RunUntil(() =>
+		{
+			if (hit == 0f) hit = obiWan._pHealthMax - obiWan._pHealth;
+			if (reflected == 0f) reflected = droid._pHealthMax - droid._pHealth;
+			return hit > 0f && reflected > 0f;
+		}, 900));
+		// a bolt sent back does 0.7 of its damage; the Jedi took whole bolts
+		float bolts = hit / (reflected / 0.7f);
+		Assert.True(bolts >= 1f && Mathf.Abs(bolts - Mathf.Round(bolts)) < 1e-3f);
+	}
+
+	[Fact]
+	public void MineBlowsUpUnderTheSquadMemberNearItAndItsExplosionPlaysOutBackToThePool()
+	{
+		Actor rear = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0), point = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 20, 20);
+		Mine mine = GameLevel.Place<Mine>("Mine", new Vector3(20, 0, 30), m => m.isPooled = false);
+		StandIn.RunFrames(5);
+		Assert.True(mine.gameObject.activeSelf);
+
+		GameLevel.Teleport(point, 20, 28);
+		StandIn.RunFrames(2);
+
+		Assert.False(mine.gameObject.activeSelf);
+		Assert.Equal(point._pHealthMax - 8f, point._pHealth);
+		Assert.Equal(rear._pHealthMax, rear._pHealth);
+		Assert.Equal(1, GlobalInGameData._pMinesTrippedThisMission);
+		GameObject blast = GameObject.Find("Explosion");
+		Assert.Equal(new Vector3(20, 0, 30), blast.transform.position);
+		Assert.True(StandIn.RunUntil(() => !blast.activeSelf, 120));
+	}
 }
