@@ -74,6 +74,8 @@ static class GameLevel
 		GlobalInGameData._pActiveCamera = null;
 		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
 		GlobalInGameData._pCurrency = 0;
+		GlobalInGameData._pCollateralDestroyTally = 0;
+		GlobalInGameData._pMinesTrippedThisMission = 0;
 		GlobalInGameData._pGodModeAll = false;
 		GlobalInGameData._pInBuildPoint = false;
 		GlobalInGameData._pBuildScreenActive = false;

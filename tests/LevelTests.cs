@@ -553,6 +553,76 @@ public class TriggerTests : IDisposable
 		Assert.Equal(1, GlobalInGameData._pHostagesSavedThisMission);
 		Assert.Equal(TutorialSystem.STATE.MISSION10_RESCUED1, tutorial._pState);
 	}
+
+	[Fact]
+	public void TutorialVolumesCountersAndObjectivesMoveTheMissionScript()
+	{
+		TutorialSystem tutorial = GameLevel.Place<TutorialSystem>("TutorialSystem", Vector3.zero);
+		GameLevel.CharacterPrefab(CHARACTER.CLONE_TROOPER);
+		UnitHealthTutorialTrigger health = ((GameObject)Resources.Load("Clone_Trooper")).AddComponent<UnitHealthTutorialTrigger>();
+		health._numTimesToTrigger = -1;
+		health.at75 = TutorialSystem.STATE.MISSION3_HEALTH75;
+		health.at50 = TutorialSystem.STATE.MISSION3_HEALTH50;
+		health.at25 = TutorialSystem.STATE.MISSION3_HEALTH25;
+		GameLevel.Volume<TutorialTriggerSpecificCharacter>(new Vector3(0, 0, 10), _cBox, t =>
+		{
+			t.triggerState = TutorialSystem.STATE.THREEPIO_FOUND;
+			t.triggerableCharacter = CHARACTER.OBI_WAN;
+		});
+		GameLevel.Volume<TurnbackTrigger>(new Vector3(0, 0, 20), _cBox, t =>
+		{
+			t.triggerState = TutorialSystem.STATE.TURN_BACK;
+			t.playerMovebackLocation = LevelTests.Marker("Back", new Vector3(0, 0, 5));
+			t._numTimesToTrigger = -1;
+		});
+		GameLevel.Volume<AchievementTrigger>(new Vector3(10, 0, 0), _cBox, t => t.keyName = "planet2Shortcut");
+		GameLevel.Volume<MissionObjectiveTrigger>(new Vector3(10, 0, 0), _cBox, t => t.objectiveID = 2);
+		GameLevel.Place<TutorialCollateralTracker>("CollateralTracker", Vector3.zero, t =>
+		{
+			t.threshold = 1;
+			t.newState = TutorialSystem.STATE.PILOT_RESCUED;
+		});
+		GameLevel.CharacterPrefab(CHARACTER.COLLATERAL_01);
+		ActorCollateral crate = GameLevel.Place<ActorCollateral>("Crate", new Vector3(-10, 0, 0), c =>
+		{
+			GameLevel.Set(c, "_characterType", CHARACTER.COLLATERAL_01);
+			c.gameObject.AddComponent<TutorialTriggerOnActorCollateralDeath>().triggerState = TutorialSystem.STATE.MISSION7_BROKEN1;
+		});
+
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 10);
+		StandIn.RunFrames(2);
+		Assert.Equal(TutorialSystem.STATE.UNSET, tutorial._pState);
+		GameLevel.Spawn(CHARACTER.OBI_WAN, 1, 10);
+		StandIn.RunFrames(2);
+		Assert.Equal(TutorialSystem.STATE.THREEPIO_FOUND, tutorial._pState);
+
+		foreach (TutorialSystem.STATE state in new[] { TutorialSystem.STATE.MISSION3_HEALTH75, TutorialSystem.STATE.MISSION3_HEALTH50, TutorialSystem.STATE.MISSION3_HEALTH25 })
+		{
+			clone.TakeDamage(clone._pHealthMax * 0.26f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+			Assert.Equal(state, tutorial._pState);
+		}
+		Assert.True(clone._pCharacter.gameObject.activeSelf);
+
+		GameLevel.Teleport(clone, 0, 20);
+		StandIn.RunFrames(2);
+		Assert.Equal(TutorialSystem.STATE.TURN_BACK, tutorial._pState);
+		Assert.False(GlobalInGameData._pCanMove);
+		Assert.Equal(new Vector3(0, 0, 5), SquadPlayer._pInstance._pPosition);
+		Assert.True(StandIn.RunUntil(() => GlobalInGameData._pCanMove, 200));
+
+		GameLevel.Teleport(clone, 10, 0);
+		StandIn.RunFrames(2);
+		Assert.True(AchievementSystem.Instance.stats.GetStatBoolean("planet2Shortcut"));
+		Assert.True(GlobalInGameData._pThisMissionStar2);
+
+		StandIn.RunFrames(2);
+		Assert.Equal(CLASS.COLLATERAL, crate._pClass);
+		crate.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		Assert.Equal(TutorialSystem.STATE.MISSION7_BROKEN1, tutorial._pState);
+		Assert.Equal(1, GlobalInGameData._pCollateralDestroyTally);
+		StandIn.RunFrame();
+		Assert.Equal(TutorialSystem.STATE.PILOT_RESCUED, tutorial._pState);
+	}
 }
 
 /// The mission script inside the game as the player starts it (the main scene from Host, the mission chosen and
