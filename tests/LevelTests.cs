@@ -623,6 +623,114 @@ public class TriggerTests : IDisposable
 		StandIn.RunFrame();
 		Assert.Equal(TutorialSystem.STATE.PILOT_RESCUED, tutorial._pState);
 	}
+
+	[Fact]
+	public void SpawnVolumesStartAndStopSpawnersAndEmptiedOnesTellTheScriptOnceEnoughAreDone()
+	{
+		TutorialSystem tutorial = GameLevel.Place<TutorialSystem>("TutorialSystem", Vector3.zero);
+		SpawnController[] waves = new SpawnController[3];
+		for (int i = 0; i < waves.Length; i++)
+		{
+			waves[i] = GameLevel.Spawner("Wave" + i, new[] { new Vector3(20 * i, 0, 60) }, new[] { CHARACTER.BATTLE_DROID_LIGHT }, new[] { 1f }, s =>
+			{
+				s.automaticSpawning = false;
+				s.maxUnitsToSpawn = i < 2 ? 1 : -1;
+				s.minSpawnTime = s.maxSpawnTime = 0.2f;
+			});
+		}
+		TutorialTriggerOnMultiEnemySpawner tally = waves[0].gameObject.AddComponent<TutorialTriggerOnMultiEnemySpawner>();
+		tally.triggerState = TutorialSystem.STATE.MISSION5_OPENED_VAULT;
+		tally.triggerThreshold = 2;
+		tally._numTimesToTrigger = -1;
+		tally.throwMessagesIfThresholdNotMet = true;
+		tally.thresholdNotMetState = TutorialSystem.STATE.MISSION5_UNDER_ATTACK;
+		waves[1].gameObject.AddComponent<TutorialTriggerOnMultiEnemySpawner>().targetTrigger = tally;
+		GameLevel.Volume<SpawnTrigger>(new Vector3(0, 0, 10), _cBox, t => t.spawners = new[] { waves[0] });
+		GameLevel.Volume<SpawnTriggerSpecificCharacter>(new Vector3(0, 0, 20), _cBox, t =>
+		{
+			t.spawners = new[] { waves[1], waves[2] };
+			t.triggerableCharacter = CHARACTER.OBI_WAN;
+		});
+		GameLevel.Volume<SpawnStopper>(new Vector3(0, 0, 30), _cBox, t => t.spawners = new[] { waves[2] });
+		GameLevel.BeginLevel();
+
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 10);
+		StandIn.RunFrames(2);
+		Assert.True(waves[0].IsActive());
+		GameLevel.Teleport(clone, 0, 20);
+		StandIn.RunFrames(2);
+		Assert.False(waves[1].IsActive());
+		Actor obiWan = GameLevel.Spawn(CHARACTER.OBI_WAN, 1, 20);
+		StandIn.RunFrames(2);
+		Assert.True(waves[1].IsActive() && waves[2].IsActive());
+		GameLevel.Teleport(obiWan, 0, 30);
+		StandIn.RunFrames(2);
+		Assert.False(waves[2].IsActive());
+		Assert.True(waves[2].GetNumUnitsSpawned() > 0);
+
+		Assert.True(StandIn.RunUntil(() => waves[0].GetNumUnitsSpawned() == 1 && waves[1].GetNumUnitsSpawned() == 1, 30));
+		foreach (Actor droid in Actor._pListActors.FindAll(a => a != null && a._pIsAlive && GameLevel.Get<SpawnController>(a, "_spawnController") == waves[0]))
+		{
+			droid.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		}
+		StandIn.RunFrames(2);
+		Assert.Equal(TutorialSystem.STATE.MISSION5_UNDER_ATTACK, tutorial._pState);
+		foreach (Actor droid in Actor._pListActors.FindAll(a => a != null && a._pIsAlive && GameLevel.Get<SpawnController>(a, "_spawnController") == waves[1]))
+		{
+			droid.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		}
+		StandIn.RunFrames(2);
+		Assert.Equal(TutorialSystem.STATE.MISSION5_OPENED_VAULT, tutorial._pState);
+	}
+
+	[Fact]
+	public void SquadVolumesHealZoomTheCameraAndMoveTheMapObjectives()
+	{
+		MeshRenderer bacta = new GameObject("Bacta").AddComponent<MeshRenderer>();
+		GameLevel.Volume<HealthTrigger>(new Vector3(0, 0, 10), _cBox, t =>
+		{
+			t.visualObject = bacta;
+			t.canRespawn = true;
+			t.respawnDelay = 2f;
+			t._numTimesToTrigger = -1;
+		});
+		GameLevel.Volume<CameraTierTrigger>(new Vector3(0, 0, 20), _cBox, t =>
+		{
+			t._cameraTierToForce = 3;
+			t._numTimesToTrigger = -1;
+		});
+		Transform bridge = LevelTests.Marker("Bridge", new Vector3(0, 0, 50));
+		MapSystem map = GameLevel.Place<MapSystem>("Map", Vector3.zero, m => m.useObjective = new[] { false });
+		GameLevel.Volume<ObjectiveChangeTrigger>(new Vector3(0, 0, 30), _cBox, t =>
+		{
+			t.objectives = new[] { bridge };
+			t.useObjective = new[] { true };
+		});
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0), other = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 2, 0);
+		StandIn.RunFrames(2);
+		clone.TakeDamage(10f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		other.TakeDamage(10f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+
+		GameLevel.Teleport(clone, 0, 10);
+		StandIn.RunFrames(2);
+		Assert.Equal(clone._pHealthMax, clone._pHealth);
+		Assert.Equal(other._pHealthMax, other._pHealth);
+		Assert.False(bacta.enabled);
+		Assert.NotNull(GameObject.Find("healingFX"));
+		StandIn.RunFrames(61);
+		Assert.True(bacta.enabled);
+
+		GameLevel.Teleport(clone, 0, 20);
+		StandIn.RunFrames(2);
+		Assert.Equal(3, GlobalInGameData._pForcedCameraTier);
+		Transform cam = GameLevel._camera.transform;
+		Assert.True(StandIn.RunUntil(() => Mathf.Abs(Vector3.Dot(SquadPlayer._pInstance._pPositionAverage - cam.position, cam.forward) - 22f) < 0.5f, 300));
+		GameLevel.Teleport(clone, 0, 30);
+		StandIn.RunFrames(2);
+		Assert.Equal(0, GlobalInGameData._pForcedCameraTier);
+		Assert.Same(bridge, map.objectives[0]);
+		Assert.True(map.IsObjectiveInUse(0));
+	}
 }
 
 /// The mission script inside the game as the player starts it (the main scene from Host, the mission chosen and
