@@ -537,7 +537,7 @@ public class Actor : MonoBehaviour
 
         if(_dummyVec1 != _dummyVec2)
         {
-            _dummyVec2 = Vector3.RotateTowards(_dummyVec2, _dummyVec1, _angVelLook*Mathf.Rad2Deg*Time.deltaTime, 0);
+            _dummyVec2 = Vector3.RotateTowards(_dummyVec2, _dummyVec1, _angVelLook*Time.deltaTime, 0);
         }
 
         _dummyVec2.y = 0;

@@ -332,14 +332,14 @@ public class ActorShip : Actor
         }
 
         // These are directions from the look origin to the desired and current look points; the
-        // current one is turned toward the desired by at most _angVelLook * Rad2Deg * deltaTime
+        // current one is turned toward the desired by at most _angVelLook * deltaTime
         // radians this frame.
         _dummyVec1 = ( _lookAtPosDesired - _pLookOrigin ).normalized;
         _dummyVec2 = ( _lookAtPosActual - _pLookOrigin ).normalized;
 
         if ( _dummyVec1 != _dummyVec2 )
         {
-            _dummyVec2 = Vector3.RotateTowards( _dummyVec2, _dummyVec1, _angVelLook * Mathf.Rad2Deg * Time.deltaTime, 1.0f );
+            _dummyVec2 = Vector3.RotateTowards( _dummyVec2, _dummyVec1, _angVelLook * Time.deltaTime, 1.0f );
         }
         
         // Keep y value the same

@@ -615,4 +615,39 @@ public class GameplayTests : IDisposable
 		Assert.Equal(new Vector3(20, 0, 30), blast.transform.position);
 		Assert.True(StandIn.RunUntil(() => !blast.activeSelf, 120));
 	}
+
+	[Fact]
+	public void UnitsTurnAtTheirLookRateShipsClimbInHeightVolumesAndLeanIntoTurns()
+	{
+		Actor artoo = GameLevel.Spawn(CHARACTER.ARTOO, 0, 0, true);
+		StandIn.RunFrames(5);
+		Vector3 behind = new Vector3(0, 0, -10);
+		artoo.IssueMoveOrder(ref behind);
+		StandIn.RunFrames(5);
+		// 360 degrees a second from the data: in a sixth of a second it is part way round, not round at once
+		Assert.InRange(Vector3.Angle(Vector3.forward, artoo.transform.forward), 20f, 80f);
+		StandIn.RunFrames(15);
+		Assert.True(Vector3.Angle(Vector3.back, artoo.transform.forward) < 5f);
+
+		GameLevel.Volume<ShipHeightTrigger>(new Vector3(40, 0, 0), new Vector3(6, 6, 6), t =>
+		{
+			t._height = 2.5f;
+			t._numTimesToTrigger = -1;
+		});
+		ActorShip wing = (ActorShip)GameLevel.Spawn(CHARACTER.X_WING, 40, 0);
+		StandIn.RunFrames(2);
+		float baseHeight = wing._pHeightOffsetBase;
+		Assert.True(StandIn.RunUntil(() => Mathf.Abs(wing._pCharacter.transform.localPosition.y - 2.5f) < 1e-3f, 120));
+
+		Vector3 away = new Vector3(60, 0, 0);
+		wing.IssueMoveOrder(ref away);
+		float lean = 0f;
+		Assert.True(StandIn.RunUntil(() =>
+		{
+			lean = Mathf.Max(lean, Vector3.Angle(wing._pCharacter.transform.up, Vector3.up));
+			return wing.transform.position.x > 50f;
+		}, 200));
+		Assert.True(lean > 15f);
+		Assert.True(StandIn.RunUntil(() => Mathf.Abs(wing._pCharacter.transform.localPosition.y - baseHeight) < 1e-3f, 120));
+	}
 }
