@@ -124,7 +124,9 @@ public class ScreenControllerBuilding : ScreenController
 
 		//save the player data for this user!
 		GlobalInGameData._pGameDataFacade.Save(GlobalDefines.GameDefines._cSaveTarget_LevelProg);
-		// start loading the level (the screen's AdditiveSceneLoader loads GlobalInGameData._pLevelToLoad)
+		// a new mission: clear the last one's counters and timer, then start loading the level
+		// (the screen's AdditiveSceneLoader loads GlobalInGameData._pLevelToLoad)
+		GlobalInGameData.ResetGameData();
 		SendMessage("OnSignal", SendMessageOptions.DontRequireReceiver);
 		_levelHasStartedLoading = (GlobalInGameData._pLevelLoading == true);
 	}

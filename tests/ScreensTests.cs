@@ -419,6 +419,7 @@ public class ScreensTests : IDisposable
 		ScreenController.CheckAndFollowLink("BuildingScreen");
 		Assert.Equal("BuildingScreen", Host.CurrentLocation);
 		Assert.True(GlobalInGameData._pLevelLoading);
+		Assert.Equal(Time.time, GlobalInGameData._pLevelStartTime);
 		Assert.StartsWith("HINT_", Text("hint"));
 		Assert.True(GlobalInGameData._pHasPlayedAMission);
 		Assert.True(GlobalInGameData._pGameDataFacade.ManageLevelData(false, GameDataFacade.DATA_PARAM.DATA_START_LEVELS, ref GameDefines._globalDummyValue, MISSION.CORUSCANT_2));
