@@ -650,4 +650,32 @@ public class GameplayTests : IDisposable
 		Assert.True(lean > 15f);
 		Assert.True(StandIn.RunUntil(() => Mathf.Abs(wing._pCharacter.transform.localPosition.y - baseHeight) < 1e-3f, 120));
 	}
+
+	[Fact]
+	public void MiniLevelRanksThePlayerUpAfterEnoughKillsAndStrengthensTheSquad()
+	{
+		GameLevel.Place<RankMonitor>("RankMonitor", Vector3.zero);
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		StandIn.RunFrame();
+		Assert.True(GlobalInGameData._pIsMonitoringRank);
+		Assert.Equal(1, GlobalInGameData._pRankPlayerCurrent);
+		Assert.Equal(10, GlobalInGameData._pRankEnemiesToKill);
+		float rank1Health = clone._pHealthMax;
+		clone.TakeDamage(5f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+
+		for (int i = 0; i < 10; i++)
+		{
+			Actor droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 40, 40);
+			Assert.Equal(i, GlobalInGameData._pRankEnemiesKilled);
+			droid.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		}
+		StandIn.RunFrames(2);
+
+		Assert.Equal(2, GlobalInGameData._pRankPlayerCurrent);
+		Assert.Equal(0, GlobalInGameData._pRankEnemiesKilled);
+		Assert.Equal(20, GlobalInGameData._pRankEnemiesToKill);
+		Assert.True(GlobalInGameData._pNewRankThisMission);
+		Assert.Equal(rank1Health * 1.1f, clone._pHealthMax, 3);
+		Assert.Equal(clone._pHealthMax, clone._pHealth);
+	}
 }
