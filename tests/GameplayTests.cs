@@ -678,4 +678,56 @@ public class GameplayTests : IDisposable
 		Assert.Equal(rank1Health * 1.1f, clone._pHealthMax, 3);
 		Assert.Equal(clone._pHealthMax, clone._pHealth);
 	}
+
+	/// A character's animation asset as its animator plays it: it moves until a one-shot is asked for, plays the one-shot
+	/// for a second and goes back to moving with the request cleared.
+	public class OneShotClip : MonoBehaviour
+	{
+		void Update()
+		{
+			Animator animator = GetComponent<Animator>();
+			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
+			if (!state.IsTag("OneShot") && animator.GetInteger("OneShotAnim") != 0) { animator.Play("OneShot"); }
+			else if (!state.IsTag("OneShot") && !state.IsTag("Move")) { animator.Play("Move"); }
+			else if (state.IsTag("OneShot") && state.normalizedTime >= 1f)
+			{
+				animator.Play("Move");
+				animator.SetInteger("OneShotAnim", 0);
+				GetComponent<CharacterMecanimHandler>().triggerOneShotAnimation = 0;
+			}
+		}
+	}
+
+	[Fact]
+	public void AnimatorFollowsTheMotionAndAOneShotHoldsTheMoveOrderUntilItEnds()
+	{
+		GameLevel.CharacterPrefab(CHARACTER.CLONE_TROOPER);
+		GameObject prefab = (GameObject)Resources.Load("Clone_Trooper");
+		prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+		prefab.AddComponent<CharacterMecanimHandler>();
+		prefab.AddComponent<OneShotClip>();
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		Animator animator = clone._pCharacter.GetComponent<Animator>();
+		StandIn.RunFrames(3);
+
+		Vector3 to = new Vector3(0, 0, 30);
+		clone.IssueMoveOrder(ref to);
+		Assert.True(StandIn.RunUntil(() => animator.GetFloat("MotionSpeed") > 0.99f, 60));
+		Assert.Equal(0f, animator.GetFloat("MotionAngle"), 1);
+
+		clone._pCharacter.GetComponent<CharacterMecanimHandler>().TriggerOneShot(2);
+		StandIn.RunFrames(3);
+		Assert.Equal(2, animator.GetInteger("OneShotAnim"));
+		Assert.False(clone._pCharacter._pIsAllowedToMove);
+		Assert.True(StandIn.RunUntil(() => !clone._pIsMoving, 10));
+		Vector3 held = clone.transform.position;
+		Vector3 side = new Vector3(10, 0, held.z);
+		clone.IssueMoveOrder(ref side);
+		StandIn.RunFrames(10);
+		Assert.Equal(held, clone.transform.position);
+		Assert.True(StandIn.RunUntil(() => animator.GetFloat("MotionSpeed") < 0.01f, 30));
+
+		Assert.True(StandIn.RunUntil(() => clone.transform.position.x > held.x + 1f, 60));
+		Assert.Equal(0, animator.GetInteger("OneShotAnim"));
+	}
 }
