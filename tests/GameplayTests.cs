@@ -16,6 +16,8 @@ static class GameLevel
 	internal const string _cStud = "studSilver";
 	internal static CameraControllerDEV _camera;
 
+	static readonly string[] _cSounds = { "ob_buildpoint_loop", "ob_stud_collect_01", "ob_stud_collect_04", "ob_stud_collect_05",
+		"Lightsaber_ClashShort", "Lightsaber_AbsorbShort", "ob_generator_loop" };
 	static readonly string[] _cFx = { GameDefines._cPfxName_MiniFigHit, GameDefines._cPfxName_VehicleFigHit, "healingFX", "jediSpawnFX",
 		"sithSpawnFX", "minifigDeathFX" };
 
@@ -40,7 +42,9 @@ static class GameLevel
 		GameObject sound = new GameObject("SoundManager");
 		sound.SetActive(false);
 		SoundManager sounds = sound.AddComponent<SoundManager>();
-		sounds.allSFXClips = sounds.allGuiClips = sounds.allHudClips = new AudioClip[0];
+		sounds.allSFXClips = Array.ConvertAll(_cSounds, n => AudioClip.Create(n, 4410, 1, 44100, false, false));
+		sounds.allGuiClips = new AudioClip[0];
+		sounds.allHudClips = Array.ConvertAll(new[] { "hu_mission_complete", "hu_mission_fail" }, n => AudioClip.Create(n, 4410, 1, 44100, false, false));
 		sound.SetActive(true);
 
 		List<PrefabPool.PrefabSpawnerInfo> pooled = new List<PrefabPool.PrefabSpawnerInfo>();
@@ -729,5 +733,17 @@ public class GameplayTests : IDisposable
 
 		Assert.True(StandIn.RunUntil(() => clone.transform.position.x > held.x + 1f, 60));
 		Assert.Equal(0, animator.GetInteger("OneShotAnim"));
+	}
+
+	[Fact]
+	public void ALoopingSoundPlaysOnTheObjectItIsAttachedTo()
+	{
+		AttachLoopingSound hum = GameLevel.Place<AttachLoopingSound>("Generator", new Vector3(5, 0, 5), a => a.soundToAttach = "ob_generator_loop");
+
+		AudioSource source = hum.GetComponentInChildren<AudioSource>();
+		Assert.NotNull(source);
+		Assert.Equal("ob_generator_loop", source.clip.name);
+		Assert.True(source.isPlaying && source.loop);
+		Assert.Equal(new Vector3(5, 0, 5), source.transform.position);
 	}
 }
