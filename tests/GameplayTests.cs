@@ -82,6 +82,7 @@ static class GameLevel
 		GlobalInGameData._pMinesTrippedThisMission = 0;
 		GlobalInGameData._pGodModeAll = false;
 		GlobalInGameData._pInBuildPoint = false;
+		GlobalInGameData._pCurrentBuildPoint = null;
 		GlobalInGameData._pBuildScreenActive = false;
 		GlobalInGameData._pIsInLevel = false;
 		GlobalInGameData._pPreInitialisedCharacters = false;
@@ -268,6 +269,12 @@ static class GameLevel
 	/// these characters to either side.
 	internal static BuildPoint BuildPoint(Vector3 pos, params CHARACTER[] characters)
 	{
+		return BuildPoint(pos, null, characters);
+	}
+
+	/// A build point with more of its scene's components set up (such as a cost override).
+	internal static BuildPoint BuildPoint(Vector3 pos, Action<BuildPoint> setup, params CHARACTER[] characters)
+	{
 		return Place<BuildPoint>("BuildPoint", pos, delegate(BuildPoint b)
 		{
 			b.gameObject.layer = GameDefines._cLayerBuildPoint;
@@ -275,6 +282,7 @@ static class GameLevel
 			b.jediGraphics = Child(b.gameObject, "JediGraphics", Vector3.zero).gameObject;
 			b.sithGraphics = Child(b.gameObject, "SithGraphics", Vector3.zero).gameObject;
 			foreach (CHARACTER c in characters) CharacterPrefab(c);
+			if (setup != null) setup(b);
 		});
 	}
 
@@ -479,11 +487,10 @@ public class GameplayTests : IDisposable
 		BuildPoint home = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER);
 		BuildPoint enemy = GameLevel.BuildPoint(new Vector3(3, 0, 3), CHARACTER.CLONE_TROOPER);
 		enemy._pEnemyOwned = true;
-		BuildPoint pricey = GameLevel.BuildPoint(new Vector3(-3, 0, 3), CHARACTER.CLONE_TROOPER);
-		pricey.gameObject.AddComponent<BuildpointCostOverride>().costOverrides = new[]
+		GameLevel.BuildPoint(new Vector3(70, 0, 66), b => b.gameObject.AddComponent<BuildpointCostOverride>().costOverrides = new[]
 		{
 			new BuildpointCostOverride.CostOverride { characterType = CHARACTER.CLONE_TROOPER, newBuyCost = 100 }
-		};
+		}, CHARACTER.CLONE_TROOPER);
 		BuildPoint outpost = GameLevel.BuildPoint(new Vector3(80, 0, 80), CHARACTER.CLONE_TROOPER);
 		GameLevel.Volume<WaypointTrigger>(new Vector3(60, 0, 60), new Vector3(4, 4, 4), t => t.checkpointLocation = outpost.transform);
 		GameLevel.BeginLevel();
@@ -745,5 +752,43 @@ public class GameplayTests : IDisposable
 		Assert.Equal("ob_generator_loop", source.clip.name);
 		Assert.True(source.isPlaying && source.loop);
 		Assert.Equal(new Vector3(5, 0, 5), source.transform.position);
+	}
+
+	[Fact]
+	public void BuildPointTakesClicksOnlyWhenOursAndBuildsAtItsSpawnPointUpToTheSquadCap()
+	{
+		BuildPoint point = GameLevel.BuildPoint(new Vector3(0, 0, 10), b => b.gameObject.AddComponent<BuildpointCostOverride>().costOverrides = new[]
+		{
+			new BuildpointCostOverride.CostOverride { characterType = CHARACTER.REX, newBuyCost = 2, newSellCost = 1 }
+		}, CHARACTER.CLONE_TROOPER, CHARACTER.REX);
+		GameLevel.BeginLevel();
+		StandIn.RunFrames(2);
+		Assert.Equal(new[] { GROUP.TROOP }, point._pPossibleGroups);
+		Assert.Equal(2, point.GetLowestCost());
+		Assert.Equal(1, point.GetComponent<BuildpointCostOverride>().GetSellOverride(CHARACTER.REX));
+		Assert.Equal(-1, point.GetComponent<BuildpointCostOverride>().GetSellOverride(CHARACTER.CLONE_TROOPER));
+
+		point._pEnemyOwned = true;
+		point.OnBuildPointClicked();
+		point._pEnemyOwned = false;
+		point._pEnabled = false;
+		point.OnBuildPointClicked();
+		Assert.True(GlobalInGameData._pCurrentBuildPoint == null);
+		point._pEnabled = true;
+		point.OnBuildPointClicked();
+		Assert.Same(point, GlobalInGameData._pCurrentBuildPoint);
+		Assert.True(GlobalInGameData._pInBuildPoint);
+
+		for (int i = 0; i < 6; i++)
+		{
+			point.BuildUnit(CHARACTER.CLONE_TROOPER);
+			StandIn.RunFrame();
+		}
+		Assert.Equal(5, SquadPlayer._pInstance._pNumMembers);
+		Assert.False(point.CanBuild());
+		Assert.NotNull(GameObject.Find("jediSpawnFX"));
+		Vector3 spawnAt = point._pSpawnController.GetSpawnPointPosition(0);
+		Assert.True(Vector3.Distance(spawnAt, point.transform.position) > 0.5f);
+		Assert.All(Alive(CHARACTER.CLONE_TROOPER), c => Assert.True(Vector3.Distance(c.transform.position, spawnAt) < 3f));
 	}
 }
