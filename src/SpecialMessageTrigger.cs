@@ -13,7 +13,7 @@ public class SpecialMessageTrigger : MonoBehaviour
 			return;
 		}
 		
-		if ( Time.time > TutorialSystem.Instance.GetLastMessageTime() + messageDelay )
+		if ( Time.realtimeSinceStartup > TutorialSystem.Instance.GetLastMessageTime() + messageDelay )
 		{
 			TutorialSystem.Instance.ChangeState(triggerState);
 		}

@@ -826,6 +826,22 @@ public class TutorialTests : IDisposable
 		Assert.Equal("TUTORIAL_FIND_JEDI", Shown(tutorial));
 		Assert.False(buildHere.gameObject.activeSelf);
 
+		// a reminder comes when no message has shown for its delay, and then not again until the next delay
+		GameLevel.Place<SpecialMessageTrigger>("Reminder", Vector3.zero, r =>
+		{
+			r.triggerState = TutorialSystem.STATE.TUTORIAL_KEEP_MOVING;
+			r.messageDelay = 3f;
+		});
+		StandIn.RunFrames(80);
+		Assert.Equal(TutorialSystem.STATE.TUTORIAL_FIND, tutorial._pState);
+		StandIn.RunFrames(15);
+		Assert.Equal(TutorialSystem.STATE.TUTORIAL_KEEP_MOVING, tutorial._pState);
+		Assert.Equal("TUTORIAL_KEEP_MOVING", Shown(tutorial));
+		tutorial.ChangeState(TutorialSystem.STATE.TUTORIAL_FIND);
+		StandIn.RunFrames(10);
+		Assert.Equal(TutorialSystem.STATE.TUTORIAL_FIND, tutorial._pState);
+		GameObject.Find("Reminder").SetActive(false);
+
 		tutorial.ChangeState(TutorialSystem.STATE.MISSION_G3_WAVE1);
 		Assert.True(wave.IsActive());
 
