@@ -539,6 +539,19 @@ public class TriggerTests : IDisposable
 		StandIn.RunFrames(2);
 		Assert.Equal(new Vector3(0, 0, 30), droid._pBrain._pHomePosition);
 
+		GameLevel.Volume<PushPopBehaviourOnNeutralNoDelayTrigger>(new Vector3(30, 0, 0), _cBox, t =>
+		{
+			t._triggerOnNeutral = true;
+			t._numTimesToTrigger = -1;
+			t._behaviourMove = BrainsAndBehaviours.BEHAVIOUR.NEUTRAL_FOLLOW_SQUAD_IN_RANGE;
+		});
+		Actor escort = GameLevel.Spawn(CHARACTER.ARTOO, 30, 0, true);
+		StandIn.RunFrames(2);
+		Assert.Null(escort._pBrain._pMoveBehaviour);
+		GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 31, 0);
+		StandIn.RunFrames(2);
+		Assert.Equal(BrainsAndBehaviours.BEHAVIOUR.NEUTRAL_FOLLOW_SQUAD_IN_RANGE, escort._pBrain._pMoveBehaviour._pBehaviour);
+
 		Transform exit = LevelTests.Marker("Exit", new Vector3(-40, 0, 0));
 		GameLevel.Volume<HostageTrigger>(new Vector3(-30, 0, 0), _cBox, t =>
 		{
