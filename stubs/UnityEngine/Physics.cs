@@ -10,25 +10,12 @@ namespace UnityEngine
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
 		public bool isTrigger { get; set; }
 		/// World-space box: a plain Collider is the unit cube of its transform.
-		public virtual Bounds bounds { get { return Box(Vector3.zero, Vector3.one); } }
+		public virtual Bounds bounds { get { return transform.WorldBox(new Bounds(Vector3.zero, Vector3.one)); } }
 		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = new RaycastHit();
 			return Physics.Hit(this, ray, distance, ref hitInfo);
-		}
-
-		/// The world box around a local box (centre, size) carried through the transform.
-		internal Bounds Box(Vector3 center, Vector3 size)
-		{
-			Transform t = transform;
-			Vector3 h = size * 0.5f;
-			Bounds b = new Bounds(t.TransformPoint(center), Vector3.zero);
-			for (int i = 0; i < 8; i++)
-			{
-				b.Encapsulate(t.TransformPoint(center + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
-			}
-			return b;
 		}
 
 		/// Takes part in physics: enabled, on an active scene object.
@@ -40,7 +27,7 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		Vector3 _size = Vector3.one;
 		public Vector3 size { get { return _size; } set { _size = value; } }
-		public override Bounds bounds { get { return Box(center, _size); } }
+		public override Bounds bounds { get { return transform.WorldBox(new Bounds(center, _size)); } }
 	}
 
 	public partial class SphereCollider : Collider

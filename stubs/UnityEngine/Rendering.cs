@@ -305,15 +305,7 @@ namespace UnityEngine
 				MeshFilter f = GetComponent<MeshFilter>();
 				SkinnedMeshRenderer s = this as SkinnedMeshRenderer;
 				Mesh m = s != null ? s.sharedMesh : f != null ? f.sharedMesh : null;
-				Bounds local = m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.one);
-				Transform t = transform;
-				Bounds b = new Bounds(t.TransformPoint(local.center), Vector3.zero);
-				Vector3 e = local.extents;
-				for (int i = 0; i < 8; i++)
-				{
-					b.Encapsulate(t.TransformPoint(local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
-				}
-				return b;
+				return transform.WorldBox(m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.one));
 			}
 		}
 	}

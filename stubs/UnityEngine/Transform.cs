@@ -138,6 +138,17 @@ namespace UnityEngine
 		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 		public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+		/// The world-space box around a local box carried through this transform (its eight corners).
+		internal Bounds WorldBox(Bounds local)
+		{
+			Vector3 c = local.center, e = local.extents;
+			Bounds b = new Bounds(TransformPoint(c), Vector3.zero);
+			for (int i = 0; i < 8; i++)
+			{
+				b.Encapsulate(TransformPoint(c + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
+			}
+			return b;
+		}
 
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo)
