@@ -53,8 +53,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				float t = _offset + (_playing && !_paused ? (Time.realtimeSinceStartup - _startedAt) * Mathf.Abs(pitch) : 0f);
-				float len = clip == null ? 0f : clip.length;
+				float t = Played, len = clip == null ? 0f : clip.length;
 				return loop && len > 0f ? Mathf.Repeat(t, len) : Mathf.Min(t, len);
 			}
 			set
@@ -70,9 +69,11 @@ namespace UnityEngine
 				if (!_enabled || _gameObject == null || !_gameObject.activeInHierarchy) return false;
 				if (_oneShotsEnd > Time.realtimeSinceStartup) return true;
 				if (!_playing || _paused || clip == null) return false;
-				return loop || _offset + (Time.realtimeSinceStartup - _startedAt) * Mathf.Abs(pitch) < clip.length;
+				return loop || Played < clip.length;
 			}
 		}
+		/// Seconds of the clip played: the offset, plus the real time since the start at the pitch while playing unpaused.
+		float Played { get { return _offset + (_playing && !_paused ? (Time.realtimeSinceStartup - _startedAt) * Mathf.Abs(pitch) : 0f); } }
 
 		public void Play()
 		{
@@ -97,7 +98,7 @@ namespace UnityEngine
 		public void Pause()
 		{
 			if (!_playing || _paused) return;
-			_offset += (Time.realtimeSinceStartup - _startedAt) * Mathf.Abs(pitch);
+			_offset = Played;
 			_paused = true;
 		}
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
