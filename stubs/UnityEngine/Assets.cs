@@ -51,8 +51,7 @@ namespace UnityEngine
 		{
 			if (o == null) return null;
 			if (type.IsInstanceOfType(o)) return o;
-			GameObject go = o as GameObject;
-			if (go == null && o is Component) go = ((Component)o)._gameObject;
+			GameObject go = World.GameObjectOf(o);
 			if (go == null) return null;
 			if (type == typeof(GameObject)) return go;
 			return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
@@ -126,8 +125,7 @@ namespace UnityEngine
 		{
 			foreach (Object o in _registered.Values)
 			{
-				GameObject go = o as GameObject;
-				if (go == null && o is Component) go = ((Component)o)._gameObject;
+				GameObject go = World.GameObjectOf(o);
 				if (go != null) World.DestroyNow(go);
 			}
 			_registered.Clear();

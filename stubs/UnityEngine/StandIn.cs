@@ -139,8 +139,7 @@ namespace UnityEngine
 		public static void RegisterResource(string path, Object asset)
 		{
 			Resources._registered[path] = asset;
-			GameObject go = asset as GameObject;
-			if (go == null && asset is Component) go = ((Component)asset)._gameObject;
+			GameObject go = World.GameObjectOf(asset);
 			if (go == null) return;
 			if (go._transform._parent != null) go._transform.SetParent(null, true);
 			World.SetAsset(go, true, go.activeInHierarchy);

@@ -385,6 +385,13 @@ namespace UnityEngine
 		#endregion
 
 		#region Finding
+		/// The GameObject itself, or the GameObject a component is on; null for any other object.
+		internal static GameObject GameObjectOf(Object o)
+		{
+			Component c = o as Component;
+			return (object)c != null ? c._gameObject : o as GameObject;
+		}
+
 		internal static IEnumerable<Object> Live(Type type)
 		{
 			foreach (GameObject go in _objects.ToArray())
@@ -436,7 +443,7 @@ namespace UnityEngine
 		{
 			if (original == null) throw new ArgumentException("The thing you want to instantiate is null.");
 			Component comp = original as Component;
-			GameObject source = comp != null ? comp._gameObject : original as GameObject;
+			GameObject source = GameObjectOf(original);
 			if (source == null)
 			{
 				Object copy = original.CloneAsset();
