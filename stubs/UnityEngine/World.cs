@@ -327,9 +327,7 @@ namespace UnityEngine
 				foreach (Component c in g._components.ToArray())
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb == null || mb._destroyed) continue;
-					Coroutines.StopAll(mb, null);
-					if (mb._awoken) Call(mb, "OnDestroy", null);
+					if (mb != null && !mb._destroyed && mb._awoken) Call(mb, "OnDestroy", null);
 				}
 			}
 			Transform parent = go._transform._parent;
@@ -357,7 +355,6 @@ namespace UnityEngine
 			{
 				if (mb._destroying) return;
 				mb._destroying = true;
-				Coroutines.StopAll(mb, null);
 				if (mb._awoken && mb._enabled && go != null && go.activeInHierarchy) Call(mb, "OnDisable", null);
 				if (mb._awoken) Call(mb, "OnDestroy", null);
 				_behaviours.Remove(mb);
