@@ -76,10 +76,11 @@ namespace UnityEngine
 			MethodInfo[] ms = Methods(target.GetType(), name);
 			if (ms.Length == 0) return false;
 			MethodInfo pick = null;
+			bool withValue = false;
 			foreach (MethodInfo m in ms)
 			{
 				ParameterInfo[] p = m.GetParameters();
-				if (p.Length == 1 && value != null && p[0].ParameterType.IsInstanceOfType(value)) { pick = m; break; }
+				if (p.Length == 1 && value != null && p[0].ParameterType.IsInstanceOfType(value)) { pick = m; withValue = true; break; }
 				if (p.Length == 0 && pick == null) pick = m;
 			}
 			if (pick == null)
@@ -89,7 +90,7 @@ namespace UnityEngine
 					: "Calling function " + name + " with a " + value.GetType().Name + " parameter that does not match."));
 				return report;
 			}
-			Invoke(target, pick, pick.GetParameters().Length == 1 ? new object[] { value } : null);
+			Invoke(target, pick, withValue ? new object[] { value } : null);
 			return true;
 		}
 
