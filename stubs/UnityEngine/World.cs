@@ -403,7 +403,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// Components of a type on the scene objects (active or not) that pass a test.
+		/// Components of a type on the scene objects (active or not); the callers pick the live ones.
 		internal static List<T> SceneComponents<T>() where T : Component
 		{
 			List<T> list = new List<T>();
