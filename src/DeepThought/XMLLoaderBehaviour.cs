@@ -8,12 +8,6 @@ using DeepThought;
 /// while this component lives (DeepThoughtBehaviour frees them once start-up is done).
 public class XMLLoaderBehaviour : MonoBehaviour
 {
-	/// the root element of the XML resource at path, null when there is none
-	public System.Xml.XmlElement Load(string path)
-	{
-		return Xml.load(path);
-	}
-
 	void OnDestroy()
 	{
 		Xml.Release();
