@@ -95,7 +95,7 @@ namespace DeepThought
 
 		public static Neuron generate( string xml, object param )
 		{
-			if( String.IsNullOrEmpty( xml ) || xml.Trim().Length == 0 )
+			if( String.IsNullOrWhiteSpace( xml ) )
 			{
 				return null;
 			}
@@ -154,7 +154,7 @@ namespace DeepThought
 
 		public Neuron add( string xml, object param )
 		{
-			if( String.IsNullOrEmpty( xml ) || xml.Trim().Length == 0 )
+			if( String.IsNullOrWhiteSpace( xml ) )
 			{
 				return null;
 			}
@@ -187,7 +187,7 @@ namespace DeepThought
 		/// adds each child of the xml's root element that is missing here, and merges into those present
 		public void merge( string xml )
 		{
-			if( !String.IsNullOrEmpty( xml ) && xml.Trim().Length > 0 )
+			if( !String.IsNullOrWhiteSpace( xml ) )
 			{
 				merge( Xml.parse( xml ), false );
 			}
