@@ -106,7 +106,6 @@ public class LocalisationFacade : Neuron, ILocalisationProvider
 
 		if (_table != null)
 		{
-			_table.kill();
 			_table.Dispose();
 		}
 		_table = add(strings.text) as LocalisationNode;
