@@ -19,10 +19,6 @@ public class LocalisationNode : Neuron
 			return null;
 		}
 		Neuron text = tryGetNeuron(id);
-		if (text == null)
-		{
-			return null;
-		}
-		return text.Text ?? string.Empty;
+		return text == null ? null : text.Text;
 	}
 }
