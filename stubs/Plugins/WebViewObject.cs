@@ -9,7 +9,6 @@ public class WebViewObject : MonoBehaviour
 	public delegate void Callback(string message, string arg);
 
 	Callback _callback;
-	bool _visible;
 
 	public void Init(Callback cb)
 	{
@@ -25,10 +24,8 @@ public class WebViewObject : MonoBehaviour
 	/// With no page loaded there is no script to run.
 	public void EvaluateJS(string js) { }
 
-	public void SetVisibility(bool v)
-	{
-		_visible = v;
-	}
+	/// There is no web view to show or hide.
+	public void SetVisibility(bool v) { }
 
 	public void HttpGet(string url)
 	{
