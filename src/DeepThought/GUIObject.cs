@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using DeepThought;
 
@@ -20,7 +19,6 @@ public class GUIObject : Neuron, IGUIObject
 	private const float _cDepthStep = 0.01f;
 
 	private static Neuron _tickMessage;
-	private static List<Neuron> _children = new List<Neuron>();
 
 	private GUIEd_Object _monoObject;
 	private GUIRect _bounds;
@@ -426,9 +424,7 @@ public class GUIObject : Neuron, IGUIObject
 		{
 			_tickMessage = TICK_STRING.CreateMessage();
 		}
-		_children.Clear();
-		getChildren(_children);
-		foreach (Neuron child in _children.ToArray())
+		foreach (Neuron child in this)
 		{
 			if (child is GUIInputButton || child is GUIDragger)
 			{
