@@ -337,7 +337,7 @@ public class GUIObject : Neuron, IGUIObject
 		}
 		float u = area.width > 0f ? Mathf.Clamp01((x - area.x) / area.width) : 0f;
 		float v = glyphWidth != 0f ? Mathf.Clamp01(1f - position.y / glyphWidth) : 0f;
-		return Blend(Blend(_monoObject.topLeft, _monoObject.topRight, u), Blend(_monoObject.bottomLeft, _monoObject.bottomRight, u), v);
+		return Color.Lerp(Color.Lerp(_monoObject.topLeft, _monoObject.topRight, u), Color.Lerp(_monoObject.bottomLeft, _monoObject.bottomRight, u), v);
 	}
 
 	/// Draws the text again, for a new text id or localisation root.
@@ -458,11 +458,6 @@ public class GUIObject : Neuron, IGUIObject
 	private static bool IsWhite(Color c)
 	{
 		return c.r == 1f && c.g == 1f && c.b == 1f && c.a == 1f;
-	}
-
-	private static Color Blend(Color a, Color b, float t)
-	{
-		return new Color(Mathf.Lerp(a.r, b.r, t), Mathf.Lerp(a.g, b.g, t), Mathf.Lerp(a.b, b.b, t), Mathf.Lerp(a.a, b.a, t));
 	}
 	#endregion
 }
