@@ -217,17 +217,15 @@ public static class Host
 		return true;
 	}
 
-	/// The element's text as shown: its text id looked up under its localisation root, or the id itself.
+	/// The element's text as shown, localised by its text data (its text id under its localisation root, or the id
+	/// itself); none where it draws no text.
 	private static string Text(GUIEd_Object element)
 	{
-		if (string.IsNullOrEmpty(element.textid) || element.textid.Trim().Length == 0)
+		if (element._object.textData == null || string.IsNullOrEmpty(element.textid) || element.textid.Trim().Length == 0)
 		{
 			return null;
 		}
-		string root = string.IsNullOrEmpty(element._pOverrideLocalisationRoot) ? element._object.Screen.localisationRoot : element._pOverrideLocalisationRoot;
-		LocalisationNode node = Facades<LocalisationFacade>.Instance != null ? Facades<LocalisationFacade>.Instance.GetNode(root) : null;
-		string text = node != null ? node.GetStringOrEmpty(element.textid) : null;
-		return text ?? element.textid;
+		return element._object.textData.GetLocalisedText();
 	}
 
 	/// A prefab under construction: inactive, so none of its scripts wakes before it is registered.

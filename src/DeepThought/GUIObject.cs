@@ -80,6 +80,7 @@ public class GUIObject : Neuron, IGUIObject
 	public IGUIAnchor anchor { get { return _anchor; } }
 	public GUIRect bounds { get { return _bounds; } }
 	public GUIObjectImageData imageData { get { return _imageData; } }
+	public GUIObjectTextData textData { get { return _textData; } }
 	public bool initialised { get { return _initialised; } }
 
 	/// The dock of the screen this element is on.
