@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using DeepThought;
 
@@ -20,7 +19,6 @@ public class GUIObject : Neuron, IGUIObject
 	private const float _cDepthStep = 0.01f;
 
 	private static Neuron _tickMessage;
-	private static List<Neuron> _children = new List<Neuron>();
 
 	private GUIEd_Object _monoObject;
 	private GUIRect _bounds;
@@ -82,6 +80,7 @@ public class GUIObject : Neuron, IGUIObject
 	public IGUIAnchor anchor { get { return _anchor; } }
 	public GUIRect bounds { get { return _bounds; } }
 	public GUIObjectImageData imageData { get { return _imageData; } }
+	public GUIObjectTextData textData { get { return _textData; } }
 	public bool initialised { get { return _initialised; } }
 
 	/// The dock of the screen this element is on.
@@ -339,7 +338,7 @@ public class GUIObject : Neuron, IGUIObject
 		}
 		float u = area.width > 0f ? Mathf.Clamp01((x - area.x) / area.width) : 0f;
 		float v = glyphWidth != 0f ? Mathf.Clamp01(1f - position.y / glyphWidth) : 0f;
-		return Blend(Blend(_monoObject.topLeft, _monoObject.topRight, u), Blend(_monoObject.bottomLeft, _monoObject.bottomRight, u), v);
+		return Color.Lerp(Color.Lerp(_monoObject.topLeft, _monoObject.topRight, u), Color.Lerp(_monoObject.bottomLeft, _monoObject.bottomRight, u), v);
 	}
 
 	/// Draws the text again, for a new text id or localisation root.
@@ -426,9 +425,7 @@ public class GUIObject : Neuron, IGUIObject
 		{
 			_tickMessage = TICK_STRING.CreateMessage();
 		}
-		_children.Clear();
-		getChildren(_children);
-		foreach (Neuron child in _children.ToArray())
+		foreach (Neuron child in this)
 		{
 			if (child is GUIInputButton || child is GUIDragger)
 			{
@@ -462,11 +459,6 @@ public class GUIObject : Neuron, IGUIObject
 	private static bool IsWhite(Color c)
 	{
 		return c.r == 1f && c.g == 1f && c.b == 1f && c.a == 1f;
-	}
-
-	private static Color Blend(Color a, Color b, float t)
-	{
-		return new Color(Mathf.Lerp(a.r, b.r, t), Mathf.Lerp(a.g, b.g, t), Mathf.Lerp(a.b, b.b, t), Mathf.Lerp(a.a, b.a, t));
 	}
 	#endregion
 }
