@@ -2,6 +2,6 @@ namespace GlobalDefines
 {
 	public class SaveData
 	{
-		public const int _cNumSithRanks = 9;
+		public const int _cNumSithRanks = GameDefines._cRankMax;
 	}
 }
