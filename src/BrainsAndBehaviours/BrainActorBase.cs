@@ -273,12 +273,6 @@ namespace BrainsAndBehaviours
 		/// </summary>
 		public bool VogonConstructorScriptPushBehaviour(BEHAVIOUR behaviour, bool replaceCurrent)
 		{
-			if (behaviour == BEHAVIOUR.NONE || behaviour == BEHAVIOUR.USE_DEFAULT ||
-			    behaviour == BEHAVIOUR.NO_CHANGE || behaviour == BEHAVIOUR.NUM_BEHAVIOURS)
-			{
-				return false;
-			}
-
 			BehaveBase newBehaviour = null;
 			BehavePool._pInstance.GetBehaviour(behaviour, ref newBehaviour);
 			if (newBehaviour == null) { return false; }
