@@ -201,7 +201,8 @@ public class SquadBase
 	}
 
 	/// <summary>
-	/// Lets go of members whose actors were destroyed and of targets no longer valid.
+	/// Lets go of members whose actors were destroyed. (Targets no longer valid are let go by
+	/// Update, which chooses every member's target afresh each frame.)
 	/// </summary>
 	public void FixedUpdate()
 	{
@@ -217,11 +218,6 @@ public class SquadBase
 		if (gone != null)
 		{
 			foreach (int id in gone) { RemoveMember(id); }
-		}
-
-		foreach (SquadMember member in _members.Values)
-		{
-			if (member._pHasTarget && !IsValidTarget(member._idActorTarget)) { SetMemberTarget(member, -1); }
 		}
 	}
 	#endregion
