@@ -23,15 +23,14 @@ static class GameLevel
 
 	static readonly string _prefsFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "GameplayTests.PlayerPrefs.txt");
 
-	internal static void Start(ALLEGIANCE side = ALLEGIANCE.JEDI, MISSION mission = MISSION.NO_MISSION)
+	internal static void Start()
 	{
 		StandIn.Reset();
 		System.IO.File.Delete(_prefsFile);
 		StandIn.playerPrefsPath = _prefsFile;
-		ActorAllegiance._pPlayerAllegiance = side;
-		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
+		ActorAllegiance._pPlayerAllegiance = ALLEGIANCE.JEDI;
 		GlobalInGameData._pCurrency = 0;
-		GlobalInGameData._pCurrentMission = mission;
+		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
 		GameObject binder = new GameObject("DeepThought");
 		binder.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
 		binder.SendMessage("BindApplicationNeurons");
