@@ -23,7 +23,8 @@ static class GameLevel
 
 	static readonly string _prefsFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "GameplayTests.PlayerPrefs.txt");
 
-	internal static void Start()
+	/// The level with its game camera at this height over the squad (as far behind it, looking down at 45 degrees).
+	internal static void Start(float cameraHeight = 20f)
 	{
 		StandIn.Reset();
 		System.IO.File.Delete(_prefsFile);
@@ -51,6 +52,7 @@ static class GameLevel
 		GameObject stud = Prefab(_cStud, typeof(MeshRenderer), typeof(PrefabBounce), typeof(DelayedPickupDestroy), typeof(Pickup));
 		pooled.Add(Pooled(stud, 8));
 		pooled.Add(Pooled(Prefab("Explosion", typeof(Explosion)), 2));
+		pooled.Add(Pooled(Prefab("ExplosiveMine"), 8));
 		GameObject pool = new GameObject("PrefabPool");
 		pool.SetActive(false);
 		pool.AddComponent<PrefabPool>().prefabList = pooled.ToArray();
@@ -61,7 +63,7 @@ static class GameLevel
 		GameObject cam = new GameObject("Main Camera");
 		cam.SetActive(false);
 		cam.transform.parent = rig.transform;
-		cam.transform.localPosition = new Vector3(0, 20, -20);
+		cam.transform.localPosition = new Vector3(0, cameraHeight, -cameraHeight);
 		cam.transform.forward = new Vector3(0, -1, 1);
 		cam.AddComponent<Camera>();
 		_camera = cam.AddComponent<CameraControllerDEV>();
@@ -83,6 +85,7 @@ static class GameLevel
 		GlobalInGameData._pInBuildPoint = false;
 		GlobalInGameData._pCurrentBuildPoint = null;
 		GlobalInGameData._pBuildScreenActive = false;
+		GlobalInGameData._pUpScrollingShooter = false;
 		GlobalInGameData._pIsInLevel = false;
 		GlobalInGameData._pPreInitialisedCharacters = false;
 		TutorialSystem.Instance = null;
@@ -125,13 +128,14 @@ static class GameLevel
 
 	/// The character's placeholder prefab: a 1x2x1 minifig box with an aim point, a marker for each weapon its data lists
 	/// (each weapon's prefab made too) and the stud spawner that drops its pickups.
-	internal static void CharacterPrefab(CHARACTER type)
+	internal static GameObject CharacterPrefab(CHARACTER type)
 	{
 		Neuron data;
 		Assert.True(Facades<GameDataFacade>.Instance.LookUpCharacterTypeDataNeuron(type, out data));
 		string name = data.getText(GameDefines._cDataNodeName_Prefab);
-		if (Resources.Load(name) != null) return;
-		GameObject go = new GameObject(name);
+		GameObject go = Resources.Load(name) as GameObject;
+		if (go != null) return go;
+		go = new GameObject(name);
 		go.SetActive(false);
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.center = new Vector3(0, 1, 0);
@@ -153,6 +157,7 @@ static class GameLevel
 		studs.quantity = 2;
 		StandIn.RegisterResource(name, go);
 		go.SetActive(true);
+		return go;
 	}
 
 	/// A weapon's placeholder prefab: ranged ones (those with ammo) fire from a muzzle ahead of the attach marker, melee
