@@ -4,46 +4,15 @@ using GlobalDefines;
 using UnityEngine;
 using Xunit;
 
-/// The melee one-shot as a character's animation asset plays it: asked for a one-shot, the animator enters it and the
-/// hand swings forward; half a second on it is back to moving, the hand at rest and the request cleared.
-public class MeleeSwingClip : MonoBehaviour
-{
-	public Transform hand;
-
-	void Update()
-	{
-		Animator animator = GetComponent<Animator>();
-		AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
-		if (!state.IsTag("OneShot") && animator.GetInteger("OneShotAnim") != 0)
-		{
-			animator.Play("OneShot");
-			hand.localPosition += Vector3.forward * 3.5f;
-		}
-		else if (state.IsTag("OneShot") && state.normalizedTime >= 0.5f)
-		{
-			animator.Play("Move");
-			animator.SetInteger("OneShotAnim", 0);
-			GetComponent<CharacterMecanimHandler>().triggerOneShotAnimation = 0;
-			hand.localPosition -= Vector3.forward * 3.5f;
-		}
-	}
-}
-
 [Collection("Game")]
 public class AiTests : IDisposable
 {
-	/// The game's level (GameLevel) seen from a higher camera, its melee characters animated; the boss's mines are in its
-	/// prefab pool.
+	/// The game's level (GameLevel) seen from a higher camera, its melee characters animated (a half-second one-shot
+	/// that swings the weapon hand forward); the boss's mines are in its prefab pool.
 	public AiTests()
 	{
 		GameLevel.Start(30f);
-		foreach (CHARACTER melee in new[] { CHARACTER.DOOKU, CHARACTER.RANCOR })
-		{
-			GameObject prefab = GameLevel.CharacterPrefab(melee);
-			prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
-			prefab.AddComponent<CharacterMecanimHandler>();
-			prefab.AddComponent<MeleeSwingClip>().hand = prefab.GetComponent<Character>()._weaponMarkers[0];
-		}
+		foreach (CHARACTER melee in new[] { CHARACTER.DOOKU, CHARACTER.RANCOR }) GameLevel.Animated(melee, 0.5f, 3.5f);
 	}
 
 	public void Dispose()

@@ -160,6 +160,18 @@ static class GameLevel
 		return go;
 	}
 
+	/// The character's prefab as its animation asset plays it: an animator its mecanim handler drives, and a one-shot of
+	/// this length (in normalised time) that swings the weapon hand this far forward.
+	internal static void Animated(CHARACTER type, float length = 1f, float swing = 0f)
+	{
+		GameObject prefab = CharacterPrefab(type);
+		prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+		prefab.AddComponent<CharacterMecanimHandler>();
+		OneShotClip clip = prefab.AddComponent<OneShotClip>();
+		clip.length = length;
+		clip.swing = swing;
+	}
+
 	/// A weapon's placeholder prefab: ranged ones (those with ammo) fire from a muzzle ahead of the attach marker, melee
 	/// ones strike with a trigger blade; the ammo's prefab is a small bolt.
 	static void WeaponPrefab(string weaponName)
@@ -296,6 +308,32 @@ static class GameLevel
 		Vector3 to = new Vector3(x, 0, z);
 		actor.transform.position = to;
 		actor.IssueMoveOrder(ref to);
+	}
+}
+
+/// A character's animation asset as its animator plays it: it moves until a one-shot is asked for, plays the one-shot
+/// for its length with the weapon hand swung forward, then goes back to moving, the hand at rest and the request cleared.
+public class OneShotClip : MonoBehaviour
+{
+	public float length, swing;
+
+	void Update()
+	{
+		Animator animator = GetComponent<Animator>();
+		AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
+		Transform hand = GetComponent<Character>()._weaponMarkers[0];
+		if (!state.IsTag("OneShot") && animator.GetInteger("OneShotAnim") != 0)
+		{
+			animator.Play("OneShot");
+			hand.localPosition += Vector3.forward * swing;
+		}
+		else if (state.IsTag("OneShot") && state.normalizedTime >= length)
+		{
+			animator.Play("Move");
+			animator.SetInteger("OneShotAnim", 0);
+			GetComponent<CharacterMecanimHandler>().triggerOneShotAnimation = 0;
+			hand.localPosition -= Vector3.forward * swing;
+		}
 	}
 }
 
@@ -694,33 +732,10 @@ public class GameplayTests : IDisposable
 		Assert.Equal(clone._pHealthMax, clone._pHealth);
 	}
 
-	/// A character's animation asset as its animator plays it: it moves until a one-shot is asked for, plays the one-shot
-	/// for a second and goes back to moving with the request cleared.
-	public class OneShotClip : MonoBehaviour
-	{
-		void Update()
-		{
-			Animator animator = GetComponent<Animator>();
-			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
-			if (!state.IsTag("OneShot") && animator.GetInteger("OneShotAnim") != 0) { animator.Play("OneShot"); }
-			else if (!state.IsTag("OneShot") && !state.IsTag("Move")) { animator.Play("Move"); }
-			else if (state.IsTag("OneShot") && state.normalizedTime >= 1f)
-			{
-				animator.Play("Move");
-				animator.SetInteger("OneShotAnim", 0);
-				GetComponent<CharacterMecanimHandler>().triggerOneShotAnimation = 0;
-			}
-		}
-	}
-
 	[Fact]
 	public void AnimatorFollowsTheMotionAndAOneShotHoldsTheMoveOrderUntilItEnds()
 	{
-		GameLevel.CharacterPrefab(CHARACTER.CLONE_TROOPER);
-		GameObject prefab = (GameObject)Resources.Load("Clone_Trooper");
-		prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
-		prefab.AddComponent<CharacterMecanimHandler>();
-		prefab.AddComponent<OneShotClip>();
+		GameLevel.Animated(CHARACTER.CLONE_TROOPER);
 		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
 		Animator animator = clone._pCharacter.GetComponent<Animator>();
 		StandIn.RunFrames(3);
