@@ -59,15 +59,22 @@ static class GameLevel
 		pool.SetActive(true);
 
 		new GameObject("ScriptCoreController").AddComponent<ScriptCoreController>();
-		GameObject rig = new GameObject("CameraRig");
+		_camera = CameraRig(new Vector3(0, cameraHeight, -cameraHeight));
+	}
+
+	/// The game camera as a level's scene holds it: the main camera at this offset on its rig (at the origin), looking
+	/// down at 45 degrees.
+	internal static CameraControllerDEV CameraRig(Vector3 offset)
+	{
 		GameObject cam = new GameObject("Main Camera");
 		cam.SetActive(false);
-		cam.transform.parent = rig.transform;
-		cam.transform.localPosition = new Vector3(0, cameraHeight, -cameraHeight);
+		cam.transform.parent = new GameObject("CameraRig").transform;
+		cam.transform.localPosition = offset;
 		cam.transform.forward = new Vector3(0, -1, 1);
-		cam.AddComponent<Camera>();
-		_camera = cam.AddComponent<CameraControllerDEV>();
+		cam.AddComponent<Camera>().tag = "MainCamera";
+		CameraControllerDEV controller = cam.AddComponent<CameraControllerDEV>();
 		cam.SetActive(true);
+		return controller;
 	}
 
 	/// What the level's end leaves behind for the next test: the pools emptied, the globals reset, the world cleared.

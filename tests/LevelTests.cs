@@ -782,14 +782,7 @@ public class TutorialTests : IDisposable
 	public void MissionScriptShowsItsMessagesMovesTheSquadThroughItsObjectsAndEndsOnTheResults()
 	{
 		GameLevel.Prefab("Lifebar", typeof(Lifebar));
-		GameObject cam = new GameObject("Main Camera");
-		cam.SetActive(false);
-		cam.transform.parent = new GameObject("CameraRig").transform;
-		cam.transform.position = new Vector3(0, 20, -10);
-		cam.transform.forward = new Vector3(0, -1, 1);
-		cam.AddComponent<Camera>().tag = "MainCamera";
-		cam.AddComponent<CameraControllerDEV>();
-		cam.SetActive(true);
+		GameLevel.CameraRig(new Vector3(0, 20, -10));
 		TutorialSystem tutorial = GameLevel.Place<TutorialSystem>("TutorialSystem", Vector3.zero);
 		TutorialObject arrow = Thing("TUTORIAL_MOVE_ARROW", false), buildHere = Thing("TUTORIAL_BUILDPOINT", false);
 		SpawnController wave = GameLevel.Spawner("G3_JEDI_WAVE1", new[] { new Vector3(0, 0, 60) }, new[] { CHARACTER.BATTLE_DROID_LIGHT }, new[] { 1f }, s =>

@@ -78,14 +78,7 @@ public class ScreensTests : IDisposable
 	static BuildPoint StartMission()
 	{
 		GameLevel.Prefab("Lifebar", typeof(Lifebar));
-		GameObject cam = new GameObject("Main Camera");
-		cam.SetActive(false);
-		cam.transform.parent = new GameObject("CameraRig").transform;
-		cam.transform.position = new Vector3(0, 20, -10);
-		cam.transform.forward = new Vector3(0, -1, 1);
-		cam.AddComponent<Camera>().tag = "MainCamera";
-		cam.AddComponent<CameraControllerDEV>();
-		cam.SetActive(true);
+		GameLevel.CameraRig(new Vector3(0, 20, -10));
 		BuildPoint point = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER, CHARACTER.REX);
 		point.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 1, 4);
 
