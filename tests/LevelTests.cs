@@ -781,8 +781,7 @@ public class TutorialTests : IDisposable
 	[Fact]
 	public void MissionScriptShowsItsMessagesMovesTheSquadThroughItsObjectsAndEndsOnTheResults()
 	{
-		GameLevel.Prefab("Lifebar", typeof(Lifebar));
-		GameLevel.CameraRig(new Vector3(0, 20, -10));
+		ScreensTests.LevelScene();
 		TutorialSystem tutorial = GameLevel.Place<TutorialSystem>("TutorialSystem", Vector3.zero);
 		TutorialObject arrow = Thing("TUTORIAL_MOVE_ARROW", false), buildHere = Thing("TUTORIAL_BUILDPOINT", false);
 		SpawnController wave = GameLevel.Spawner("G3_JEDI_WAVE1", new[] { new Vector3(0, 0, 60) }, new[] { CHARACTER.BATTLE_DROID_LIGHT }, new[] { 1f }, s =>
@@ -802,11 +801,7 @@ public class TutorialTests : IDisposable
 		point.gameObject.AddComponent<TutorialTrigger>().enterableTrigger = false;
 		point.GetComponent<TutorialTrigger>().triggerState = TutorialSystem.STATE.TUTORIAL_FIND;
 
-		Facades<FlowFacade>.Instance.FollowLink("MainMenu");
-		StandIn.RunFrames(5);
-		Facades<FlowFacade>.Instance.FollowLink("MissionSelect");
-		StandIn.RunFrames(5);
-		Assert.True(Host.Press("mission1") && Host.Press("play"));
+		ScreensTests.PlayFirstMission();
 		Assert.True(StandIn.RunUntil(() => Host.CurrentLocation == "Game" && tutorial._pState == TutorialSystem.STATE.TUTORIAL_WELCOME, 400));
 		StandIn.RunFrames(10);
 

@@ -73,19 +73,31 @@ public class ScreensTests : IDisposable
 	static string Text(string name) { return Element(name).textid; }
 	static bool Shown(string name) { return Element(name).gameObject.activeInHierarchy; }
 
-	/// Coruscant's first mission started from the brief, in a level as its scene would hold it: a game camera over a
-	/// build point offering clone troopers and Rex. Runs until the HUD shows.
-	static BuildPoint StartMission()
+	/// A level as its scene would hold it in the started game: the lifebar prefab its units load and the game camera.
+	internal static void LevelScene()
 	{
 		GameLevel.Prefab("Lifebar", typeof(Lifebar));
 		GameLevel.CameraRig(new Vector3(0, 20, -10));
-		BuildPoint point = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER, CHARACTER.REX);
-		point.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 1, 4);
+	}
 
+	/// Coruscant's first mission chosen from the main menu and played from its brief.
+	internal static void PlayFirstMission()
+	{
 		Go("MainMenu");
 		Go("MissionSelect");
 		Press("mission1");
 		Press("play");
+	}
+
+	/// Coruscant's first mission started from the brief, in a level scene with a build point offering clone troopers and
+	/// Rex. Runs until the HUD shows.
+	static BuildPoint StartMission()
+	{
+		LevelScene();
+		BuildPoint point = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER, CHARACTER.REX);
+		point.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 1, 4);
+
+		PlayFirstMission();
 		Assert.True(StandIn.RunUntil(() => Host.CurrentLocation == "Game", 100));
 		StandIn.RunFrames(5);
 		return point;
