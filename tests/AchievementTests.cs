@@ -46,11 +46,7 @@ public class AchievementTests : System.IDisposable
 	{
 		StandIn.Reset();
 		ActorAllegiance._pPlayerAllegiance = GlobalDefines.ALLEGIANCE.JEDI;
-		GameObject deepThought = new GameObject("DeepThought");
-		deepThought.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
-		deepThought.SendMessage("BindApplicationNeurons");
-		(Neuron.generate((Resources.Load("root") as TextAsset).text) as DeepThoughtRoot).Initialise(null);
-		GlobalInGameData.ResetGameData();
+		GameLevel.Tree();
 
 		SaveDataFacade.TITLE_SAVE_KEY = "yodaCron2013";
 		Facades<GameDataFacade>.Instance.LoadAllData();

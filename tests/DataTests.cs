@@ -67,12 +67,7 @@ public class DataTests : IDisposable
 	/// The game's neuron tree from the shipped root XML, initialised as DeepThoughtRoot does it.
 	void BuildTree()
 	{
-		GameObject binder = new GameObject("DeepThought");
-		binder.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
-		binder.SendMessage("BindApplicationNeurons");
-		_root = Neuron.generate((Resources.Load("root") as TextAsset).text) as DeepThoughtRoot;
-		_root.Initialise(null);
-		GlobalInGameData.ResetGameData();
+		_root = GameLevel.Tree();
 		_data = Facades<GameDataFacade>.Instance;
 	}
 

@@ -32,11 +32,7 @@ static class GameLevel
 		ActorAllegiance._pPlayerAllegiance = ALLEGIANCE.JEDI;
 		GlobalInGameData._pCurrency = 0;
 		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
-		GameObject binder = new GameObject("DeepThought");
-		binder.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
-		binder.SendMessage("BindApplicationNeurons");
-		(Neuron.generate((Resources.Load("root") as TextAsset).text) as DeepThoughtRoot).Initialise(null);
-		GlobalInGameData.ResetGameData();
+		Tree();
 
 		Prefab("Lifebar", typeof(Lifebar));
 		GameObject sound = new GameObject("SoundManager");
@@ -75,6 +71,19 @@ static class GameLevel
 		CameraControllerDEV controller = cam.AddComponent<CameraControllerDEV>();
 		cam.SetActive(true);
 		return controller;
+	}
+
+	/// The game's neuron tree from the shipped root XML, bound and initialised as the DeepThought object does it, and the
+	/// game data reset.
+	internal static DeepThoughtRoot Tree()
+	{
+		GameObject binder = new GameObject("DeepThought");
+		binder.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
+		binder.SendMessage("BindApplicationNeurons");
+		DeepThoughtRoot root = Neuron.generate((Resources.Load("root") as TextAsset).text) as DeepThoughtRoot;
+		root.Initialise(null);
+		GlobalInGameData.ResetGameData();
+		return root;
 	}
 
 	/// What the level's end leaves behind for the next test: the pools emptied, the globals reset, the world cleared.
