@@ -672,15 +672,6 @@ public class ScreenBehavioursTests : IDisposable
 		StandIn.Reset();
 	}
 
-	static T Behaviour<T>(GameObject go, Action<T> setUp) where T : Component
-	{
-		go.SetActive(false);
-		T behaviour = go.AddComponent<T>();
-		setUp(behaviour);
-		go.SetActive(true);
-		return behaviour;
-	}
-
 	static float Progress(SplashScreen splash)
 	{
 		return (float)typeof(SplashScreen).GetField("_lastProgress", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(splash);
@@ -691,8 +682,8 @@ public class ScreenBehavioursTests : IDisposable
 	{
 		SceneLoader loader = new GameObject("Loader").AddComponent<SceneLoader>();
 		loader.levelName = "Main";
-		SplashScreen old = Behaviour<SplashScreen>(new GameObject("Old"), s => s.defaultSplashImageLocation = "Fonts/Default_0");
-		SplashScreen splash = Behaviour<SplashScreen>(new GameObject("Splash"), s =>
+		SplashScreen old = GameLevel.Place<SplashScreen>("Old", Vector3.zero, s => s.defaultSplashImageLocation = "Fonts/Default_0");
+		SplashScreen splash = GameLevel.Place<SplashScreen>("Splash", Vector3.zero, s =>
 		{
 			s.sceneLoader = loader;
 			s.loadingBar = new Texture2D(100, 8);
@@ -716,20 +707,18 @@ public class ScreenBehavioursTests : IDisposable
 	public void LifebarKeepsItsScreenSizeOverItsUnitAndShowsHealth()
 	{
 		new GameObject("Camera").AddComponent<Camera>().tag = "MainCamera";
-		GameObject unit = new GameObject("Unit");
-		unit.transform.position = new Vector3(2, 1, 20);
-		Lifebar bar = Behaviour<Lifebar>(unit, b => { b.width = 50; b.height = 5; });
+		Lifebar bar = GameLevel.Place<Lifebar>("Unit", new Vector3(2, 1, 20), b => { b.width = 50; b.height = 5; });
 		bar.SetEnabled(true);
 		bar.SetHealth(0.25f);
 		StandIn.RunFrame();
 
-		Transform quad = unit.transform.FindChild("LifebarRenderer");
+		Transform quad = bar.transform.FindChild("LifebarRenderer");
 		Mesh mesh = quad.GetComponent<MeshFilter>().mesh;
 		Camera cam = Camera.main;
 		Vector3 left = cam.WorldToScreenPoint(quad.TransformPoint(mesh.vertices[0]));
 		Vector3 right = cam.WorldToScreenPoint(quad.TransformPoint(mesh.vertices[2]));
 		Assert.Equal(2 * 50 * 1024 / 700f, right.x - left.x, 1);
-		Assert.Equal(cam.WorldToScreenPoint(unit.transform.position).x, cam.WorldToScreenPoint(quad.position).x, 2);
+		Assert.Equal(cam.WorldToScreenPoint(bar.transform.position).x, cam.WorldToScreenPoint(quad.position).x, 2);
 		Assert.Equal(0.25f, mesh.colors[0].r);
 
 		bar.SetEnabled(false);
@@ -740,7 +729,7 @@ public class ScreenBehavioursTests : IDisposable
 	public void CursorEffectsShowAClickForItsTimeAnInvalidOneInsteadAndFollowATargetUntilItDies()
 	{
 		GameObject click = new GameObject("click"), invalid = new GameObject("invalid"), target = new GameObject("target");
-		CursorFX fx = Behaviour<CursorFX>(new GameObject("CursorFX"), c =>
+		CursorFX fx = GameLevel.Place<CursorFX>("CursorFX", Vector3.zero, c =>
 		{
 			c.clickPFX = click;
 			c.invalidPFX = invalid;
@@ -758,7 +747,7 @@ public class ScreenBehavioursTests : IDisposable
 
 		// the target marker follows a selected unit until it dies
 		GameLevel.Start();
-		fx = Behaviour<CursorFX>(new GameObject("CursorFX"), c =>
+		fx = GameLevel.Place<CursorFX>("CursorFX", Vector3.zero, c =>
 		{
 			c.clickPFX = new GameObject("click");
 			c.invalidPFX = new GameObject("invalid");
@@ -824,7 +813,7 @@ public class ScreenBehavioursTests : IDisposable
 
 		Transform a = new GameObject("A").transform, b = new GameObject("B").transform;
 		b.position = new Vector3(10, 0, 0);
-		Behaviour<SkinnedMeshInstance>(new GameObject("Crowd"), s =>
+		GameLevel.Place<SkinnedMeshInstance>("Crowd", Vector3.zero, s =>
 		{
 			s.gameObject.AddComponent<SkinnedMeshRenderer>().sharedMesh = quad;
 			s.outputTransforms = new[] { a, b };
