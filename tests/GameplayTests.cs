@@ -23,20 +23,16 @@ static class GameLevel
 
 	static readonly string _prefsFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "GameplayTests.PlayerPrefs.txt");
 
-	internal static void Start(ALLEGIANCE side = ALLEGIANCE.JEDI, MISSION mission = MISSION.NO_MISSION)
+	/// The level with its game camera at this height over the squad (as far behind it, looking down at 45 degrees).
+	internal static void Start(float cameraHeight = 20f)
 	{
 		StandIn.Reset();
 		System.IO.File.Delete(_prefsFile);
 		StandIn.playerPrefsPath = _prefsFile;
-		ActorAllegiance._pPlayerAllegiance = side;
-		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
+		ActorAllegiance._pPlayerAllegiance = ALLEGIANCE.JEDI;
 		GlobalInGameData._pCurrency = 0;
-		GlobalInGameData._pCurrentMission = mission;
-		GameObject binder = new GameObject("DeepThought");
-		binder.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
-		binder.SendMessage("BindApplicationNeurons");
-		(Neuron.generate((Resources.Load("root") as TextAsset).text) as DeepThoughtRoot).Initialise(null);
-		GlobalInGameData.ResetGameData();
+		GlobalInGameData._pCurrentMission = MISSION.NO_MISSION;
+		Tree();
 
 		Prefab("Lifebar", typeof(Lifebar));
 		GameObject sound = new GameObject("SoundManager");
@@ -52,21 +48,42 @@ static class GameLevel
 		GameObject stud = Prefab(_cStud, typeof(MeshRenderer), typeof(PrefabBounce), typeof(DelayedPickupDestroy), typeof(Pickup));
 		pooled.Add(Pooled(stud, 8));
 		pooled.Add(Pooled(Prefab("Explosion", typeof(Explosion)), 2));
+		pooled.Add(Pooled(Prefab("ExplosiveMine"), 8));
 		GameObject pool = new GameObject("PrefabPool");
 		pool.SetActive(false);
 		pool.AddComponent<PrefabPool>().prefabList = pooled.ToArray();
 		pool.SetActive(true);
 
 		new GameObject("ScriptCoreController").AddComponent<ScriptCoreController>();
-		GameObject rig = new GameObject("CameraRig");
+		_camera = CameraRig(new Vector3(0, cameraHeight, -cameraHeight));
+	}
+
+	/// The game camera as a level's scene holds it: the main camera at this offset on its rig (at the origin), looking
+	/// down at 45 degrees.
+	internal static CameraControllerDEV CameraRig(Vector3 offset)
+	{
 		GameObject cam = new GameObject("Main Camera");
 		cam.SetActive(false);
-		cam.transform.parent = rig.transform;
-		cam.transform.localPosition = new Vector3(0, 20, -20);
+		cam.transform.parent = new GameObject("CameraRig").transform;
+		cam.transform.localPosition = offset;
 		cam.transform.forward = new Vector3(0, -1, 1);
-		cam.AddComponent<Camera>();
-		_camera = cam.AddComponent<CameraControllerDEV>();
+		cam.AddComponent<Camera>().tag = "MainCamera";
+		CameraControllerDEV controller = cam.AddComponent<CameraControllerDEV>();
 		cam.SetActive(true);
+		return controller;
+	}
+
+	/// The game's neuron tree from the shipped root XML, bound and initialised as the DeepThought object does it, and the
+	/// game data reset.
+	internal static DeepThoughtRoot Tree()
+	{
+		GameObject binder = new GameObject("DeepThought");
+		binder.AddComponent<GameApplicationBinder>().fonts = new FontPack[0];
+		binder.SendMessage("BindApplicationNeurons");
+		DeepThoughtRoot root = Neuron.generate((Resources.Load("root") as TextAsset).text) as DeepThoughtRoot;
+		root.Initialise(null);
+		GlobalInGameData.ResetGameData();
+		return root;
 	}
 
 	/// What the level's end leaves behind for the next test: the pools emptied, the globals reset, the world cleared.
@@ -84,6 +101,7 @@ static class GameLevel
 		GlobalInGameData._pInBuildPoint = false;
 		GlobalInGameData._pCurrentBuildPoint = null;
 		GlobalInGameData._pBuildScreenActive = false;
+		GlobalInGameData._pUpScrollingShooter = false;
 		GlobalInGameData._pIsInLevel = false;
 		GlobalInGameData._pPreInitialisedCharacters = false;
 		TutorialSystem.Instance = null;
@@ -126,13 +144,14 @@ static class GameLevel
 
 	/// The character's placeholder prefab: a 1x2x1 minifig box with an aim point, a marker for each weapon its data lists
 	/// (each weapon's prefab made too) and the stud spawner that drops its pickups.
-	internal static void CharacterPrefab(CHARACTER type)
+	internal static GameObject CharacterPrefab(CHARACTER type)
 	{
 		Neuron data;
 		Assert.True(Facades<GameDataFacade>.Instance.LookUpCharacterTypeDataNeuron(type, out data));
 		string name = data.getText(GameDefines._cDataNodeName_Prefab);
-		if (Resources.Load(name) != null) return;
-		GameObject go = new GameObject(name);
+		GameObject go = Resources.Load(name) as GameObject;
+		if (go != null) return go;
+		go = new GameObject(name);
 		go.SetActive(false);
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.center = new Vector3(0, 1, 0);
@@ -154,6 +173,19 @@ static class GameLevel
 		studs.quantity = 2;
 		StandIn.RegisterResource(name, go);
 		go.SetActive(true);
+		return go;
+	}
+
+	/// The character's prefab as its animation asset plays it: an animator its mecanim handler drives, and a one-shot of
+	/// this length (in normalised time) that swings the weapon hand this far forward.
+	internal static void Animated(CHARACTER type, float length = 1f, float swing = 0f)
+	{
+		GameObject prefab = CharacterPrefab(type);
+		prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+		prefab.AddComponent<CharacterMecanimHandler>();
+		OneShotClip clip = prefab.AddComponent<OneShotClip>();
+		clip.length = length;
+		clip.swing = swing;
 	}
 
 	/// A weapon's placeholder prefab: ranged ones (those with ammo) fire from a muzzle ahead of the attach marker, melee
@@ -292,6 +324,32 @@ static class GameLevel
 		Vector3 to = new Vector3(x, 0, z);
 		actor.transform.position = to;
 		actor.IssueMoveOrder(ref to);
+	}
+}
+
+/// A character's animation asset as its animator plays it: it moves until a one-shot is asked for, plays the one-shot
+/// for its length with the weapon hand swung forward, then goes back to moving, the hand at rest and the request cleared.
+public class OneShotClip : MonoBehaviour
+{
+	public float length, swing;
+
+	void Update()
+	{
+		Animator animator = GetComponent<Animator>();
+		AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
+		Transform hand = GetComponent<Character>()._weaponMarkers[0];
+		if (!state.IsTag("OneShot") && animator.GetInteger("OneShotAnim") != 0)
+		{
+			animator.Play("OneShot");
+			hand.localPosition += Vector3.forward * swing;
+		}
+		else if (state.IsTag("OneShot") && state.normalizedTime >= length)
+		{
+			animator.Play("Move");
+			animator.SetInteger("OneShotAnim", 0);
+			GetComponent<CharacterMecanimHandler>().triggerOneShotAnimation = 0;
+			hand.localPosition -= Vector3.forward * swing;
+		}
 	}
 }
 
@@ -690,33 +748,10 @@ public class GameplayTests : IDisposable
 		Assert.Equal(clone._pHealthMax, clone._pHealth);
 	}
 
-	/// A character's animation asset as its animator plays it: it moves until a one-shot is asked for, plays the one-shot
-	/// for a second and goes back to moving with the request cleared.
-	public class OneShotClip : MonoBehaviour
-	{
-		void Update()
-		{
-			Animator animator = GetComponent<Animator>();
-			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
-			if (!state.IsTag("OneShot") && animator.GetInteger("OneShotAnim") != 0) { animator.Play("OneShot"); }
-			else if (!state.IsTag("OneShot") && !state.IsTag("Move")) { animator.Play("Move"); }
-			else if (state.IsTag("OneShot") && state.normalizedTime >= 1f)
-			{
-				animator.Play("Move");
-				animator.SetInteger("OneShotAnim", 0);
-				GetComponent<CharacterMecanimHandler>().triggerOneShotAnimation = 0;
-			}
-		}
-	}
-
 	[Fact]
 	public void AnimatorFollowsTheMotionAndAOneShotHoldsTheMoveOrderUntilItEnds()
 	{
-		GameLevel.CharacterPrefab(CHARACTER.CLONE_TROOPER);
-		GameObject prefab = (GameObject)Resources.Load("Clone_Trooper");
-		prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
-		prefab.AddComponent<CharacterMecanimHandler>();
-		prefab.AddComponent<OneShotClip>();
+		GameLevel.Animated(CHARACTER.CLONE_TROOPER);
 		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
 		Animator animator = clone._pCharacter.GetComponent<Animator>();
 		StandIn.RunFrames(3);
