@@ -698,6 +698,14 @@ public class GameplayTests : IDisposable
 		StandIn.RunFrames(15);
 		Assert.True(Vector3.Angle(Vector3.back, artoo.transform.forward) < 5f);
 
+		// a walker's agent turns it at the vehicle's own rate from the data, so it faces where it goes
+		Actor walker = GameLevel.Spawn(CHARACTER.AT_ST, -40, 0);
+		StandIn.RunFrames(2);
+		Vector3 right = new Vector3(-30, 0, 0);
+		walker.IssueMoveOrder(ref right);
+		StandIn.RunFrames(40);
+		Assert.True(Vector3.Angle(Vector3.right, walker.transform.forward) < 5f);
+
 		GameLevel.Volume<ShipHeightTrigger>(new Vector3(40, 0, 0), new Vector3(6, 6, 6), t =>
 		{
 			t._height = 2.5f;
