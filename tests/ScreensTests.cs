@@ -94,7 +94,7 @@ public class ScreensTests : IDisposable
 	static BuildPoint StartMission()
 	{
 		LevelScene();
-		BuildPoint point = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER, CHARACTER.REX);
+		BuildPoint point = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER, CHARACTER.REX, CHARACTER.X_WING);
 		point.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 1, 4);
 
 		PlayFirstMission();
@@ -503,6 +503,15 @@ public class ScreensTests : IDisposable
 		Assert.Equal("Game", Host.CurrentLocation);
 		Assert.True(GlobalInGameData._pHasBuilt);
 		Assert.True(Shown("pause"));
+
+		// the point offers ships too: taking them refunds the troops and a ship is bought at its price
+		Tap(point.transform.position);
+		Assert.True(Element("ships").isInteractive);
+		Press("ships");
+		int currency = GlobalInGameData._pCurrency;
+		Press("plusBtn_1");
+		Assert.Equal(currency - 40, GlobalInGameData._pCurrency);
+		Assert.True(StandIn.RunUntil(() => SquadPlayer._pInstance._pNumMembers == 1 && SquadPlayer._pInstance._pMemberGroup == GROUP.AIR_SHIP, 60));
 	}
 
 	[Fact]
