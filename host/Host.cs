@@ -21,6 +21,9 @@ public static class Host
 	const int _cSettleFrames = 5;
 
 	static readonly string[] _cGuiClips = { "gu_hover_over", "gu_select_01", "gu_select_02", "gu_back_01", "gu_code_01", "gu_carousel_planet", "gu_select_jedi", "gu_select_sith" };
+	/// the sound effects the scripts play by name, and the generator's loop that a level's AttachLoopingSound names
+	public static readonly string[] _cSfxClips = { "ob_buildpoint_loop", "ob_generator_loop", "ob_stud_collect_01", "ob_stud_collect_04", "ob_stud_collect_05",
+		"Lightsaber_ClashShort", "Lightsaber_AbsorbShort", "ch_rancor_roar" };
 	static readonly string[] _cHudClips = { "hu_mission_complete", "hu_mission_fail", "hu_open", "hu_tip_appear", "hu_tip_click", "hu_unit_open", "hu_unit_plus", "hu_unit_minus", "hu_unit_close" };
 	#endregion
 
@@ -47,6 +50,7 @@ public static class Host
 
 		GameObject sound = Asset(new GameObject("SoundManager"));
 		SoundManager soundManager = sound.AddComponent<SoundManager>();
+		soundManager.allSFXClips = Clips(_cSfxClips);
 		soundManager.allGuiClips = Clips(_cGuiClips);
 		soundManager.allHudClips = Clips(_cHudClips);
 		launch.Add(Register("SoundManager", sound));

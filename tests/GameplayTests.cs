@@ -16,8 +16,6 @@ static class GameLevel
 	internal const string _cStud = "studSilver";
 	internal static CameraControllerDEV _camera;
 
-	static readonly string[] _cSounds = { "ob_buildpoint_loop", "ob_stud_collect_01", "ob_stud_collect_04", "ob_stud_collect_05",
-		"Lightsaber_ClashShort", "Lightsaber_AbsorbShort", "ob_generator_loop" };
 	static readonly string[] _cFx = { GameDefines._cPfxName_MiniFigHit, GameDefines._cPfxName_VehicleFigHit, "healingFX", "jediSpawnFX",
 		"sithSpawnFX", "minifigDeathFX" };
 
@@ -38,7 +36,7 @@ static class GameLevel
 		GameObject sound = new GameObject("SoundManager");
 		sound.SetActive(false);
 		SoundManager sounds = sound.AddComponent<SoundManager>();
-		sounds.allSFXClips = Array.ConvertAll(_cSounds, n => AudioClip.Create(n, 4410, 1, 44100, false, false));
+		sounds.allSFXClips = Array.ConvertAll(Host._cSfxClips, n => AudioClip.Create(n, 4410, 1, 44100, false, false));
 		sounds.allGuiClips = new AudioClip[0];
 		sounds.allHudClips = Array.ConvertAll(new[] { "hu_mission_complete", "hu_mission_fail" }, n => AudioClip.Create(n, 4410, 1, 44100, false, false));
 		sound.SetActive(true);
