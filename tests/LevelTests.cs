@@ -807,6 +807,7 @@ public class TutorialTests : IDisposable
 
 		Assert.Equal("TUTORIAL_WELCOME_JEDI", Shown(tutorial));
 		Assert.True(ScreenControllerHud.Instance.tutorialBox.gameObject.activeInHierarchy);
+		Assert.Contains("tutorialText: \"Welcome, young Jedi. The Republic needs you.\"", Host.Describe());
 		Assert.False(GlobalInGameData._pCanMove);
 		Assert.True(Host.Press("tutorial"));
 		Assert.Equal(TutorialSystem.STATE.TUTORIAL_LEARN_WITH_ME, tutorial._pState);
