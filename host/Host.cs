@@ -88,6 +88,16 @@ public static class Host
 	/// bounds, a frame down, a frame up), then lets the screen settle. False when the screen has no such element.
 	public static bool Press(string name)
 	{
+		// a dialog on screen takes presses on its buttons alone
+		if (EtceteraAndroid.alertButtons != null)
+		{
+			if (!EtceteraAndroid.pressAlertButton(name))
+			{
+				return false;
+			}
+			StandIn.RunFrames(_cSettleFrames);
+			return true;
+		}
 		GUIEd_Object element = Find(name);
 		if (element == null)
 		{
@@ -101,6 +111,15 @@ public static class Host
 		StandIn.RunFrame();
 		StandIn.RunFrames(_cSettleFrames);
 		return true;
+	}
+
+	/// Holds the key down for a frame, lets it go, then lets the game settle.
+	public static void Key(KeyCode key)
+	{
+		StandIn.SetKey(key, true);
+		StandIn.RunFrame();
+		StandIn.SetKey(key, false);
+		StandIn.RunFrames(_cSettleFrames);
 	}
 
 	/// The current location and, one a line, its screen's active elements: buttons as [name], then the text shown.
@@ -136,6 +155,14 @@ public static class Host
 			}
 			sb.Append('\n');
 		}
+		if (EtceteraAndroid.alertButtons != null)
+		{
+			sb.Append("Dialog: \"").Append(EtceteraAndroid.alertTitle).Append("\" \"").Append(EtceteraAndroid.alertMessage).Append("\"\n");
+			foreach (string button in EtceteraAndroid.alertButtons)
+			{
+				sb.Append("  [").Append(button).Append("]\n");
+			}
+		}
 		return sb.ToString();
 	}
 
@@ -148,6 +175,7 @@ public static class Host
 		{
 			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			int frames;
+			KeyCode key;
 			if (words.Length == 0)
 			{
 				continue;
@@ -168,10 +196,19 @@ public static class Host
 			{
 				StandIn.RunFrames(frames);
 			}
+			else if (words[0] == "key" && words.Length == 2 && Enum.TryParse(words[1], true, out key))
+			{
+				Key(key);
+			}
 			else
 			{
-				output.WriteLine("Commands: press <element>, frames <n>, quit");
+				output.WriteLine("Commands: press <element>, key <key>, frames <n>, quit");
 				continue;
+			}
+			if (StandIn.quitRequested)
+			{
+				output.WriteLine("The game quit.");
+				break;
 			}
 			output.Write(Describe());
 		}

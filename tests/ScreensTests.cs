@@ -170,7 +170,13 @@ public class ScreensTests : IDisposable
 		// cool stuff needs the internet, which the sign-in stand-in never reaches
 		Press("coolStuff");
 		Assert.Equal("MainMenu", Host.CurrentLocation);
-		Assert.Contains("ShowAlert: title [Cool stuff]", _console.ToString());
+		Assert.Equal("Cool stuff", EtceteraAndroid.alertTitle);
+		// its OK asks the player to connect, and that alert's OK closes it
+		Assert.False(Host.Press("soundOff"));
+		Press("OK");
+		Assert.Equal("Please connect to the internet and try again.", EtceteraAndroid.alertMessage);
+		Press("OK");
+		Assert.Null(EtceteraAndroid.alertButtons);
 
 		Press("soundOff");
 		Assert.True(SoundManager.Instance.Mute);

@@ -1,8 +1,9 @@
 // Stand-in for the sign-in service's account facade (the online account and cloud save). The user is never signed in,
 // so the game keeps its local progress: a sign-in check answers USER_NOT_SIGNED_IN to the GameUserAccountFacade, and
 // SignIn, SaveState, LoadState and RedeemCode answer as a service that is out of reach (a redeem code is refused as
-// "not signed in"). ShowUserNotification and ShowProgressNotification print the dialog and take its first answer;
-// RateApp does nothing.
+// "not signed in"). ShowUserNotification hands its dialog to the game's ExternalMessageHandler, which shows it as a
+// native alert and calls back the answer the player presses; ShowProgressNotification prints the dialog and takes its
+// first answer; RateApp does nothing.
 using System;
 using UnityEngine;
 using DeepThought;
@@ -79,9 +80,12 @@ public class UserAccountFacade : Neuron
 
 	public void ShowUserNotification(string title, string message, string acceptText, UserNotificationCallback accept, string refuseText, UserNotificationCallback refuse)
 	{
-		Debug.Log("UserAccountFacade::ShowUserNotification - [" + Localise(title) + "] " + Localise(message) + " [" + Localise(acceptText) + "] [" + Localise(refuseText) + "] -> " + Localise(acceptText));
-		if (accept != null)
-			accept();
+		ExternalMessageHandler handler = ExternalMessageHandler.Instance;
+		handler.userNotificationCallback_accept.name = Localise(acceptText);
+		handler.userNotificationCallback_accept.callback = accept;
+		handler.userNotificationCallback_refuse.name = Localise(refuseText);
+		handler.userNotificationCallback_refuse.callback = refuse;
+		handler.ShowAlert(Localise(title), Localise(message));
 	}
 
 	public void ShowProgressNotification(string title, string message, string prompt, UserNotificationCallback local, UserNotificationCallback remote, ProgressInfo info)
