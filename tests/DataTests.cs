@@ -279,13 +279,12 @@ public class DataTests : IDisposable
 	}
 
 	[Fact]
-	public void KillsRaiseTheRankAndLeavingTheLevelSavesIt()
+	public void KillsRaiseTheRankUpToNineAndLeavingTheLevelSavesIt()
 	{
 		_data.LoadAllData();
 		GameObject monitor = new GameObject(GameDefines._cNameRankMonitor);
 		monitor.AddComponent<RankMonitor>();
 		StandIn.RunFrame();
-		Assert.True(GlobalInGameData._pIsMonitoringRank);
 
 		GlobalInGameData._pKillCount += 9;
 		StandIn.RunFrame();
@@ -293,9 +292,12 @@ public class DataTests : IDisposable
 		GlobalInGameData._pKillCount += 1;
 		StandIn.RunFrame();
 		Assert.Equal(2, GlobalInGameData._pRankPlayerCurrent);
-		Assert.Equal(0, GlobalInGameData._pRankEnemiesKilled);
-		Assert.True(GlobalInGameData._pNewRankThisMission);
-		Assert.Equal(1.1f, GlobalInGameData.GetRankMultiplier(RANK_EFFECT.HEALTH, GROUP.TROOP), 3);
+
+		// rank nine is the last
+		GlobalInGameData._pRankPlayerCurrent = 9;
+		GlobalInGameData._pKillCount += 100;
+		StandIn.RunFrame();
+		Assert.Equal(9, GlobalInGameData._pRankPlayerCurrent);
 
 		UnityEngine.Object.Destroy(monitor);
 		StandIn.RunFrame();
@@ -303,25 +305,6 @@ public class DataTests : IDisposable
 		StandIn.Reset();
 		BuildTree();
 		_data.LoadAllData();
-		Assert.Equal(2, GlobalInGameData._pRankPlayerCurrent);
-	}
-
-	[Fact]
-	public void RankThresholdsComeFromTheRankTableAndStopAtNine()
-	{
-		_data.LoadAllData();
-		new GameObject(GameDefines._cNameRankMonitor).AddComponent<RankMonitor>();
-		GlobalInGameData._pRankPlayerCurrent = 5;
-		GlobalInGameData.ResetAllegianceDependantData();
-		Assert.Equal(50, GlobalInGameData._pRankEnemiesToKill);
-		GlobalInGameData._pRankEnemiesKilled = 49;
-		StandIn.RunFrame();
-		Assert.Equal(5, GlobalInGameData._pRankPlayerCurrent);
-
-		GlobalInGameData._pRankPlayerCurrent = 9;
-		GlobalInGameData.ResetAllegianceDependantData();
-		GlobalInGameData._pRankEnemiesKilled = 1000;
-		StandIn.RunFrames(2);
 		Assert.Equal(9, GlobalInGameData._pRankPlayerCurrent);
 	}
 

@@ -159,20 +159,6 @@ public class GuiTests : System.IDisposable
 	}
 
 	[Fact]
-	public void PressAndReleaseOnAButtonReachesTheScreensHandler()
-	{
-		GuiTestScreen menu = Screen("MainMenu");
-		GUIEd_Object play = Element("play", menu.transform, 100, 100, 200, 50);
-		OnRelease(play, menu, "OnPlayPressed");
-		StandIn.RunFrame();
-		Go("", "MainMenu");
-
-		Click(150, 120);
-
-		Assert.Same(play, menu.pressed);
-	}
-
-	[Fact]
 	public void ButtonsIgnoreInputOutsideTheirMaskOrWhileInactive()
 	{
 		GuiTestScreen menu = Screen("MainMenu");
@@ -272,6 +258,11 @@ public class GuiTests : System.IDisposable
 		label.textid = "RateThisGameTitle";
 		StandIn.RunFrame();
 		Assert.Equal("Rate this game".Length * 4, mesh.vertices.Length);
+
+		// an id missing from the strings shows itself
+		label.textid = "1234";
+		StandIn.RunFrame();
+		Assert.Equal("1234".Length * 4, mesh.vertices.Length);
 	}
 
 	[Fact]

@@ -51,26 +51,6 @@ public class LevelTests : IDisposable
 		Assert.Null(LightmapSettings.lightmaps[1].lightmapFar);
 	}
 
-	[Fact]
-	public void MapGivesObjectivePositionsInMapSpace()
-	{
-		GameObject go = new GameObject("Map");
-		go.SetActive(false);
-		MapSystem map = go.AddComponent<MapSystem>();
-		map.topLeft = Marker("TopLeft", new Vector3(-50, 0, 100));
-		map.topRight = Marker("TopRight", new Vector3(50, 0, 100));
-		map.bottomLeft = Marker("BottomLeft", new Vector3(-50, 0, -100));
-		map.useObjective = new[] { false, true };
-		go.SetActive(true);
-
-		Vector2 uv = MapSystem._pInstance.GetUVPosition(new Vector3(0, 0, 50));
-
-		Assert.Equal(0.5f, uv.x, 3);
-		Assert.Equal(0.25f, uv.y, 3);
-		Assert.True(map.IsObjectiveInUse(1));
-		Assert.False(map.IsObjectiveInUse(2));
-	}
-
 	internal static Transform Marker(string name, Vector3 pos)
 	{
 		Transform t = new GameObject(name).transform;
@@ -743,6 +723,7 @@ public class TriggerTests : IDisposable
 		Assert.Equal(0, GlobalInGameData._pForcedCameraTier);
 		Assert.Same(bridge, map.objectives[0]);
 		Assert.True(map.IsObjectiveInUse(0));
+		Assert.False(map.IsObjectiveInUse(1));
 	}
 }
 

@@ -86,29 +86,9 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
-	public void FollowingALinkAndGoingBackSwitchTheScreens()
-	{
-		FlowFacade flow = StartGame("LegalSplash", "SelectSide", "MainMenu");
-
-		ScreenController.CheckAndFollowLink("SelectSide");
-		ScreenController.CheckAndFollowLink("MainMenu");
-		Assert.Equal("MainMenu", flow.CurrentLocation);
-		Assert.Equal("SelectSide", flow.PreviousLocation);
-		Assert.True(Dock("MainMenu").active);
-		Assert.False(Dock("SelectSide").active);
-
-		flow.GoBack(string.Empty);
-		Assert.Equal("SelectSide", flow.CurrentLocation);
-		Assert.Equal("MainMenu", flow.PreviousLocation);
-		Assert.True(Dock("SelectSide").active);
-		Assert.False(Dock("MainMenu").active);
-		Assert.False(Dock("LegalSplash").active);
-	}
-
-	[Fact]
 	public void ALoopInTheFlowIsCutFromTheWayBack()
 	{
-		FlowFacade flow = StartGame();
+		FlowFacade flow = StartGame("LegalSplash", "SelectSide");
 		foreach (string link in new[] { "SelectSide", "MainMenu", "PlanetSelect", "MissionSelect", "GameBrief", "MissionSelect" })
 		{
 			flow.FollowLink(link);
@@ -121,41 +101,14 @@ public class ServicesTests : IDisposable
 		flow.GoBack(string.Empty);
 		flow.GoBack(string.Empty);
 		Assert.Equal("LegalSplash", flow.CurrentLocation);
+		Assert.True(Dock("LegalSplash").active);
+		Assert.False(Dock("SelectSide").active);
 
 		// Nowhere further back, and no link of that name: the player stays put
 		flow.GoBack(string.Empty);
 		flow.FollowLink("Nowhere");
 		Assert.Equal("LegalSplash", flow.CurrentLocation);
 		Assert.Equal("SelectSide", flow.PreviousLocation);
-	}
-
-	[Fact]
-	public void ALocalisedTextIdResolvesAndAMissingOneFallsBack()
-	{
-		StartGame();
-		// a screen the start brings in once localisation has loaded
-		GameObject screen = new GameObject("Credits");
-		screen.AddComponent<GUIEd_Screen>().localisationRoot = "SaveFlow";
-		FontPack pack = GameObject.Find("Default").GetComponent<FontPack>();
-		GUIEd_Object known = Label(screen, pack, "Confirm");
-		GUIEd_Object missing = Label(screen, pack, "1234");
-		StandIn.RunFrame();
-
-		// one quad a glyph: "Are you sure?" for the known id, the id itself for the missing one
-		Assert.Equal(13 * 4, known.transform.FindChild("text").GetComponent<MeshFilter>().mesh.vertices.Length);
-		Assert.Equal(4 * 4, missing.transform.FindChild("text").GetComponent<MeshFilter>().mesh.vertices.Length);
-	}
-
-	static GUIEd_Object Label(GameObject screen, FontPack pack, string textid)
-	{
-		GameObject go = new GameObject(textid);
-		go.transform.parent = screen.transform;
-		GUIEd_Object label = go.AddComponent<GUIEd_Object>();
-		label.width = 400;
-		label.height = 20;
-		label.fontPack = pack;
-		label.textid = textid;
-		return label;
 	}
 
 	[Fact]
