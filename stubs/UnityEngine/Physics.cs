@@ -12,11 +12,6 @@ namespace UnityEngine
 		/// World-space box: a plain Collider is the unit cube of its transform.
 		public virtual Bounds bounds { get { return transform.WorldBox(new Bounds(Vector3.zero, Vector3.one)); } }
 		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			hitInfo = new RaycastHit();
-			return Physics.Hit(this, ray, distance, ref hitInfo);
-		}
 
 		/// Takes part in physics: enabled, on an active scene object.
 		internal bool Live { get { return _enabled && !_destroyed && _gameObject.activeInHierarchy; } }
@@ -30,22 +25,6 @@ namespace UnityEngine
 		public override Bounds bounds { get { return transform.WorldBox(new Bounds(center, _size)); } }
 	}
 
-	public partial class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		float _radius = 0.5f;
-		public float radius { get { return _radius; } set { _radius = value; } }
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 s = transform.lossyScale;
-				float r = _radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
-				return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * r));
-			}
-		}
-	}
-
 	public partial struct RaycastHit
 	{
 		internal Collider _collider;
@@ -53,7 +32,6 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get { return _collider; } }
-		public Transform transform { get { return _collider == null ? null : _collider.transform; } }
 	}
 
 	public partial struct LayerMask
@@ -65,24 +43,12 @@ namespace UnityEngine
 			"Triggers", "PathBlocker", "Walls", "UnitClickBox", "GUIBake", "InvisibleWalls"
 		};
 		int _mask;
-		public int value { get { return _mask; } set { _mask = value; } }
 		/// The project's layers (numbered as GlobalDefines.GameDefines has them); a number given as text is itself.
 		public static int NameToLayer(string layerName)
 		{
 			int n = Array.IndexOf(_names, layerName);
 			if (n >= 0) return n;
 			return int.TryParse(layerName, out n) && n >= 0 && n < 32 ? n : -1;
-		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < _names.Length ? _names[layer] ?? "" : ""; }
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int l = NameToLayer(n);
-				if (l >= 0) mask |= 1 << l;
-			}
-			return mask;
 		}
 		public static implicit operator int(LayerMask mask) { return mask._mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m = new LayerMask(); m._mask = intVal; return m; }
@@ -91,7 +57,6 @@ namespace UnityEngine
 	public sealed partial class Physics
 	{
 		public const int DefaultRaycastLayers = ~4;
-		public const int IgnoreRaycastLayer = 4;
 		public const int AllLayers = -1;
 
 		#region Queries
@@ -136,53 +101,15 @@ namespace UnityEngine
 			hits.Sort(delegate(RaycastHit a, RaycastHit b) { return a.distance.CompareTo(b.distance); });
 			return hits.ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return RaycastAll(new Ray(origin, direction), distance, layerMask);
-		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
 			hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit h;
-			return Raycast(ray, out h, distance, layerMask);
-		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit h;
-			return Raycast(new Ray(origin, direction), out h, distance, layerMask);
-		}
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit h;
-			return Linecast(start, end, out h, layerMask);
-		}
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(start, end - start), out hitInfo, (end - start).magnitude, layerMask);
-		}
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-		{
-			List<Collider> list = new List<Collider>();
-			foreach (Collider c in Colliders(layerMask))
-			{
-				if (c.bounds.SqrDistance(position) <= radius * radius) list.Add(c);
-			}
-			return list.ToArray();
 		}
 		#endregion
 
