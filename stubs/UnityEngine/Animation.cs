@@ -5,64 +5,45 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
+	public enum WrapMode { Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 
 	public partial class RuntimeAnimatorController : Object { }
 
 	public partial struct AnimatorStateInfo
 	{
-		internal string _name, _tag;
-		internal float _normalizedTime, _length;
+		internal string _tag;
+		internal float _normalizedTime;
 		public float normalizedTime { get { return _normalizedTime; } }
-		public float length { get { return _length; } }
-		public int nameHash { get { return Animator.StringToHash(_name); } }
-		public int tagHash { get { return Animator.StringToHash(_tag); } }
-		public bool loop { get { return false; } }
 		public bool IsTag(string tag) { return _tag == tag; }
-		public bool IsName(string name) { return _name == name; }
 	}
 
 	/// There are no transitions here: no transition has a name.
 	public partial struct AnimatorTransitionInfo
 	{
-		public float normalizedTime { get { return 0f; } }
 		public bool IsUserName(string name) { return false; }
-		public bool IsName(string name) { return false; }
 	}
 
-	/// Without a controller's graph, a state is what the last Play, CrossFade or trigger named (default tagged "Move");
-	/// each state lasts one second, scaled by speed; there are no transitions.
+	/// Without a controller's graph, a state is what the last Play named (default tagged "Move");
+	/// each state lasts one second; there are no transitions.
 	public partial class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
-		readonly Dictionary<int, float> _weights = new Dictionary<int, float>();
 		string _state = "Move";
 		float _elapsed, _since;
-		float _speed = 1f;
 
 		public Animator() { _since = Time.time; }
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public float speed { get { return _speed; } set { _elapsed = Elapsed; _since = Time.time; _speed = value; } }
-		public bool applyRootMotion { get; set; }
 		public int layerCount { get { return 1; } }
 		public string GetLayerName(int layerIndex) { return layerIndex == 0 ? "Base Layer" : null; }
-		public void SetLayerWeight(int layerIndex, float weight) { _weights[layerIndex] = weight; }
-		public float GetLayerWeight(int layerIndex) { float w; return _weights.TryGetValue(layerIndex, out w) ? w : layerIndex == 0 ? 1f : 0f; }
+		public void SetLayerWeight(int layerIndex, float weight) { }
 
 		#region Parameters
 		public void SetFloat(string name, float value) { _parameters[name] = value; }
 		public float GetFloat(string name) { return Get<float>(name); }
 		public void SetBool(string name, bool value) { _parameters[name] = value; }
-		public bool GetBool(string name) { return Get<bool>(name); }
 		public void SetInteger(string name, int value) { _parameters[name] = value; }
 		public int GetInteger(string name) { return Get<int>(name); }
-		public void SetTrigger(string name)
-		{
-			_parameters[name] = true;
-			Enter(name);
-		}
-		public void ResetTrigger(string name) { _parameters[name] = false; }
 		T Get<T>(string name)
 		{
 			object v;
@@ -72,7 +53,7 @@ namespace UnityEngine
 
 		#region States
 		/// Seconds into the current state (a state lasts one second).
-		float Elapsed { get { return _elapsed + (Time.time - _since) * _speed; } }
+		float Elapsed { get { return _elapsed + (Time.time - _since); } }
 		void Enter(string state)
 		{
 			_state = state;
@@ -84,12 +65,10 @@ namespace UnityEngine
 			Enter(stateName);
 			_elapsed = normalizedTime;
 		}
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = 0f) { Play(stateName, layer, normalizedTime); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			AnimatorStateInfo info = new AnimatorStateInfo();
-			info._name = info._tag = _state;
-			info._length = 1f;
+			info._tag = _state;
 			info._normalizedTime = Elapsed;
 			return info;
 		}
@@ -126,7 +105,6 @@ namespace UnityEngine
 		public float speed { get; set; }
 		public float weight { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public bool enabled { get { return isPlaying; } set { if (value) Start(); else _playing = false; } }
 		public float length { get { return clip.length; } }
 		public float time { get { return _playing ? (Time.time - _start) * speed : 0f; } set { _start = Time.time - value / Mathf.Max(speed, 1e-6f); } }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
@@ -142,7 +120,6 @@ namespace UnityEngine
 		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; }
 		public WrapMode wrapMode { get; set; }
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -160,7 +137,6 @@ namespace UnityEngine
 			if (this.clip == null) this.clip = clip;
 		}
 		public AnimationState this[string name] { get { return State(name); } }
-		public int GetClipCount() { return _clips.Length; }
 		AnimationState State(string name)
 		{
 			AnimationState s;
@@ -189,13 +165,8 @@ namespace UnityEngine
 			s.Start();
 			return true;
 		}
-		public bool CrossFade(string animation) { return Play(animation); }
-		public bool CrossFade(string animation, float fadeLength) { return Play(animation); }
 		public void Stop() { foreach (AnimationState s in _states.Values) s._playing = false; }
-		public void Stop(string name) { AnimationState s = State(name); if (s != null) s._playing = false; }
 		public void Rewind() { foreach (AnimationState s in _states.Values) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = State(name); if (s != null) s.time = 0f; }
-		public void Sample() { }
 		public bool IsPlaying(string name) { AnimationState s = State(name); return s != null && s.isPlaying; }
 		public bool isPlaying
 		{

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
+	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0 }
 
 	public partial class Camera : Behaviour
 	{
@@ -38,7 +38,6 @@ namespace UnityEngine
 				return list.ToArray();
 			}
 		}
-		public static Camera current { get { return null; } }
 
 		public Camera()
 		{
@@ -60,7 +59,6 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public float depth { get; set; }
 		public float aspect { get { return _aspect > 0f ? _aspect : pixelWidth / (float)pixelHeight; } set { _aspect = value; } }
-		public void ResetAspect() { _aspect = -1f; }
 		public int cullingMask { get; set; }
 		public Color backgroundColor { get; set; }
 		public Rect rect { get { return _rect; } set { _rect = value; } }

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureWrapMode { Clamp = 1 }
+	public enum TextureFormat { ARGB32 = 5 }
 
 	public partial class Shader : Object
 	{
@@ -44,13 +44,10 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return Get<Vector2>("_MainTex_Offset", Vector2.zero); } set { _properties["_MainTex_Offset"] = value; } }
-		public Vector2 mainTextureScale { get { return Get<Vector2>("_MainTex_Scale", Vector2.one); } set { _properties["_MainTex_Scale"] = value; } }
 		public void SetColor(string propertyName, Color color) { _properties[propertyName] = color; }
 		public Color GetColor(string propertyName) { return Get<Color>(propertyName, Color.white); }
 		public void SetVector(string propertyName, Vector4 vector) { _properties[propertyName] = (Color)vector; }
 		public Vector4 GetVector(string propertyName) { return Get<Color>(propertyName, Color.clear); }
-		public void SetFloat(string propertyName, float value) { _properties[propertyName] = value; }
-		public float GetFloat(string propertyName) { return Get<float>(propertyName, 0f); }
 		public void SetTexture(string propertyName, Texture texture) { _properties[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
 		/// The common properties every shader here has, and any property set on the material.
@@ -96,17 +93,8 @@ namespace UnityEngine
 		{
 			if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color;
 		}
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, width - 1);
-			y = Mathf.Clamp(y, 0, height - 1);
-			return width > 0 && height > 0 ? Pixels[y * width + x] : Color.clear;
-		}
-		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-		public void SetPixels(Color[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public bool Resize(int width, int height) { this.width = width; this.height = height; _pixels = null; return true; }
 		/// Reads the active render target; nothing is drawn, so the pixels read are clear.
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
@@ -128,8 +116,6 @@ namespace UnityEngine
 		}
 		public int depth { get; set; }
 		public static RenderTexture active { get; set; }
-		public bool Create() { return true; }
-		public void Release() { }
 	}
 
 	public sealed partial class Mesh : Object
@@ -221,7 +207,6 @@ namespace UnityEngine
 	{
 		public Mesh mesh { get; set; }
 		public Matrix4x4 transform { get; set; }
-		public int subMeshIndex { get; set; }
 	}
 
 	public sealed partial class MeshFilter : Component
@@ -261,7 +246,6 @@ namespace UnityEngine
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
 		public bool castShadows { get; set; }
 		public bool receiveShadows { get; set; }
-		public bool isVisible { get { return false; } }
 		public Material sharedMaterial
 		{
 			get { return _materials.Length > 0 ? _materials[0] : null; }
@@ -332,18 +316,13 @@ namespace UnityEngine
 
 	public sealed partial class ParticleSystem : Component
 	{
-		bool _enableEmission = true, _playing = true;
+		bool _enableEmission = true;
 		public bool enableEmission { get { return _enableEmission; } set { _enableEmission = value; } }
-		public bool isPlaying { get { return _playing; } }
-		public void Play() { _playing = true; }
-		public void Stop() { _playing = false; }
-		public void Clear() { }
 	}
 
 	public sealed partial class LightmapData
 	{
 		public Texture2D lightmapFar { get; set; }
-		public Texture2D lightmapNear { get; set; }
 	}
 
 	public sealed partial class LightmapSettings
@@ -356,9 +335,6 @@ namespace UnityEngine
 		public static Color color { get; set; }
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 
 	public partial class GUI
