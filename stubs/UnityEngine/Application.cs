@@ -5,13 +5,13 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, Android = 11, LinuxPlayer = 13 }
+	public enum ThreadPriority { BelowNormal = 1 }
 	public enum SystemLanguage
 	{
-		Chinese = 6, Czech = 7, Danish = 8, Dutch = 9, English = 10, Finnish = 13, French = 14, German = 15, Hungarian = 18,
-		Italian = 21, Japanese = 22, Korean = 23, Norwegian = 26, Polish = 27, Portuguese = 28, Russian = 30, Spanish = 34,
-		Swedish = 35, Unknown = 40
+		Chinese = 6, Czech = 7, Danish = 8, Dutch = 9, Finnish = 13, French = 14, German = 15, Hungarian = 18,
+		Italian = 21, Japanese = 22, Korean = 23, Norwegian = 26, Polish = 27, Russian = 30, Spanish = 34,
+		Swedish = 35
 	}
 
 	public sealed partial class Application
@@ -22,7 +22,6 @@ namespace UnityEngine
 		static readonly List<AsyncOperation> _pending = new List<AsyncOperation>();
 		internal static LogCallback _logCallback;
 		static string _loadedLevelName = "";
-		static int _loadedLevel;
 
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
@@ -31,26 +30,20 @@ namespace UnityEngine
 		{
 			get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
 		}
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static bool runInBackground { get; set; }
 		public static string absoluteURL { get { return ""; } }
 		static int _targetFrameRate = -1;
 		public static int targetFrameRate { get { return _targetFrameRate; } set { _targetFrameRate = value; } }
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
 		public static string loadedLevelName { get { return _loadedLevelName; } }
-		public static int loadedLevel { get { return _loadedLevel; } }
 
 		public static void Quit() { StandIn.quitRequested = true; }
 
 		#region Levels
 		public static void LoadLevel(string name) { Load(name, -1, false); }
-		public static void LoadLevel(int index) { Load(null, index, false); }
 		public static void LoadLevelAdditive(string name) { Load(name, -1, true); }
-		public static void LoadLevelAdditive(int index) { Load(null, index, true); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return Load(levelName, -1, false); }
-		public static AsyncOperation LoadLevelAsync(int index) { return Load(null, index, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return Load(levelName, -1, true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Load(null, index, true); }
 
 		/// Scenes are not written: a load completes at the end of the frame with nothing added; a single load first
 		/// destroys every object not kept by DontDestroyOnLoad (or DontSave).
@@ -71,8 +64,6 @@ namespace UnityEngine
 					if (!go._destroyed && go._transform._parent == null && !go._dontDestroy && (go.hideFlags & HideFlags.DontSave) == 0) World.DestroyNow(go);
 				}
 				_loadedLevelName = name;
-				_loadedLevel = index;
-				Time._levelLoadTime = Time.time;
 				foreach (MonoBehaviour mb in World._behaviours.ToArray())
 				{
 					if (!mb._destroyed && mb._gameObject.activeInHierarchy) World.Call(mb, "OnLevelWasLoaded", index);
@@ -102,7 +93,6 @@ namespace UnityEngine
 		{
 			Console.WriteLine("Application.ExternalCall: " + functionName + "(" + string.Join(", ", args) + ")");
 		}
-		public static void ExternalEval(string script) { Console.WriteLine("Application.ExternalEval: " + script); }
 		public static void RegisterLogCallback(LogCallback handler) { _logCallback = handler; }
 
 		internal static void Reset()
@@ -110,7 +100,6 @@ namespace UnityEngine
 			_pending.Clear();
 			_levels.Clear();
 			_loadedLevelName = "";
-			_loadedLevel = 0;
 			_logCallback = null;
 			runInBackground = false;
 			targetFrameRate = -1;
@@ -121,11 +110,8 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Write(message, LogType.Log, ""); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning, ""); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write(message, LogType.Error, ""); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception)
 		{
 			Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? "");
@@ -133,8 +119,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void Break() { }
 
 		static void Write(object message, LogType type, string stackTrace)
@@ -149,14 +133,13 @@ namespace UnityEngine
 
 	public sealed partial class Time
 	{
-		internal static float _time, _deltaTime, _realtime, _unscaledDelta, _fixedTime, _levelLoadTime;
+		internal static float _time, _deltaTime, _realtime, _fixedTime;
 		internal static int _frameCount;
 		internal static bool _inFixedStep;
 		static float _timeScale = 1f, _fixedDeltaTime = 0.02f;
 
 		public static float time { get { return _inFixedStep ? _fixedTime : _time; } }
 		public static float deltaTime { get { return _inFixedStep ? _fixedDeltaTime : _deltaTime; } }
-		public static float fixedTime { get { return _fixedTime; } }
 		public static float fixedDeltaTime { get { return _fixedDeltaTime; } set { _fixedDeltaTime = Mathf.Max(value, 0.0001f); } }
 		public static float timeScale
 		{
@@ -168,16 +151,12 @@ namespace UnityEngine
 			}
 		}
 		public static float realtimeSinceStartup { get { return _realtime; } }
-		public static float unscaledTime { get { return _realtime; } }
-		public static float unscaledDeltaTime { get { return _unscaledDelta; } }
-		public static float timeSinceLevelLoad { get { return _time - _levelLoadTime; } }
 		public static int frameCount { get { return _frameCount; } }
 
 		/// Starts a frame of `seconds` real time.
 		internal static void Advance(float seconds)
 		{
 			_frameCount++;
-			_unscaledDelta = seconds;
 			_realtime += seconds;
 			_deltaTime = seconds * _timeScale;
 			_time += _deltaTime;
@@ -185,7 +164,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			_time = _deltaTime = _realtime = _unscaledDelta = _fixedTime = _levelLoadTime = 0f;
+			_time = _deltaTime = _realtime = _fixedTime = 0f;
 			_frameCount = 0;
 			_inFixedStep = false;
 			_timeScale = 1f;
@@ -198,7 +177,6 @@ namespace UnityEngine
 		internal static int _width = 1024, _height = 768;
 		public static int width { get { return _width; } }
 		public static int height { get { return _height; } }
-		public static float dpi { get { return 96f; } }
 		public static Resolution currentResolution { get { Resolution r = new Resolution(); r.width = _width; r.height = _height; r.refreshRate = 60; return r; } }
 		public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
 		public static bool fullScreen { get; set; }
@@ -221,12 +199,9 @@ namespace UnityEngine
 	public sealed partial class SystemInfo
 	{
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static string deviceModel { get { return "PC"; } }
 	}
 
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
+	public enum FullScreenMovieControlMode { CancelOnInput = 2 }
 	public sealed partial class Handheld
 	{
 		/// No movies here: returns at once, nothing played.

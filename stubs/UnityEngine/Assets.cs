@@ -12,17 +12,13 @@ namespace UnityEngine
 	public partial class TextAsset : Object
 	{
 		string _text = "";
-		byte[] _bytes = new byte[0];
 		public TextAsset() { }
-		public TextAsset(string text) { _text = text ?? ""; _bytes = Encoding.UTF8.GetBytes(_text); }
 		internal TextAsset(byte[] bytes)
 		{
-			_bytes = bytes;
 			_text = new UTF8Encoding(false).GetString(bytes);
 			if (_text.Length > 0 && _text[0] == '\uFEFF') _text = _text.Substring(1);
 		}
 		public string text { get { return _text; } }
-		public byte[] bytes { get { return (byte[])_bytes.Clone(); } }
 		public override string ToString() { return _text; }
 	}
 
@@ -35,7 +31,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Object o;
@@ -171,23 +166,8 @@ namespace UnityEngine
 			object v;
 			return Prefs.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
 		}
-		public static void SetInt(string key, int value) { Prefs[key] = value; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue)
-		{
-			object v;
-			return Prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
-		}
-		public static void SetFloat(string key, float value) { Prefs[key] = value; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			object v;
-			return Prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { Prefs.Remove(key); }
-		public static void DeleteAll() { Prefs.Clear(); }
 		public static void Save()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -225,7 +205,6 @@ namespace UnityEngine
 		readonly Task<byte[]> _request;
 		readonly AsyncOperation _failure;
 		string _error;
-		byte[] _bytes = new byte[0];
 
 		public WWW(string url)
 		{
@@ -250,15 +229,11 @@ namespace UnityEngine
 			{
 				if (_failure != null) return _failure.isDone;
 				if (!_request.IsCompleted) return false;
-				if (_error == null && _request.Status == TaskStatus.RanToCompletion) _bytes = _request.Result;
-				else if (_error == null) _error = _request.Exception != null ? _request.Exception.GetBaseException().Message : "request failed";
+				if (_error == null && _request.Status != TaskStatus.RanToCompletion) _error = _request.Exception != null ? _request.Exception.GetBaseException().Message : "request failed";
 				return true;
 			}
 		}
 		public string error { get { return isDone ? _error : null; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public byte[] bytes { get { return isDone ? _bytes : new byte[0]; } }
-		public string text { get { return isDone ? Encoding.UTF8.GetString(_bytes) : ""; } }
 		public void Dispose() { }
 	}
 }

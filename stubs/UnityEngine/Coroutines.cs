@@ -33,7 +33,6 @@ namespace UnityEngine
 		internal Action _onDone;
 		public bool isDone { get { return _isDone; } }
 		public float progress { get { return _isDone ? 1f : 0f; } }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; }
 		public AsyncOperation() { allowSceneActivation = true; }
 	}

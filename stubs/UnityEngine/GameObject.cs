@@ -15,10 +15,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
@@ -28,7 +24,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer
 		{
 			get { return _layer; }
@@ -137,14 +132,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) { World.Send(this, methodName, value, SendMessageOptions.RequireReceiver, 0); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { World.Send(this, methodName, value, options, 0); }
 		public void SendMessage(string methodName, SendMessageOptions options) { World.Send(this, methodName, null, options, 0); }
-		public void SendMessageUpwards(string methodName) { World.Send(this, methodName, null, SendMessageOptions.RequireReceiver, 1); }
-		public void SendMessageUpwards(string methodName, object value) { World.Send(this, methodName, value, SendMessageOptions.RequireReceiver, 1); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { World.Send(this, methodName, value, options, 1); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { World.Send(this, methodName, null, options, 1); }
-		public void BroadcastMessage(string methodName) { World.Send(this, methodName, null, SendMessageOptions.RequireReceiver, 2); }
-		public void BroadcastMessage(string methodName, object parameter) { World.Send(this, methodName, parameter, SendMessageOptions.RequireReceiver, 2); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { World.Send(this, methodName, parameter, options, 2); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { World.Send(this, methodName, null, options, 2); }
 		#endregion
 
 		public static GameObject Find(string name) { return World.Find(name); }
@@ -164,21 +152,14 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
-		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return _gameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return _gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponents<T>() where T : Component { return _gameObject.GetComponents<T>(); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return _gameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _gameObject.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _gameObject.BroadcastMessage(methodName, parameter, options); }
 	}
 
 	public partial class Behaviour : Component
@@ -223,7 +204,5 @@ namespace UnityEngine
 			return null;
 		}
 		public void StopCoroutine(string methodName) { Coroutines.StopAll(this, methodName); }
-		public void StopAllCoroutines() { Coroutines.StopAll(this, null); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

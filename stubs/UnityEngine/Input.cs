@@ -1,6 +1,5 @@
-// Stand-in for the Unity 4 engine, not Unity: Input fed by StandIn (mouse, touch 0 following the mouse, keys, axes).
+// Stand-in for the Unity 4 engine, not Unity: Input fed by StandIn (mouse, touch 0 following the mouse).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -8,24 +7,20 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
 		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+		Mouse0 = 323
 	}
 
 	public partial struct Touch
 	{
-		internal int _tapCount;
 		internal Vector2 _position, _deltaPosition;
 		internal TouchPhase _phase;
 		public int fingerId { get { return 0; } }
 		public Vector2 position { get { return _position; } }
-		public Vector2 deltaPosition { get { return _deltaPosition; } }
-		public float deltaTime { get { return Time.deltaTime; } }
-		public int tapCount { get { return _tapCount; } }
 		public TouchPhase phase { get { return _phase; } }
 	}
 
@@ -34,8 +29,6 @@ namespace UnityEngine
 		static Vector3 _mouse, _mouseAtFrameStart;
 		static bool _button;
 		static int _downFrame = -1, _upFrame = -1;
-		static readonly Dictionary<KeyCode, int[]> _keys = new Dictionary<KeyCode, int[]>();	// {held, down frame, up frame}
-		static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
 
 		/// The frame a change made now shows in: the next one to run.
 		static int EdgeFrame { get { return Time.frameCount + 1; } }
@@ -47,8 +40,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && _button; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && _downFrame == QueryFrame; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && _upFrame == QueryFrame; }
-		public static bool multiTouchEnabled { get; set; }
-		public static int touchCount { get { return touches.Length; } }
 		public static Touch[] touches
 		{
 			get
@@ -56,7 +47,6 @@ namespace UnityEngine
 				int f = QueryFrame;
 				if (!_button && _upFrame != f && _downFrame != f) return new Touch[0];
 				Touch t = new Touch();
-				t._tapCount = 1;
 				t._position = _mouse;
 				t._deltaPosition = _downFrame == f ? Vector2.zero : (Vector2)(_mouse - _mouseAtFrameStart);
 				if (_upFrame == f) t._phase = TouchPhase.Ended;
@@ -65,48 +55,14 @@ namespace UnityEngine
 				return new[] { t };
 			}
 		}
-		public static Touch GetTouch(int index) { return touches[index]; }
 		#endregion
 
 		#region Keys and axes
-		public static bool anyKey
-		{
-			get
-			{
-				if (_button) return true;
-				foreach (int[] k in _keys.Values) if (k[0] != 0) return true;
-				return false;
-			}
-		}
-		public static bool anyKeyDown
-		{
-			get
-			{
-				if (_downFrame == QueryFrame) return true;
-				foreach (int[] k in _keys.Values) if (k[1] == QueryFrame) return true;
-				return false;
-			}
-		}
-		public static bool GetKey(KeyCode key) { return key == KeyCode.Mouse0 ? _button : State(key)[0] != 0; }
-		public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 ? GetMouseButtonDown(0) : State(key)[1] == QueryFrame; }
-		public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Mouse0 ? GetMouseButtonUp(0) : State(key)[2] == QueryFrame; }
+		/// Nothing feeds keys or axes: only mouse 0 (the mouse button) is ever held, and every axis is 0.
+		public static bool GetKey(KeyCode key) { return key == KeyCode.Mouse0 && _button; }
+		public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 && GetMouseButtonDown(0); }
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-		public static float GetAxis(string axisName)
-		{
-			float v;
-			return _axes.TryGetValue(axisName, out v) ? v : 0f;
-		}
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-		public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
-
-		static int[] State(KeyCode key)
-		{
-			int[] s;
-			if (!_keys.TryGetValue(key, out s)) _keys[key] = s = new[] { 0, -1, -1 };
-			return s;
-		}
+		public static float GetAxis(string axisName) { return 0f; }
 
 		/// Unity's key names: "a", "1", "space", "return", "escape", "up", "left shift" ...
 		static KeyCode KeyFromName(string name)
@@ -148,16 +104,6 @@ namespace UnityEngine
 			else _upFrame = EdgeFrame;
 		}
 
-		internal static void SetKey(KeyCode key, bool down)
-		{
-			int[] s = State(key);
-			if ((s[0] != 0) == down) return;
-			s[0] = down ? 1 : 0;
-			s[down ? 1 : 2] = EdgeFrame;
-		}
-
-		internal static void SetAxis(string name, float value) { _axes[name] = value; }
-
 		/// End of a frame: the mouse position the next frame's touch motion is measured from.
 		internal static void EndFrame() { _mouseAtFrameStart = _mouse; }
 
@@ -166,8 +112,6 @@ namespace UnityEngine
 			_mouse = _mouseAtFrameStart = Vector3.zero;
 			_button = false;
 			_downFrame = _upFrame = -1;
-			_keys.Clear();
-			_axes.Clear();
 		}
 		#endregion
 	}

@@ -1,13 +1,13 @@
 // Stand-in for the Unity 4 engine, not Unity: NavMeshAgent moving straight toward its destination (there is no navmesh).
 namespace UnityEngine
 {
-	public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+	public enum NavMeshPathStatus { PathComplete = 0, PathInvalid = 2 }
 
 	public sealed partial class NavMeshAgent : Behaviour
 	{
 		Vector3 _destination, _velocity;
 		bool _hasPath, _hasDestination, _stopped;
-		float _speed = 3.5f, _angularSpeed = 120f, _acceleration = 8f, _radius = 0.5f, _height = 2f;
+		float _speed = 3.5f, _angularSpeed = 120f, _acceleration = 8f, _radius = 0.5f;
 
 		public NavMeshAgent() { updatePosition = true; updateRotation = true; }
 
@@ -22,11 +22,9 @@ namespace UnityEngine
 				return !_hasPath || _stopped || to.magnitude < stoppingDistance ? Vector3.zero : to.normalized * _speed;
 			}
 		}
-		public Vector3 nextPosition { get { return transform.position; } }
 		public bool hasPath { get { return _hasPath; } }
 		public bool pathPending { get { return false; } }
 		public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
-		public float remainingDistance { get { return _hasPath ? Vector3.Distance(transform.position, _destination) : 0f; } }
 		public bool isStopped { get { return _stopped; } set { _stopped = value; if (value) _velocity = Vector3.zero; } }
 		public float speed { get { return _speed; } set { _speed = value; } }
 		public float angularSpeed { get { return _angularSpeed; } set { _angularSpeed = value; } }
@@ -34,7 +32,6 @@ namespace UnityEngine
 		public bool updatePosition { get; set; }
 		public bool updateRotation { get; set; }
 		public float radius { get { return _radius; } set { _radius = value; } }
-		public float height { get { return _height; } set { _height = value; } }
 
 		/// A straight path, found at once; a new destination also ends a Stop.
 		public bool SetDestination(Vector3 target)
@@ -50,14 +47,6 @@ namespace UnityEngine
 			_velocity = Vector3.zero;
 		}
 		public void Stop() { isStopped = true; }
-		public void Stop(bool stopUpdates) { isStopped = true; }
-		public void Resume() { _stopped = false; }
-		public bool Warp(Vector3 newPosition)
-		{
-			transform.position = newPosition;
-			ResetPath();
-			return true;
-		}
 
 		/// One frame of movement: toward the destination at speed, halting once inside the stopping distance; the path ends on arrival.
 		internal void Step()

@@ -38,7 +38,6 @@ namespace UnityEngine
 		}
 
 		public static void Destroy(Object obj) { World.Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { World.Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj)
 		{
 			if (!World.OffThread) World.DestroyNow(obj);
@@ -77,7 +76,7 @@ namespace UnityEngine
 		public override string ToString() { return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")"; }
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { HideInHierarchy = 1, DontSave = 4, HideAndDontSave = 13 }
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed partial class SerializeField : Attribute { }
@@ -88,6 +87,5 @@ namespace UnityEngine
 	{
 		internal readonly Type[] _types;
 		public RequireComponent(Type requiredComponent) { _types = new[] { requiredComponent }; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { _types = new[] { requiredComponent, requiredComponent2 }; }
 	}
 }

@@ -23,9 +23,6 @@ namespace UnityEngine
 		internal static bool _inFrame;
 		static bool _quitSent;
 
-		/// Frames run so far.
-		public static int frameCount { get { return Time.frameCount; } }
-
 		/// Runs one frame: destroys asked for between frames, Start of new components, FixedUpdate, Update, coroutines, NavMeshAgents, triggers, LateUpdate,
 		/// OnPreRender/OnPostRender of cameras, OnGUI, end-of-frame coroutines, deferred destroys, level loads.
 		public static void RunFrame()
@@ -147,12 +144,6 @@ namespace UnityEngine
 
 		/// Feeds the mouse (and touch 0 with it): position in screen pixels, button 0 held or not.
 		public static void SetMouse(Vector3 position, bool buttonDown) { Input.SetMouse(position, buttonDown); }
-
-		/// Feeds a key held or released.
-		public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
-
-		/// Feeds an input axis (Input.GetAxis gives 0 for an axis never fed).
-		public static void SetAxis(string axisName, float value) { Input.SetAxis(axisName, value); }
 
 		#region Paths
 		internal static string ResourcesFolder
