@@ -1,5 +1,6 @@
-// Stand-in for the Unity 4 engine, not Unity: Input fed by StandIn (mouse, touch 0 following the mouse).
+// Stand-in for the Unity 4 engine, not Unity: Input fed by StandIn (mouse, touch 0 following the mouse, keys).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -29,6 +30,7 @@ namespace UnityEngine
 		static Vector3 _mouse, _mouseAtFrameStart;
 		static bool _button;
 		static int _downFrame = -1, _upFrame = -1;
+		static readonly Dictionary<KeyCode, int[]> _keys = new Dictionary<KeyCode, int[]>();	// {held, down frame}
 
 		/// The frame a change made now shows in: the next one to run.
 		static int EdgeFrame { get { return Time.frameCount + 1; } }
@@ -58,9 +60,9 @@ namespace UnityEngine
 		#endregion
 
 		#region Keys and axes
-		/// Nothing feeds keys or axes: only mouse 0 (the mouse button) is ever held, and every axis is 0.
-		public static bool GetKey(KeyCode key) { return key == KeyCode.Mouse0 && _button; }
-		public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 && GetMouseButtonDown(0); }
+		/// Nothing feeds axes: every axis is 0.
+		public static bool GetKey(KeyCode key) { return key == KeyCode.Mouse0 ? _button : State(key)[0] != 0; }
+		public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 ? GetMouseButtonDown(0) : State(key)[1] == QueryFrame; }
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static float GetAxis(string axisName) { return 0f; }
 
@@ -104,6 +106,21 @@ namespace UnityEngine
 			else _upFrame = EdgeFrame;
 		}
 
+		internal static void SetKey(KeyCode key, bool down)
+		{
+			int[] s = State(key);
+			if ((s[0] != 0) == down) return;
+			s[0] = down ? 1 : 0;
+			if (down) s[1] = EdgeFrame;
+		}
+
+		static int[] State(KeyCode key)
+		{
+			int[] s;
+			if (!_keys.TryGetValue(key, out s)) _keys[key] = s = new[] { 0, -1 };
+			return s;
+		}
+
 		/// End of a frame: the mouse position the next frame's touch motion is measured from.
 		internal static void EndFrame() { _mouseAtFrameStart = _mouse; }
 
@@ -112,6 +129,7 @@ namespace UnityEngine
 			_mouse = _mouseAtFrameStart = Vector3.zero;
 			_button = false;
 			_downFrame = _upFrame = -1;
+			_keys.Clear();
 		}
 		#endregion
 	}

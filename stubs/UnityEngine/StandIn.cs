@@ -145,6 +145,9 @@ namespace UnityEngine
 		/// Feeds the mouse (and touch 0 with it): position in screen pixels, button 0 held or not.
 		public static void SetMouse(Vector3 position, bool buttonDown) { Input.SetMouse(position, buttonDown); }
 
+		/// Feeds a key held or released.
+		public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
+
 		#region Paths
 		internal static string ResourcesFolder
 		{
