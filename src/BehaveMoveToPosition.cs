@@ -11,9 +11,7 @@ public class BehaveMoveToPosition : BehaveBase
 	private enum STATE
 	{
 		MTP_UNSET = 0,
-		MTP_MOVING,
-
-		NUM_MTP_STATES
+		MTP_MOVING
 	}
 
 	private const float _cTimeBeforePathRePlan = 1.5f;

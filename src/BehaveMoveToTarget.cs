@@ -14,9 +14,7 @@ public class BehaveMoveToTarget : BehaveBase
 	{
 		MTT_UNSET = 0,
 		MTT_STANDING,
-		MTT_MOVING_TOWARDS,
-
-		NUM_MTT_STATES
+		MTT_MOVING_TOWARDS
 	}
 
 	private const float _cTimeBeforePathRePlan = 1.5f;

@@ -16,9 +16,7 @@ public class BehaveMoveWithinRange : BehaveBase
 		MWR_UNSET = 0,
 		MWR_STANDING,
 		MWR_MOVING_TOWARDS,
-		MWR_MOVING_AWAY,
-
-		NUM_MWR_STATES,
+		MWR_MOVING_AWAY
 	}
 
 	private const float _cTimeBeforePathRePlan = 1.5f;

@@ -69,7 +69,7 @@ public class SquadBase
 	/// </summary>
 	public Vector3 _pSquadForward { get { return _forward; } }
 
-	public int _pMaxTargetersPerTarget { get { return _maxTargetersPerTarget; } set { _maxTargetersPerTarget = value; } }
+	public int _pMaxTargetersPerTarget { set { _maxTargetersPerTarget = value; } }
 
 	public bool _pAnyMembersVisiblePart
 	{

@@ -13,9 +13,7 @@ public class VCSBehaveTraverseLinkDefault : VCSBehaveBase
 	private enum STATE
 	{
 		VCS_TLD_UNSET = 0,
-		VCS_TLD_MOVING,
-
-		NUM_VCS_TLD_STATES
+		VCS_TLD_MOVING
 	}
 
 	private const float _cTimeBeforePathRePlan = 1.5f;

@@ -557,9 +557,7 @@ namespace BrainsAndBehaviours
 
 				Knowledge knowledge = new Knowledge();
 				knowledge._idActor = enemy._pIdActor;
-				knowledge._distance = dist;
 				knowledge._direction = dist > 0.0f ? toEnemy * (1.0f / dist) : Vector3.zero;
-				knowledge._sense = KnowledgeSystem.SENSE.VISION;
 				_knowledgeSystem.Add(knowledge);
 
 				float score = -dist + ScoreKnowledgeBrainSpecific(ref knowledge);

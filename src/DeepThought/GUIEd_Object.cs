@@ -100,18 +100,6 @@ public class GUIEd_Object : MonoBehaviour
 		_object.Refresh();
 	}
 
-	public void SetActive(bool active)
-	{
-		if (_object != null)
-		{
-			_object.active = active;
-		}
-		else
-		{
-			gameObject.SetActive(active);
-		}
-	}
-
 	/// The button's interaction changed (Press, Release, Held, Over, Leave): plays the element's clip of that name.
 	public void ObjectStateChanged(string state)
 	{

@@ -208,7 +208,6 @@ public class GUIObject : Neuron, IGUIObject
 	/// The text id (or literal text) shown, localised through the screen's localisation root.
 	public string guiText
 	{
-		get { return _monoObject != null ? _monoObject.textid : null; }
 		set
 		{
 			if (_monoObject != null)

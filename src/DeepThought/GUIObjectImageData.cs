@@ -26,7 +26,6 @@ public class GUIObjectImageData
 	#region Properties
 	public float alphaInShader
 	{
-		get { return _alphaInShader; }
 		set
 		{
 			_alphaInShader = value;

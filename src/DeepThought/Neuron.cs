@@ -470,7 +470,6 @@ namespace DeepThought
 		public bool Boolean
 		{
 			get { return _value != null && _value.getBoolean(); }
-			set { getValue( true ).setBoolean( value ); }
 		}
 
 		/// the neuron this one's value refers to: a neuron value, or a text value read as a path from here

@@ -28,11 +28,6 @@ public class BetterList<T> : IEnumerable<T>
 			CheckIndex(i);
 			return _buffer[i];
 		}
-		set
-		{
-			CheckIndex(i);
-			_buffer[i] = value;
-		}
 	}
 
 	public int Count { get { return _size; } }
