@@ -6,7 +6,6 @@
  * build screen is open.
  */
 using UnityEngine;
-using DeepThought;
 
 public class BehaveAttackRanged : BehaveBase
 {

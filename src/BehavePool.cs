@@ -4,7 +4,6 @@
  * A lazily created singleton, like the other pools.
  */
 using System.Collections.Generic;
-using UnityEngine;
 using BrainsAndBehaviours;
 
 public class BehavePool

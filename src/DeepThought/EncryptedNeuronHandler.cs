@@ -1,10 +1,7 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
-using UnityEngine;
 using DeepThought;
 
 /// Keeps one value obfuscated in memory (its text XORed with a fresh random key on each write) and gives it

@@ -1,8 +1,3 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
 /// Singleton access to the facades: Instance is whatever was last registered, null until then.
 public static class Facades<T> where T : class
 {

@@ -1,8 +1,3 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace DeepThought
 {
 	/// Passes the messages it is sent (DeepThoughtRoot's tick and lateTick) on to its target, the neuron its

@@ -1,8 +1,3 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace DeepThought
 {
 	/// A list of synapses sent one after another, in order, when the sequence is sent

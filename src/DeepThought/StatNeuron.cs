@@ -1,8 +1,5 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Globalization;
-using UnityEngine;
 using DeepThought;
 
 /// A statistic (factory name "stat"): besides its tree value it keeps a safe copy, typed by its "type" child

@@ -1,8 +1,3 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace DeepThought
 {
 	/// A transform held as children position, rotation and scale (factory name "transform"); read through the Neuron members.

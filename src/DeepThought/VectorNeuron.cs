@@ -1,8 +1,3 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace DeepThought
 {
 	/// A vector held as children x, y, z and w (factory name "vector4"); read through the Neuron members.

@@ -1,8 +1,4 @@
 // Stands in for the advertising service: it shows no ads.
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
 using DeepThought;
 
 public class AdFacade : Neuron

@@ -1,8 +1,5 @@
 // Stands in for the terms and conditions page service: showPage opens the page's address (the child named after the
 // page) through Application.OpenURL.
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using DeepThought;
 

@@ -1,7 +1,5 @@
 // Stands in for the analytics service: no data leaves the device; each custom metric is written to the log with the
 // metric data set so far.
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DeepThought;

@@ -3,7 +3,6 @@
 // SignIn, SaveState, LoadState and RedeemCode answer as a service that is out of reach (a redeem code is refused as
 // "not signed in"). ShowUserNotification and ShowProgressNotification print the dialog and take its first answer;
 // RateApp does nothing.
-using System;
 using UnityEngine;
 using DeepThought;
 
