@@ -1,4 +1,9 @@
 namespace DeepThought
 {
-	public class NeuronEx : Neuron { public NeuronEx(Neuron parent, CreationParameters parameters) : base(parent, parameters) { } }
+	public class NeuronEx : Neuron
+	{
+		public NeuronEx(Neuron parent, CreationParameters parameters) : base(parent, parameters)
+		{
+		}
+	}
 }
