@@ -31,7 +31,10 @@ public class Achievement
 
 		_category = GetMetaString("category");
 		_statName = GetMetaString("statName");
-		if (GetMetaString("goal") != null) { _goal = float.Parse(GetMetaString("goal"), CultureInfo.InvariantCulture); }
+		if (GetMetaString("goal") != null)
+		{
+			_goal = float.Parse(GetMetaString("goal"), CultureInfo.InvariantCulture);
+		}
 	}
 
 	/// <summary>

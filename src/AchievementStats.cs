@@ -41,14 +41,20 @@ public class AchievementStats
 	/// </summary>
 	internal void LoadStat(string name, string value)
 	{
-		if (_values.ContainsKey(name)) { _values[name] = ParseValue(value); }
+		if (_values.ContainsKey(name))
+		{
+			_values[name] = ParseValue(value);
+		}
 	}
 
 	internal void AppendChangedStats(StringBuilder xml)
 	{
 		foreach (KeyValuePair<string, float> stat in _values)
 		{
-			if (stat.Value == _defaults[stat.Key]) { continue; }
+			if (stat.Value == _defaults[stat.Key])
+			{
+				continue;
+			}
 			xml.Append("<node name=\"").Append(stat.Key).Append("\" value=\"").Append(stat.Value.ToString(CultureInfo.InvariantCulture)).Append("\"/>");
 		}
 	}
@@ -56,7 +62,10 @@ public class AchievementStats
 	private static float ParseValue(string text)
 	{
 		bool flag;
-		if (bool.TryParse(text, out flag)) { return flag ? 1 : 0; }
+		if (bool.TryParse(text, out flag))
+		{
+			return flag ? 1 : 0;
+		}
 
 		float number;
 		float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number);
@@ -113,7 +122,10 @@ public class AchievementStats
 			Debug.LogWarning("AchievementStats::SetStat - no stat named " + name);
 			return;
 		}
-		if (_values[name] == value) { return; }
+		if (_values[name] == value)
+		{
+			return;
+		}
 
 		_values[name] = value;
 		_system.OnStatChanged(name);

@@ -41,7 +41,10 @@ public class AchievementSystem : Neuron
 
 		stats = new AchievementStats(this);
 		Neuron statsNode = tryGetChild("stats");
-		if (statsNode != null) { statsNode.getChildren(definitions); }
+		if (statsNode != null)
+		{
+			statsNode.getChildren(definitions);
+		}
 		foreach (Neuron definition in definitions)
 		{
 			stats.AddStat(definition.getName(), definition.Text);
@@ -49,7 +52,10 @@ public class AchievementSystem : Neuron
 
 		definitions.Clear();
 		Neuron achievementsNode = tryGetChild("achievements");
-		if (achievementsNode != null) { achievementsNode.getChildren(definitions); }
+		if (achievementsNode != null)
+		{
+			achievementsNode.getChildren(definitions);
+		}
 		achievements = new Achievement[definitions.Count];
 		for (int i = 0; i < definitions.Count; i++)
 		{
@@ -64,7 +70,10 @@ public class AchievementSystem : Neuron
 	#region Listeners
 	public void RegisterForNotifications(IAchievementListener listener)
 	{
-		if (!_listeners.Contains(listener)) { _listeners.Add(listener); }
+		if (!_listeners.Contains(listener))
+		{
+			_listeners.Add(listener);
+		}
 	}
 
 	public void UnregisterForNotifications(IAchievementListener listener)
@@ -93,7 +102,10 @@ public class AchievementSystem : Neuron
 
 		foreach (Achievement achi in achievements)
 		{
-			if (achi._completed || achi._statName != statName) { continue; }
+			if (achi._completed || achi._statName != statName)
+			{
+				continue;
+			}
 
 			if (EvaluateAchievement(achi.achievementName))
 			{
@@ -121,7 +133,10 @@ public class AchievementSystem : Neuron
 	{
 		foreach (Achievement achi in achievements)
 		{
-			if (achi._category == category) { return true; }
+			if (achi._category == category)
+			{
+				return true;
+			}
 		}
 		return false;
 	}
@@ -131,7 +146,10 @@ public class AchievementSystem : Neuron
 		List<int> indexes = new List<int>();
 		for (int i = 0; i < achievements.Length; i++)
 		{
-			if (achievements[i]._category == category) { indexes.Add(i); }
+			if (achievements[i]._category == category)
+			{
+				indexes.Add(i);
+			}
 		}
 		return indexes.ToArray();
 	}
@@ -147,7 +165,10 @@ public class AchievementSystem : Neuron
 	public bool EvaluateAchievement(string name)
 	{
 		Achievement achi = GetAchievement(name);
-		if (achi == null) { return false; }
+		if (achi == null)
+		{
+			return false;
+		}
 
 		return stats.GetStatFloat(achi._statName) >= achi._goal;
 	}
@@ -193,7 +214,10 @@ public class AchievementSystem : Neuron
 			List<Neuron> entries = new List<Neuron>();
 
 			Neuron savedStats = data.tryGetChild("stats");
-			if (savedStats != null) { savedStats.getChildren(entries); }
+			if (savedStats != null)
+			{
+				savedStats.getChildren(entries);
+			}
 			foreach (Neuron entry in entries)
 			{
 				stats.LoadStat(entry.getName(), entry.Text);
@@ -201,10 +225,16 @@ public class AchievementSystem : Neuron
 
 			entries.Clear();
 			Neuron savedAchievements = data.tryGetChild("completed");
-			if (savedAchievements != null) { savedAchievements.getChildren(entries); }
+			if (savedAchievements != null)
+			{
+				savedAchievements.getChildren(entries);
+			}
 			foreach (Neuron entry in entries)
 			{
-				if (_achievementIndexes.ContainsKey(entry.getName())) { achievements[_achievementIndexes[entry.getName()]]._completed = true; }
+				if (_achievementIndexes.ContainsKey(entry.getName()))
+				{
+					achievements[_achievementIndexes[entry.getName()]]._completed = true;
+				}
 			}
 		}
 
@@ -225,7 +255,10 @@ public class AchievementSystem : Neuron
 		xml.Append("</node><node name=\"completed\">");
 		foreach (Achievement achi in achievements)
 		{
-			if (achi._completed) { xml.Append("<node name=\"").Append(achi.achievementName).Append("\" value=\"true\"/>"); }
+			if (achi._completed)
+			{
+				xml.Append("<node name=\"").Append(achi.achievementName).Append("\" value=\"true\"/>");
+			}
 		}
 		xml.Append("</node></node>");
 

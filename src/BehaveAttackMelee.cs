@@ -32,7 +32,10 @@ public class BehaveAttackMelee : BehaveBase
 
 	public override void InitialiseDataFromXml(ref Neuron _initData)
 	{
-		if (_initData == null) { return; }
+		if (_initData == null)
+		{
+			return;
+		}
 
 		_dummyNeuron = _initData.tryGetChild(_cDataNodeName_DistMelee);
 		if (_dummyNeuron != null)
@@ -48,12 +51,30 @@ public class BehaveAttackMelee : BehaveBase
 
 	protected override void OnFixedUpdate()
 	{
-		if (!_pHasMeleeAttacks) { return; }
-		if (GlobalInGameData._pBuildScreenActive) { return; }
-		if (!_pOwnerBrain._pHasTargetValid) { return; }
-		if (_pOwnerBrain._pTargetInfo._distToTarget > _rangeMelee) { return; }
-		if (Vector3.Angle(_pOwnerBrain._pTargetInfo._dirToTarget, _pOwnerBrain._pOurLookDir) > _cAttackAngle) { return; }
-		if (_timeOfLastRequest >= 0.0f && Time.time - _timeOfLastRequest < _cTimeBetweenRequests) { return; }
+		if (!_pHasMeleeAttacks)
+		{
+			return;
+		}
+		if (GlobalInGameData._pBuildScreenActive)
+		{
+			return;
+		}
+		if (!_pOwnerBrain._pHasTargetValid)
+		{
+			return;
+		}
+		if (_pOwnerBrain._pTargetInfo._distToTarget > _rangeMelee)
+		{
+			return;
+		}
+		if (Vector3.Angle(_pOwnerBrain._pTargetInfo._dirToTarget, _pOwnerBrain._pOurLookDir) > _cAttackAngle)
+		{
+			return;
+		}
+		if (_timeOfLastRequest >= 0.0f && Time.time - _timeOfLastRequest < _cTimeBetweenRequests)
+		{
+			return;
+		}
 
 		_timeOfLastRequest = Time.time;
 		_pOwnerBrain.RequestAttackMelee(1);

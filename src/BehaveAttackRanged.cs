@@ -23,8 +23,14 @@ public class BehaveAttackRanged : BehaveBase
 
 	protected override void OnFixedUpdate()
 	{
-		if (GlobalInGameData._pBuildScreenActive) { return; }
-		if (!_pOwnerBrain._pHasTargetValid) { return; }
+		if (GlobalInGameData._pBuildScreenActive)
+		{
+			return;
+		}
+		if (!_pOwnerBrain._pHasTargetValid)
+		{
+			return;
+		}
 
 		_dummyDir1 = _pOwnerBrain._pTargetInfo._dirToTarget;
 		_dummyDir1.y = 0.0f;
@@ -34,10 +40,13 @@ public class BehaveAttackRanged : BehaveBase
 		_dummyDir2.y = 0.0f;
 		_dummyDir2.Normalize();
 
-		if (Vector3.Angle(_dummyDir1, _dummyDir2) > _cFireAngle) { return; }
+		if (Vector3.Angle(_dummyDir1, _dummyDir2) > _cFireAngle)
+		{
+			return;
+		}
 
 		if (_pOwnerBrain._pTargetInfo._fullyOnScreen || _pOwnerBrain._pTargetInfo._dummyTarget ||
-		    _pOwnerBrain._pAllegiance == ActorAllegiance._pPlayerAllegiance)
+			_pOwnerBrain._pAllegiance == ActorAllegiance._pPlayerAllegiance)
 		{
 			_pOwnerBrain.RequestAttackRanged();
 		}

@@ -41,12 +41,29 @@ public class BehaveBase
 	#endregion
 
 	#region HOOKS
-	public virtual void InitialiseDataFromXml(ref Neuron _initData) { }
-	protected virtual void OnUpdate() { }
-	protected virtual void OnFixedUpdate() { }
-	protected virtual void OnShutdown() { }
-	protected virtual void OnPause() { }
-	protected virtual void OnUnPause() { }
+	public virtual void InitialiseDataFromXml(ref Neuron _initData)
+	{
+	}
+
+	protected virtual void OnUpdate()
+	{
+	}
+
+	protected virtual void OnFixedUpdate()
+	{
+	}
+
+	protected virtual void OnShutdown()
+	{
+	}
+
+	protected virtual void OnPause()
+	{
+	}
+
+	protected virtual void OnUnPause()
+	{
+	}
 	#endregion
 
 	#region PROTECTED METHODS
@@ -83,27 +100,45 @@ public class BehaveBase
 	internal void DoUpdate()
 	{
 		RefreshOwnerData();
-		if (_pShouldUpdate) { OnUpdate(); }
+		if (_pShouldUpdate)
+		{
+			OnUpdate();
+		}
 	}
 
 	internal void DoFixedUpdate()
 	{
 		RefreshOwnerData();
-		if (_pShouldUpdate) { OnFixedUpdate(); }
+		if (_pShouldUpdate)
+		{
+			OnFixedUpdate();
+		}
 	}
 
 	internal void SetPaused(bool paused)
 	{
-		if (_paused == paused) { return; }
+		if (_paused == paused)
+		{
+			return;
+		}
 
 		_paused = paused;
-		if (paused) { OnPause(); }
-		else { OnUnPause(); }
+		if (paused)
+		{
+			OnPause();
+		}
+		else
+		{
+			OnUnPause();
+		}
 	}
 
 	private void RefreshOwnerData()
 	{
-		if (_ownerBrain == null || _ownerBrain._pOwnerActor == null) { return; }
+		if (_ownerBrain == null || _ownerBrain._pOwnerActor == null)
+		{
+			return;
+		}
 
 		_ownerAllegiance = _ownerBrain._pAllegiance;
 		_ourPos = _ownerBrain._pOurPos;

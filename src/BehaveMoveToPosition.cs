@@ -46,16 +46,34 @@ public class BehaveMoveToPosition : BehaveBase
 		}
 
 		// The destination was issued on an earlier update, so the actor's arrival flag is for it.
-		if (_pOwnerBrain._pIsAtCurrentDestination) { OnArrival(); return; }
-		if (_pFiniahOnThreat && _pOwnerBrain._pHasTargetValid) { Finish(); return; }
-		if (_pFiniahOnDamage && _pOwnerBrain._pOwnerActor._pHealth < _healthAtStart) { Finish(); return; }
+		if (_pOwnerBrain._pIsAtCurrentDestination)
+		{
+			OnArrival();
+			return;
+		}
+		if (_pFiniahOnThreat && _pOwnerBrain._pHasTargetValid)
+		{
+			Finish();
+			return;
+		}
+		if (_pFiniahOnDamage && _pOwnerBrain._pOwnerActor._pHealth < _healthAtStart)
+		{
+			Finish();
+			return;
+		}
 
-		if (!_pOwnerBrain._pIsMoving && _timerState >= _cTimeBeforePathRePlan) { SwitchToState(STATE.MTP_MOVING); }
+		if (!_pOwnerBrain._pIsMoving && _timerState >= _cTimeBeforePathRePlan)
+		{
+			SwitchToState(STATE.MTP_MOVING);
+		}
 	}
 
 	protected override void OnShutdown()
 	{
-		if (_stateCurrent != STATE.MTP_UNSET) { SwitchToState(STATE.MTP_UNSET); }
+		if (_stateCurrent != STATE.MTP_UNSET)
+		{
+			SwitchToState(STATE.MTP_UNSET);
+		}
 
 		// Pooled for the next trigger, which sets these again.
 		_pMoveToPos = Vector3.zero;
@@ -65,7 +83,10 @@ public class BehaveMoveToPosition : BehaveBase
 
 	protected override void OnPause()
 	{
-		if (_stateCurrent != STATE.MTP_UNSET) { SwitchToState(STATE.MTP_UNSET); }
+		if (_stateCurrent != STATE.MTP_UNSET)
+		{
+			SwitchToState(STATE.MTP_UNSET);
+		}
 	}
 
 	protected virtual void OnArrival()
@@ -78,7 +99,13 @@ public class BehaveMoveToPosition : BehaveBase
 		_timerState = 0.0f;
 		_stateCurrent = stateNew;
 
-		if (_stateCurrent == STATE.MTP_MOVING) { _pOwnerBrain.IssueMoveOrder(_pDestination); }
-		else if (_pOwnerBrain != null) { _pOwnerBrain.StopAllMovement(); }
+		if (_stateCurrent == STATE.MTP_MOVING)
+		{
+			_pOwnerBrain.IssueMoveOrder(_pDestination);
+		}
+		else if (_pOwnerBrain != null)
+		{
+			_pOwnerBrain.StopAllMovement();
+		}
 	}
 }

@@ -35,11 +35,20 @@ public class BehaveMoveToTarget : BehaveBase
 
 	public override void InitialiseDataFromXml(ref Neuron _initData)
 	{
-		if (_initData == null) { return; }
+		if (_initData == null)
+		{
+			return;
+		}
 
 		_dummyNeuron = _initData.tryGetChild(_cDataNodeName_DistMelee);
-		if (_dummyNeuron != null) { _rangeMelee = _dummyNeuron.Number; }
-		else { Debug.LogWarning("BehaveMoveToTarget::InitialiseDataFromXml - no Melee Range Found "); }
+		if (_dummyNeuron != null)
+		{
+			_rangeMelee = _dummyNeuron.Number;
+		}
+		else
+		{
+			Debug.LogWarning("BehaveMoveToTarget::InitialiseDataFromXml - no Melee Range Found ");
+		}
 		_dummyNeuron = null;
 	}
 
@@ -49,26 +58,41 @@ public class BehaveMoveToTarget : BehaveBase
 
 		if (ActorAllegiance.IsUsingPlayerSquad(_pOwnerBrain._pAllegiance))
 		{
-			if (_stateCurrent != STATE.MTT_UNSET) { SwitchToState(STATE.MTT_UNSET); }
+			if (_stateCurrent != STATE.MTT_UNSET)
+			{
+				SwitchToState(STATE.MTT_UNSET);
+			}
 			return;
 		}
 
 		switch (_stateCurrent)
 		{
-			case STATE.MTT_MOVING_TOWARDS:	UpdateMovingTowards(); break;
-			case STATE.MTT_STANDING:		UpdateStanding(); break;
-			default:						SwitchToState(STATE.MTT_STANDING); break;
+			case STATE.MTT_MOVING_TOWARDS:
+				UpdateMovingTowards();
+				break;
+			case STATE.MTT_STANDING:
+				UpdateStanding();
+				break;
+			default:
+				SwitchToState(STATE.MTT_STANDING);
+				break;
 		}
 	}
 
 	protected override void OnShutdown()
 	{
-		if (_stateCurrent != STATE.MTT_UNSET) { SwitchToState(STATE.MTT_UNSET); }
+		if (_stateCurrent != STATE.MTT_UNSET)
+		{
+			SwitchToState(STATE.MTT_UNSET);
+		}
 	}
 
 	protected override void OnPause()
 	{
-		if (_stateCurrent != STATE.MTT_UNSET) { SwitchToState(STATE.MTT_UNSET); }
+		if (_stateCurrent != STATE.MTT_UNSET)
+		{
+			SwitchToState(STATE.MTT_UNSET);
+		}
 	}
 
 	private float FlatDistToTarget()
@@ -96,15 +120,22 @@ public class BehaveMoveToTarget : BehaveBase
 
 	private void UpdateStanding()
 	{
-		if (_pOwnerBrain._pHasTarget && FlatDistToTarget() > _rangeMelee) { SwitchToState(STATE.MTT_MOVING_TOWARDS); }
+		if (_pOwnerBrain._pHasTarget && FlatDistToTarget() > _rangeMelee)
+		{
+			SwitchToState(STATE.MTT_MOVING_TOWARDS);
+		}
 	}
 
 	private void UpdateMovingTowards()
 	{
-		if (!_pOwnerBrain._pHasTarget || FlatDistToTarget() < _rangeMelee * 0.8f) { SwitchToState(STATE.MTT_STANDING); return; }
+		if (!_pOwnerBrain._pHasTarget || FlatDistToTarget() < _rangeMelee * 0.8f)
+		{
+			SwitchToState(STATE.MTT_STANDING);
+			return;
+		}
 
 		if ((_pOwnerBrain._pTargetInfo._positionFloor - _destPosAtPlan).sqrMagnitude >= _cDistToPathRePlanSqrd ||
-		    (!_pOwnerBrain._pIsMoving && _timerState >= _cTimeBeforePathRePlan))
+			(!_pOwnerBrain._pIsMoving && _timerState >= _cTimeBeforePathRePlan))
 		{
 			SwitchToState(STATE.MTT_MOVING_TOWARDS);
 		}

@@ -43,15 +43,30 @@ public class BehaveMoveWithinRange : BehaveBase
 
 	public override void InitialiseDataFromXml(ref Neuron _initData)
 	{
-		if (_initData == null) { return; }
+		if (_initData == null)
+		{
+			return;
+		}
 
 		_dummyNeuron = _initData.tryGetChild(_cDataNodeName_DistMin);
-		if (_dummyNeuron != null) { _rangeMin = _dummyNeuron.Number; }
-		else { Debug.LogWarning("BehaveMoveWithinRange::InitialiseDataFromXml - no Min Range Neuron Found "); }
+		if (_dummyNeuron != null)
+		{
+			_rangeMin = _dummyNeuron.Number;
+		}
+		else
+		{
+			Debug.LogWarning("BehaveMoveWithinRange::InitialiseDataFromXml - no Min Range Neuron Found ");
+		}
 
 		_dummyNeuron = _initData.tryGetChild(_cDataNodeName_DistMax);
-		if (_dummyNeuron != null) { _rangeMax = _dummyNeuron.Number; }
-		else { Debug.LogWarning("BehaveMoveWithinRange::InitialiseDataFromXml - no Max Range Neuron Found "); }
+		if (_dummyNeuron != null)
+		{
+			_rangeMax = _dummyNeuron.Number;
+		}
+		else
+		{
+			Debug.LogWarning("BehaveMoveWithinRange::InitialiseDataFromXml - no Max Range Neuron Found ");
+		}
 
 		_rangeMid = _rangeMin + ((_rangeMax - _rangeMin) * 0.5f);
 		_dummyNeuron = null;
@@ -63,13 +78,19 @@ public class BehaveMoveWithinRange : BehaveBase
 
 		if (ActorAllegiance.IsUsingPlayerSquad(_pOwnerBrain._pAllegiance))
 		{
-			if (_stateCurrent != STATE.MWR_UNSET) { SwitchToState(STATE.MWR_UNSET); }
+			if (_stateCurrent != STATE.MWR_UNSET)
+			{
+				SwitchToState(STATE.MWR_UNSET);
+			}
 			return;
 		}
 
 		if (!_pOwnerBrain._pHasTarget)
 		{
-			if (_stateCurrent != STATE.MWR_STANDING) { SwitchToState(STATE.MWR_STANDING); }
+			if (_stateCurrent != STATE.MWR_STANDING)
+			{
+				SwitchToState(STATE.MWR_STANDING);
+			}
 			return;
 		}
 
@@ -80,21 +101,35 @@ public class BehaveMoveWithinRange : BehaveBase
 
 		switch (_stateCurrent)
 		{
-			case STATE.MWR_MOVING_TOWARDS:	UpdateMovingTowards(); break;
-			case STATE.MWR_MOVING_AWAY:		UpdateMovingAway(); break;
-			case STATE.MWR_STANDING:		UpdateStanding(); break;
-			default:						SwitchToState(STATE.MWR_STANDING); break;
+			case STATE.MWR_MOVING_TOWARDS:
+				UpdateMovingTowards();
+				break;
+			case STATE.MWR_MOVING_AWAY:
+				UpdateMovingAway();
+				break;
+			case STATE.MWR_STANDING:
+				UpdateStanding();
+				break;
+			default:
+				SwitchToState(STATE.MWR_STANDING);
+				break;
 		}
 	}
 
 	protected override void OnShutdown()
 	{
-		if (_stateCurrent != STATE.MWR_UNSET) { SwitchToState(STATE.MWR_UNSET); }
+		if (_stateCurrent != STATE.MWR_UNSET)
+		{
+			SwitchToState(STATE.MWR_UNSET);
+		}
 	}
 
 	protected override void OnPause()
 	{
-		if (_stateCurrent != STATE.MWR_UNSET) { SwitchToState(STATE.MWR_UNSET); }
+		if (_stateCurrent != STATE.MWR_UNSET)
+		{
+			SwitchToState(STATE.MWR_UNSET);
+		}
 	}
 
 	private void SwitchToState(STATE stateNew)
@@ -115,23 +150,36 @@ public class BehaveMoveWithinRange : BehaveBase
 				break;
 
 			default:
-				if (_pOwnerBrain != null) { _pOwnerBrain.StopAllMovement(); }
+				if (_pOwnerBrain != null)
+				{
+					_pOwnerBrain.StopAllMovement();
+				}
 				break;
 		}
 	}
 
 	private void UpdateStanding()
 	{
-		if (_destDist > _rangeMax) { SwitchToState(STATE.MWR_MOVING_TOWARDS); }
-		else if (_destDist < _rangeMin) { SwitchToState(STATE.MWR_MOVING_AWAY); }
+		if (_destDist > _rangeMax)
+		{
+			SwitchToState(STATE.MWR_MOVING_TOWARDS);
+		}
+		else if (_destDist < _rangeMin)
+		{
+			SwitchToState(STATE.MWR_MOVING_AWAY);
+		}
 	}
 
 	private void UpdateMovingTowards()
 	{
-		if (_destDist < _rangeMid) { SwitchToState(STATE.MWR_STANDING); return; }
+		if (_destDist < _rangeMid)
+		{
+			SwitchToState(STATE.MWR_STANDING);
+			return;
+		}
 
 		if ((_pOwnerBrain._pTargetInfo._positionFloor - _destPosAtPlan).sqrMagnitude >= _cDistToPathRePlanSqrd ||
-		    (!_pOwnerBrain._pIsMoving && _timerState >= _cTimeBeforePathRePlan))
+			(!_pOwnerBrain._pIsMoving && _timerState >= _cTimeBeforePathRePlan))
 		{
 			SwitchToState(STATE.MWR_MOVING_TOWARDS);
 		}
@@ -139,7 +187,11 @@ public class BehaveMoveWithinRange : BehaveBase
 
 	private void UpdateMovingAway()
 	{
-		if (_destDist > _rangeMid) { SwitchToState(STATE.MWR_STANDING); return; }
+		if (_destDist > _rangeMid)
+		{
+			SwitchToState(STATE.MWR_STANDING);
+			return;
+		}
 
 		if (!_pOwnerBrain._pIsMoving && _timerState >= _cTimeBeforePathRePlan)
 		{

@@ -19,7 +19,10 @@ public class BehavePool
 	{
 		get
 		{
-			if (_instance == null) { _instance = new BehavePool(); }
+			if (_instance == null)
+			{
+				_instance = new BehavePool();
+			}
 			return _instance;
 		}
 	}
@@ -46,7 +49,10 @@ public class BehavePool
 		}
 
 		result = CreateBehaviour(behaviour);
-		if (result != null) { result._poolKey = behaviour; }
+		if (result != null)
+		{
+			result._poolKey = behaviour;
+		}
 	}
 
 	/// <summary>
@@ -54,7 +60,10 @@ public class BehavePool
 	/// </summary>
 	public void FreeBehaviour(BehaveBase behaviour)
 	{
-		if (behaviour == null || behaviour._pOwnerBrain != null) { return; }
+		if (behaviour == null || behaviour._pOwnerBrain != null)
+		{
+			return;
+		}
 
 		List<BehaveBase> free = null;
 		if (!_free.TryGetValue(behaviour._poolKey, out free))
@@ -62,7 +71,10 @@ public class BehavePool
 			free = new List<BehaveBase>();
 			_free.Add(behaviour._poolKey, free);
 		}
-		if (!free.Contains(behaviour)) { free.Add(behaviour); }
+		if (!free.Contains(behaviour))
+		{
+			free.Add(behaviour);
+		}
 	}
 	#endregion
 

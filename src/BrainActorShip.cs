@@ -16,21 +16,33 @@ public class BrainActorShip : BrainActorBase
 	protected override BEHAVIOUR GetDefaultBehaviour(BTYPE type)
 	{
 		BEHAVIOUR behaviour = base.GetDefaultBehaviour(type);
-		if (behaviour == BEHAVIOUR.NONE || _ownerActor._pCharacter == null || !_ownerActor._pCharacter._pHasAttacksRanged) { return behaviour; }
+		if (behaviour == BEHAVIOUR.NONE || _ownerActor._pCharacter == null || !_ownerActor._pCharacter._pHasAttacksRanged)
+		{
+			return behaviour;
+		}
 
 		if (_ownerActor._pCharacterType == GlobalDefines.CHARACTER.CORP_ALLIANCE_DROID)
 		{
 			return type == BTYPE.ATTACK ? BEHAVIOUR.ATTACK_RANGED_CORPORATE_DROID : behaviour;
 		}
 
-		if (type == BTYPE.MOVE) { return GlobalInGameData._pUpScrollingShooter ? BEHAVIOUR.MOVE_STARSHIP_SCROLLER : BEHAVIOUR.MOVE_STARSHIP_SWEEP; }
-		if (type == BTYPE.ATTACK) { return BEHAVIOUR.ATTACK_RANGED_STARSHIP_SWEEP; }
+		if (type == BTYPE.MOVE)
+		{
+			return GlobalInGameData._pUpScrollingShooter ? BEHAVIOUR.MOVE_STARSHIP_SCROLLER : BEHAVIOUR.MOVE_STARSHIP_SWEEP;
+		}
+		if (type == BTYPE.ATTACK)
+		{
+			return BEHAVIOUR.ATTACK_RANGED_STARSHIP_SWEEP;
+		}
 		return behaviour;
 	}
 
 	protected override void UpdateDefaultLookDirection()
 	{
-		if (!_shouldUpdate) { return; }
+		if (!_shouldUpdate)
+		{
+			return;
+		}
 
 		if (_pOwnerActor._pIsMoving)
 		{

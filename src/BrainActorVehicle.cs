@@ -15,8 +15,14 @@ public class BrainActorVehicle : BrainActorBase
 	{
 		if (_ownerActor != null && _ownerActor._pCharacterType == GlobalDefines.CHARACTER.RANCOR)
 		{
-			if (type == BTYPE.MOVE) { return BEHAVIOUR.MOVE_RANCOR_FREE; }
-			if (type == BTYPE.ATTACK) { return BEHAVIOUR.ATTACK_MELEE_RANCOR; }
+			if (type == BTYPE.MOVE)
+			{
+				return BEHAVIOUR.MOVE_RANCOR_FREE;
+			}
+			if (type == BTYPE.ATTACK)
+			{
+				return BEHAVIOUR.ATTACK_MELEE_RANCOR;
+			}
 		}
 
 		return base.GetDefaultBehaviour(type);

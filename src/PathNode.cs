@@ -42,7 +42,10 @@ public class PathNode : MonoBehaviour
 	/// </summary>
 	public PathNode GetNextNode()
 	{
-		if (nodeLinkData == null || nodeLinkData.Length == 0) { return null; }
+		if (nodeLinkData == null || nodeLinkData.Length == 0)
+		{
+			return null;
+		}
 		return GetLinkedNode(nodeLinkData[0]);
 	}
 
@@ -63,12 +66,18 @@ public class PathNode : MonoBehaviour
 		link = null;
 
 		int count = CountCandidates(allowPrevious, previous);
-		if (count == 0) { return null; }
+		if (count == 0)
+		{
+			return null;
+		}
 
 		int pick = Random.Range(0, count);
 		for (int i = 0; i < nodeLinkData.Length; i++)
 		{
-			if (!IsCandidate(nodeLinkData[i], allowPrevious, previous)) { continue; }
+			if (!IsCandidate(nodeLinkData[i], allowPrevious, previous))
+			{
+				continue;
+			}
 			if (pick-- == 0)
 			{
 				link = nodeLinkData[i];
@@ -85,13 +94,19 @@ public class PathNode : MonoBehaviour
 	public PathNode GetNodeAndLinkNearestToDirection(bool allowPrevious, PathNode previous, Vector3 dir, out NodeLink link)
 	{
 		link = null;
-		if (nodeLinkData == null) { return null; }
+		if (nodeLinkData == null)
+		{
+			return null;
+		}
 
 		PathNode best = null;
 		float bestDot = float.MinValue;
 		for (int i = 0; i < nodeLinkData.Length; i++)
 		{
-			if (!IsCandidate(nodeLinkData[i], allowPrevious, previous)) { continue; }
+			if (!IsCandidate(nodeLinkData[i], allowPrevious, previous))
+			{
+				continue;
+			}
 
 			PathNode node = GetLinkedNode(nodeLinkData[i]);
 			float dot = Vector3.Dot((node.WorldPos - WorldPos).normalized, dir);
@@ -110,8 +125,14 @@ public class PathNode : MonoBehaviour
 	#region PRIVATE METHODS
 	private PathNode GetLinkedNode(NodeLink link)
 	{
-		if (link == null || _group == null || _group.pathNodes == null) { return null; }
-		if (link.linkToNodeId < 0 || link.linkToNodeId >= _group.pathNodes.Length) { return null; }
+		if (link == null || _group == null || _group.pathNodes == null)
+		{
+			return null;
+		}
+		if (link.linkToNodeId < 0 || link.linkToNodeId >= _group.pathNodes.Length)
+		{
+			return null;
+		}
 
 		return _group.pathNodes[link.linkToNodeId];
 	}
@@ -119,19 +140,28 @@ public class PathNode : MonoBehaviour
 	private bool IsCandidate(NodeLink link, bool allowPrevious, PathNode previous)
 	{
 		PathNode node = GetLinkedNode(link);
-		if (node == null || node == this) { return false; }
+		if (node == null || node == this)
+		{
+			return false;
+		}
 
 		return allowPrevious || previous == null || node != previous;
 	}
 
 	private int CountCandidates(bool allowPrevious, PathNode previous)
 	{
-		if (nodeLinkData == null) { return 0; }
+		if (nodeLinkData == null)
+		{
+			return 0;
+		}
 
 		int count = 0;
 		for (int i = 0; i < nodeLinkData.Length; i++)
 		{
-			if (IsCandidate(nodeLinkData[i], allowPrevious, previous)) { count++; }
+			if (IsCandidate(nodeLinkData[i], allowPrevious, previous))
+			{
+				count++;
+			}
 		}
 		return count;
 	}

@@ -53,7 +53,10 @@ public class SquadBase
 	{
 		get
 		{
-			if (_members.Count == 0) { return _position; }
+			if (_members.Count == 0)
+			{
+				return _position;
+			}
 
 			Vector3 sum = Vector3.zero;
 			foreach (SquadMember member in _members.Values)
@@ -77,7 +80,10 @@ public class SquadBase
 		{
 			foreach (SquadMember member in _members.Values)
 			{
-				if (member._memberActor._pIsInCameraViewPart) { return true; }
+				if (member._memberActor._pIsInCameraViewPart)
+				{
+					return true;
+				}
 			}
 			return false;
 		}
@@ -89,7 +95,10 @@ public class SquadBase
 		{
 			foreach (SquadMember member in _members.Values)
 			{
-				if (!member._memberActor._pIsInCameraViewFull) { return false; }
+				if (!member._memberActor._pIsInCameraViewFull)
+				{
+					return false;
+				}
 			}
 			return true;
 		}
@@ -99,11 +108,23 @@ public class SquadBase
 	#region Membership
 	public void AddMember(Actor actor)
 	{
-		if (actor == null) { return; }
-		if (!CanMemberBeAddedToThisSquad(actor._pAllegiance)) { return; }
-		if (_members.ContainsKey(actor._pIdActor)) { return; }
+		if (actor == null)
+		{
+			return;
+		}
+		if (!CanMemberBeAddedToThisSquad(actor._pAllegiance))
+		{
+			return;
+		}
+		if (_members.ContainsKey(actor._pIdActor))
+		{
+			return;
+		}
 
-		if (_members.Count == 0) { _positionNeedsSeeding = true; }
+		if (_members.Count == 0)
+		{
+			_positionNeedsSeeding = true;
+		}
 
 		SquadMember member = new SquadMember();
 		member._idActorMember = actor._pIdActor;
@@ -116,7 +137,10 @@ public class SquadBase
 	public void RemoveMember(int idActor)
 	{
 		SquadMember member = null;
-		if (!_members.TryGetValue(idActor, out member)) { return; }
+		if (!_members.TryGetValue(idActor, out member))
+		{
+			return;
+		}
 
 		SetMemberTarget(member, -1);
 		_members.Remove(idActor);
@@ -126,10 +150,16 @@ public class SquadBase
 
 	public void OnSquadMemberDeath(int idActor)
 	{
-		if (!_members.ContainsKey(idActor)) { return; }
+		if (!_members.ContainsKey(idActor))
+		{
+			return;
+		}
 
 		RemoveMember(idActor);
-		if (_members.Count == 0) { OnAllMembersDead(); }
+		if (_members.Count == 0)
+		{
+			OnAllMembersDead();
+		}
 	}
 
 	/// <summary>
@@ -158,7 +188,10 @@ public class SquadBase
 
 		foreach (SquadMember member in _members.Values)
 		{
-			if (member._idActorMember == excludeIdActor) { continue; }
+			if (member._idActorMember == excludeIdActor)
+			{
+				continue;
+			}
 
 			float distSqr = (member._memberActor.transform.position - pos).sqrMagnitude;
 			if (distSqr < nearestDistSqr)
@@ -179,7 +212,10 @@ public class SquadBase
 		_memberNumbers.RemoveAll(id => !_members.ContainsKey(id));
 		foreach (int id in _members.Keys)
 		{
-			if (!_memberNumbers.Contains(id)) { _memberNumbers.Add(id); }
+			if (!_memberNumbers.Contains(id))
+			{
+				_memberNumbers.Add(id);
+			}
 		}
 	}
 	#endregion
@@ -195,7 +231,10 @@ public class SquadBase
 
 		foreach (SquadMember member in _members.Values)
 		{
-			if (member._memberActor == null) { continue; }
+			if (member._memberActor == null)
+			{
+				continue;
+			}
 			ChooseMemberTarget(member);
 		}
 	}
@@ -211,13 +250,19 @@ public class SquadBase
 		{
 			if (member._memberActor == null)
 			{
-				if (gone == null) { gone = new List<int>(); }
+				if (gone == null)
+				{
+					gone = new List<int>();
+				}
 				gone.Add(member._idActorMember);
 			}
 		}
 		if (gone != null)
 		{
-			foreach (int id in gone) { RemoveMember(id); }
+			foreach (int id in gone)
+			{
+				RemoveMember(id);
+			}
 		}
 	}
 	#endregion
@@ -246,7 +291,10 @@ public class SquadBase
 		}
 
 		SetMemberTarget(member, chosen);
-		if (brain != null && brain._pIdActorBestTarget != chosen) { brain._pIdActorBestTarget = chosen; }
+		if (brain != null && brain._pIdActorBestTarget != chosen)
+		{
+			brain._pIdActorBestTarget = chosen;
+		}
 	}
 
 	/// <summary>
@@ -260,7 +308,10 @@ public class SquadBase
 	private bool HasRoomForTargeter(int idTarget, SquadMember member)
 	{
 		SquadTarget target = null;
-		if (!_targets.TryGetValue(idTarget, out target)) { return true; }
+		if (!_targets.TryGetValue(idTarget, out target))
+		{
+			return true;
+		}
 
 		int others = target._numTargeters - (member._idActorTarget == idTarget ? 1 : 0);
 		return others < _maxTargetersPerTarget;
@@ -274,10 +325,22 @@ public class SquadBase
 
 		foreach (Actor actor in Actor._pListActors)
 		{
-			if (actor == null) { continue; }
-			if (!CanTargetBeAddedToThisSquad(actor._pAllegiance)) { continue; }
-			if (!IsValidTarget(actor._pIdActor)) { continue; }
-			if (!HasRoomForTargeter(actor._pIdActor, member)) { continue; }
+			if (actor == null)
+			{
+				continue;
+			}
+			if (!CanTargetBeAddedToThisSquad(actor._pAllegiance))
+			{
+				continue;
+			}
+			if (!IsValidTarget(actor._pIdActor))
+			{
+				continue;
+			}
+			if (!HasRoomForTargeter(actor._pIdActor, member))
+			{
+				continue;
+			}
 
 			float distSqr = (actor.transform.position - pos).sqrMagnitude;
 			if (distSqr < nearestDistSqr)
@@ -292,18 +355,27 @@ public class SquadBase
 
 	private void SetMemberTarget(SquadMember member, int idTarget)
 	{
-		if (member._idActorTarget == idTarget) { return; }
+		if (member._idActorTarget == idTarget)
+		{
+			return;
+		}
 
 		SquadTarget target = null;
 		if (member._pHasTarget && _targets.TryGetValue(member._idActorTarget, out target))
 		{
 			target.DecrementNumTargeters();
-			if (target._numTargeters == 0) { _targets.Remove(target._idActor); }
+			if (target._numTargeters == 0)
+			{
+				_targets.Remove(target._idActor);
+			}
 		}
 
 		member._idActorTarget = idTarget;
 		member._targetingStartTime = idTarget == -1 ? -1.0f : Time.time;
-		if (idTarget == -1) { return; }
+		if (idTarget == -1)
+		{
+			return;
+		}
 
 		if (!_targets.TryGetValue(idTarget, out target))
 		{
@@ -321,7 +393,10 @@ public class SquadBase
 	{
 		Vector3 move = pos - _position;
 		move.y = 0;
-		if (move.sqrMagnitude > 0.0001f) { _forward = move.normalized; }
+		if (move.sqrMagnitude > 0.0001f)
+		{
+			_forward = move.normalized;
+		}
 
 		_position = pos;
 		_positionNeedsSeeding = false;
@@ -373,8 +448,14 @@ public class SquadBase
 	protected virtual bool IsValidTarget(int targetIdActor)
 	{
 		_dummyActor = null;
-		if (!Actor.FindActor(targetIdActor, ref _dummyActor)) { return false; }
-		if (!_dummyActor._pIsAlive) { return false; }
+		if (!Actor.FindActor(targetIdActor, ref _dummyActor))
+		{
+			return false;
+		}
+		if (!_dummyActor._pIsAlive)
+		{
+			return false;
+		}
 
 		return CanTargetBeAddedToThisSquad(_dummyActor._pAllegiance);
 	}

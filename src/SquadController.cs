@@ -15,7 +15,10 @@ public class SquadController : MonoBehaviour
 
 	public void OnValidMove(GUIEd_Object sender)
 	{
-		if (!GlobalInGameData._pCanMove) { return; }
+		if (!GlobalInGameData._pCanMove)
+		{
+			return;
+		}
 
 		Camera cam = GlobalInGameData._pActiveCamera != null ? GlobalInGameData._pActiveCamera.GetComponent<Camera>() : Camera.main;
 		if (cam == null)

@@ -50,7 +50,10 @@ public class SquadPlayer : SquadBase
 	{
 		get
 		{
-			if (_pNumMembers == 0) { return 0; }
+			if (_pNumMembers == 0)
+			{
+				return 0;
+			}
 
 			float sum = 0;
 			foreach (SquadMember member in _members.Values)
@@ -82,14 +85,20 @@ public class SquadPlayer : SquadBase
 
 	protected override int GetForcedTarget()
 	{
-		if (!_pHasManualTarget) { _idManualTarget = GlobalDefines.GameDefines._cInvalidId; }
+		if (!_pHasManualTarget)
+		{
+			_idManualTarget = GlobalDefines.GameDefines._cInvalidId;
+		}
 		return _idManualTarget;
 	}
 
 	protected override void OnNumMembersChanged(int change)
 	{
 		base.OnNumMembersChanged(change);
-		if (!_pHasMembers) { _idManualTarget = GlobalDefines.GameDefines._cInvalidId; }
+		if (!_pHasMembers)
+		{
+			_idManualTarget = GlobalDefines.GameDefines._cInvalidId;
+		}
 	}
 
 	protected override void OnAllMembersDead()
@@ -193,7 +202,10 @@ public class SquadPlayer : SquadBase
 		int count = 0;
 		foreach (SquadMember member in _members.Values)
 		{
-			if (member._memberActor._pCharacterType == type) { count++; }
+			if (member._memberActor._pCharacterType == type)
+			{
+				count++;
+			}
 		}
 		return count;
 	}
@@ -205,7 +217,10 @@ public class SquadPlayer : SquadBase
 	{
 		foreach (int id in _memberNumbers)
 		{
-			if (_members[id]._memberActor._pCharacterType == type) { return id; }
+			if (_members[id]._memberActor._pCharacterType == type)
+			{
+				return id;
+			}
 		}
 		return GlobalDefines.GameDefines._cInvalidId;
 	}
@@ -220,14 +235,20 @@ public class SquadPlayer : SquadBase
 
 	public GlobalDefines.GROUP GetFirstSquadMemberGroup()
 	{
-		if (_memberNumbers.Count == 0) { return GlobalDefines.GROUP.INVALID_GROUP; }
+		if (_memberNumbers.Count == 0)
+		{
+			return GlobalDefines.GROUP.INVALID_GROUP;
+		}
 		return _members[_memberNumbers[0]]._memberActor._pGroup;
 	}
 
 	private bool IsValidManualTarget(int idActor)
 	{
 		_dummyActor = null;
-		if (!Actor.FindActor(idActor, ref _dummyActor)) { return false; }
+		if (!Actor.FindActor(idActor, ref _dummyActor))
+		{
+			return false;
+		}
 
 		return _dummyActor._pIsAlive && !ActorAllegiance.IsUsingPlayerSquad(_dummyActor._pAllegiance);
 	}

@@ -30,9 +30,16 @@ public class VCSBehaveAtNodeDefault : VCSBehaveBase
 		}
 
 		_timerState += Time.deltaTime;
-		if (_timerState < _cTimeAtNode) { return; }
+		if (_timerState < _cTimeAtNode)
+		{
+			return;
+		}
 
-		if (!AdvanceToRandomNextNode()) { Finish(); return; }
+		if (!AdvanceToRandomNextNode())
+		{
+			Finish();
+			return;
+		}
 
 		BEHAVIOUR linkBehaviour = _pVcsInfo._nodeLinkCurrent.traverseLinkBehaviour;
 		if (!_pOwnerBrain.VogonConstructorScriptPushBehaviour(linkBehaviour, true))

@@ -12,7 +12,10 @@ public class VCSBehaveBase : BehaveBase
 
 	protected override void OnShutdown()
 	{
-		if (_pOwnerBrain != null) { _pOwnerBrain.OnVcsBehaviourShutdown(this); }
+		if (_pOwnerBrain != null)
+		{
+			_pOwnerBrain.OnVcsBehaviourShutdown(this);
+		}
 	}
 
 	/// <summary>
@@ -20,10 +23,16 @@ public class VCSBehaveBase : BehaveBase
 	/// </summary>
 	protected bool AdvanceToRandomNextNode()
 	{
-		if (_pPathNode == null) { return false; }
+		if (_pPathNode == null)
+		{
+			return false;
+		}
 
 		_pVcsInfo._pathNodeDummy = _pVcsInfo._pathNodeCurrent.GetRandomNextNodeWithLink(false, _pVcsInfo._pathNodePrevious, out _pVcsInfo._nodeLinkCurrent);
-		if (_pVcsInfo._pathNodeDummy == null || _pVcsInfo._nodeLinkCurrent == null) { return false; }
+		if (_pVcsInfo._pathNodeDummy == null || _pVcsInfo._nodeLinkCurrent == null)
+		{
+			return false;
+		}
 
 		_pVcsInfo._pathNodePrevious = _pVcsInfo._pathNodeCurrent;
 		_pVcsInfo._pathNodeCurrent = _pVcsInfo._pathNodeDummy;

@@ -30,7 +30,11 @@ public class VCSBehaveTraverseLinkDefault : VCSBehaveBase
 	{
 		_timerState += Time.deltaTime;
 
-		if (_pPathNode == null) { Finish(); return; }
+		if (_pPathNode == null)
+		{
+			Finish();
+			return;
+		}
 
 		if (_stateCurrent != STATE.VCS_TLD_MOVING)
 		{
@@ -38,20 +42,33 @@ public class VCSBehaveTraverseLinkDefault : VCSBehaveBase
 			return;
 		}
 
-		if (_pOwnerBrain._pIsAtCurrentDestination) { ArriveAtNode(); return; }
+		if (_pOwnerBrain._pIsAtCurrentDestination)
+		{
+			ArriveAtNode();
+			return;
+		}
 
-		if (!_pOwnerBrain._pIsMoving && _timerState >= _cTimeBeforePathRePlan) { SwitchToState(STATE.VCS_TLD_MOVING); }
+		if (!_pOwnerBrain._pIsMoving && _timerState >= _cTimeBeforePathRePlan)
+		{
+			SwitchToState(STATE.VCS_TLD_MOVING);
+		}
 	}
 
 	protected override void OnShutdown()
 	{
 		base.OnShutdown();
-		if (_stateCurrent != STATE.VCS_TLD_UNSET) { SwitchToState(STATE.VCS_TLD_UNSET); }
+		if (_stateCurrent != STATE.VCS_TLD_UNSET)
+		{
+			SwitchToState(STATE.VCS_TLD_UNSET);
+		}
 	}
 
 	protected override void OnPause()
 	{
-		if (_stateCurrent != STATE.VCS_TLD_UNSET) { SwitchToState(STATE.VCS_TLD_UNSET); }
+		if (_stateCurrent != STATE.VCS_TLD_UNSET)
+		{
+			SwitchToState(STATE.VCS_TLD_UNSET);
+		}
 	}
 
 	private void SwitchToState(STATE stateNew)
@@ -59,8 +76,14 @@ public class VCSBehaveTraverseLinkDefault : VCSBehaveBase
 		_timerState = 0.0f;
 		_stateCurrent = stateNew;
 
-		if (_stateCurrent == STATE.VCS_TLD_MOVING) { _pOwnerBrain.IssueMoveOrder(_pPathNode.WorldPos); }
-		else if (_pOwnerBrain != null) { _pOwnerBrain.StopAllMovement(false); }
+		if (_stateCurrent == STATE.VCS_TLD_MOVING)
+		{
+			_pOwnerBrain.IssueMoveOrder(_pPathNode.WorldPos);
+		}
+		else if (_pOwnerBrain != null)
+		{
+			_pOwnerBrain.StopAllMovement(false);
+		}
 	}
 
 	private void ArriveAtNode()
@@ -69,14 +92,24 @@ public class VCSBehaveTraverseLinkDefault : VCSBehaveBase
 
 		if (_pPathNode._pShouldStopAtNode)
 		{
-			if (!_pOwnerBrain.VogonConstructorScriptPushBehaviour(_pPathNode.atNodeBehaviour, true)) { Finish(); }
+			if (!_pOwnerBrain.VogonConstructorScriptPushBehaviour(_pPathNode.atNodeBehaviour, true))
+			{
+				Finish();
+			}
 			return;
 		}
 
-		if (!AdvanceToRandomNextNode()) { Finish(); return; }
+		if (!AdvanceToRandomNextNode())
+		{
+			Finish();
+			return;
+		}
 
 		BEHAVIOUR linkBehaviour = _pVcsInfo._nodeLinkCurrent.traverseLinkBehaviour;
-		if (linkBehaviour != _behave && _pOwnerBrain.VogonConstructorScriptPushBehaviour(linkBehaviour, true)) { return; }
+		if (linkBehaviour != _behave && _pOwnerBrain.VogonConstructorScriptPushBehaviour(linkBehaviour, true))
+		{
+			return;
+		}
 
 		SwitchToState(STATE.VCS_TLD_MOVING);
 	}

@@ -134,7 +134,10 @@ namespace BrainsAndBehaviours
 			_targetActor = null;
 			_hasTarget = false;
 			_hasTargetValid = false;
-			if (_knowledgeSystem != null) { _knowledgeSystem.Clear(); }
+			if (_knowledgeSystem != null)
+			{
+				_knowledgeSystem.Clear();
+			}
 		}
 
 		/// <summary>
@@ -153,7 +156,10 @@ namespace BrainsAndBehaviours
 		public virtual void Update()
 		{
 			_shouldUpdate = !_isShutDown && _ownerActor != null && _ownerActor._pIsAlive;
-			if (!_shouldUpdate) { return; }
+			if (!_shouldUpdate)
+			{
+				return;
+			}
 
 			RefreshTargetInfo();
 			UpdatePauseStates();
@@ -162,14 +168,20 @@ namespace BrainsAndBehaviours
 			for (int i = 0; i < _behaviours.Length && !_isShutDown; i++)
 			{
 				BehaveBase behaviour = GetTop(i);
-				if (behaviour != null) { behaviour.DoUpdate(); }
+				if (behaviour != null)
+				{
+					behaviour.DoUpdate();
+				}
 			}
 		}
 
 		public virtual void FixedUpdate()
 		{
 			_shouldUpdate = !_isShutDown && _ownerActor != null && _ownerActor._pIsAlive;
-			if (!_shouldUpdate) { return; }
+			if (!_shouldUpdate)
+			{
+				return;
+			}
 
 			RefreshTargetInfo();
 			UpdateKnowledge();
@@ -177,7 +189,10 @@ namespace BrainsAndBehaviours
 			for (int i = 0; i < _behaviours.Length && !_isShutDown; i++)
 			{
 				BehaveBase behaviour = GetTop(i);
-				if (behaviour != null) { behaviour.DoFixedUpdate(); }
+				if (behaviour != null)
+				{
+					behaviour.DoFixedUpdate();
+				}
 			}
 		}
 
@@ -188,13 +203,25 @@ namespace BrainsAndBehaviours
 		/// </summary>
 		public void PushBehaviour(BEHAVIOUR behaviour, BTYPE type, bool popOthers = false)
 		{
-			if (behaviour == BEHAVIOUR.NO_CHANGE) { return; }
-			if (!IsSlot(type)) { return; }
+			if (behaviour == BEHAVIOUR.NO_CHANGE)
+			{
+				return;
+			}
+			if (!IsSlot(type))
+			{
+				return;
+			}
 
-			if (behaviour == BEHAVIOUR.USE_DEFAULT) { behaviour = GetDefaultBehaviour(type); }
+			if (behaviour == BEHAVIOUR.USE_DEFAULT)
+			{
+				behaviour = GetDefaultBehaviour(type);
+			}
 
 			List<BehaveBase> stack = _behaviours[(int)type];
-			if (!popOthers && (stack.Count > 0 ? IsBehaviour(stack[stack.Count - 1], behaviour) : behaviour == BEHAVIOUR.NONE)) { return; }
+			if (!popOthers && (stack.Count > 0 ? IsBehaviour(stack[stack.Count - 1], behaviour) : behaviour == BEHAVIOUR.NONE))
+			{
+				return;
+			}
 
 			BehaveBase newBehaviour = null;
 			if (behaviour != BEHAVIOUR.NONE)
@@ -212,9 +239,18 @@ namespace BrainsAndBehaviours
 
 		public void PushBehaviour(BehaveBase behaviour, BTYPE type, bool popOthers = false)
 		{
-			if (behaviour == null) { return; }
-			if (behaviour._pOwnerBrain != null) { return; } // already running on a brain
-			if (!IsSlot(type)) { return; }
+			if (behaviour == null)
+			{
+				return;
+			}
+			if (behaviour._pOwnerBrain != null)
+			{
+				return; // already running on a brain
+			}
+			if (!IsSlot(type))
+			{
+				return;
+			}
 
 			PushInstance(behaviour, type, popOthers);
 		}
@@ -224,17 +260,26 @@ namespace BrainsAndBehaviours
 		/// </summary>
 		public void PopBehaviour(BEHAVIOUR behaviour, BTYPE type)
 		{
-			if (behaviour == BEHAVIOUR.NO_CHANGE) { return; }
+			if (behaviour == BEHAVIOUR.NO_CHANGE)
+			{
+				return;
+			}
 
 			for (int i = 0; i < _behaviours.Length; i++)
 			{
-				if (type != BTYPE.NUM_BTYPE && (int)type != i) { continue; }
+				if (type != BTYPE.NUM_BTYPE && (int)type != i)
+				{
+					continue;
+				}
 
 				BEHAVIOUR toPop = behaviour == BEHAVIOUR.USE_DEFAULT ? GetDefaultBehaviour((BTYPE)i) : behaviour;
 				List<BehaveBase> stack = _behaviours[i];
 				for (int j = stack.Count - 1; j >= 0; j--)
 				{
-					if (j < stack.Count && IsBehaviour(stack[j], toPop)) { RemoveAt(stack, j); }
+					if (j < stack.Count && IsBehaviour(stack[j], toPop))
+					{
+						RemoveAt(stack, j);
+					}
 				}
 			}
 
@@ -248,7 +293,10 @@ namespace BrainsAndBehaviours
 		/// </summary>
 		public void VogonConstructorScriptEnter(ref PathNodeGroup group)
 		{
-			if (group == null || _ownerActor == null) { return; }
+			if (group == null || _ownerActor == null)
+			{
+				return;
+			}
 
 			PathNode node = group.GetNearestNode(_pOurPos);
 			if (node == null)
@@ -262,7 +310,10 @@ namespace BrainsAndBehaviours
 			_vcsInfo._pathNodeCurrent = node;
 			_vcsInfo._pathNodePrevious = node; // nowhere to turn back to yet but the entry node
 
-			if (_pMoveBehaviour is VCSBehaveBase) { return; }
+			if (_pMoveBehaviour is VCSBehaveBase)
+			{
+				return;
+			}
 
 			PushBehaviour(BEHAVIOUR.VCS_TRAVERS_LINK_DEFAULT, BTYPE.MOVE);
 		}
@@ -275,20 +326,29 @@ namespace BrainsAndBehaviours
 		{
 			BehaveBase newBehaviour = null;
 			BehavePool._pInstance.GetBehaviour(behaviour, ref newBehaviour);
-			if (newBehaviour == null) { return false; }
+			if (newBehaviour == null)
+			{
+				return false;
+			}
 
 			BehaveBase current = _pMoveBehaviour;
 			PushInstance(newBehaviour, BTYPE.MOVE, false);
 
 			// The new behaviour is on before the old one goes, so the path is not left in between.
-			if (replaceCurrent && current is VCSBehaveBase) { PopBehaviourInstance(current); }
+			if (replaceCurrent && current is VCSBehaveBase)
+			{
+				PopBehaviourInstance(current);
+			}
 
 			return true;
 		}
 
 		public void IssueMoveOrder(Vector3 pos)
 		{
-			if (_ownerActor == null) { return; }
+			if (_ownerActor == null)
+			{
+				return;
+			}
 
 			_timeOfLastMoveOrder = Time.time;
 			_ownerActor.IssueMoveOrder(ref pos);
@@ -300,15 +360,24 @@ namespace BrainsAndBehaviours
 		/// </summary>
 		public void StopAllMovement(bool force = false)
 		{
-			if (_ownerActor == null) { return; }
-			if (!force && _timeOfLastMoveOrder == Time.time) { return; }
+			if (_ownerActor == null)
+			{
+				return;
+			}
+			if (!force && _timeOfLastMoveOrder == Time.time)
+			{
+				return;
+			}
 
 			_ownerActor.StopAllMovement(force);
 		}
 
 		public void RequestAttackRanged()
 		{
-			if (_ownerActor == null || _ownerActor._pCharacter == null) { return; }
+			if (_ownerActor == null || _ownerActor._pCharacter == null)
+			{
+				return;
+			}
 
 			_ownerActor._pCharacter.FireAttackRanged();
 		}
@@ -319,7 +388,10 @@ namespace BrainsAndBehaviours
 		public void RequestAttackMelee(int attack)
 		{
 			_requestedMelee = attack;
-			if (_ownerActor == null || _ownerActor._pCharacter == null) { return; }
+			if (_ownerActor == null || _ownerActor._pCharacter == null)
+			{
+				return;
+			}
 
 			_ownerActor._pCharacter.FireAttackMelee(attack);
 		}
@@ -361,7 +433,10 @@ namespace BrainsAndBehaviours
 		{
 			foreach (BehaveBase other in _behaviours[(int)BTYPE.MOVE])
 			{
-				if (other != behaviour && other is VCSBehaveBase) { return; }
+				if (other != behaviour && other is VCSBehaveBase)
+				{
+					return;
+				}
 			}
 
 			_vcsInfo.Reset();
@@ -381,19 +456,37 @@ namespace BrainsAndBehaviours
 		protected virtual BEHAVIOUR GetDefaultBehaviour(BTYPE type)
 		{
 			Character character = _ownerActor != null ? _ownerActor._pCharacter : null;
-			if (character == null) { return BEHAVIOUR.NONE; }
+			if (character == null)
+			{
+				return BEHAVIOUR.NONE;
+			}
 
 			switch (type)
 			{
 				case BTYPE.MOVE:
-					if (_ownerActor._pIsChildActor) { return BEHAVIOUR.NONE; }
-					if (character._pHasAttacksRanged) { return BEHAVIOUR.MOVE_WITHIN_RANGE; }
-					if (character._pHasAttacksMelee) { return BEHAVIOUR.MOVE_TO_TARGET; }
+					if (_ownerActor._pIsChildActor)
+					{
+						return BEHAVIOUR.NONE;
+					}
+					if (character._pHasAttacksRanged)
+					{
+						return BEHAVIOUR.MOVE_WITHIN_RANGE;
+					}
+					if (character._pHasAttacksMelee)
+					{
+						return BEHAVIOUR.MOVE_TO_TARGET;
+					}
 					return BEHAVIOUR.NONE;
 
 				case BTYPE.ATTACK:
-					if (character._pHasAttacksRanged) { return BEHAVIOUR.ATTACK_RANGED; }
-					if (character._pHasAttacksMelee) { return BEHAVIOUR.ATTACK_MELEE; }
+					if (character._pHasAttacksRanged)
+					{
+						return BEHAVIOUR.ATTACK_RANGED;
+					}
+					if (character._pHasAttacksMelee)
+					{
+						return BEHAVIOUR.ATTACK_MELEE;
+					}
 					return BEHAVIOUR.NONE;
 			}
 
@@ -406,7 +499,10 @@ namespace BrainsAndBehaviours
 		/// </summary>
 		protected virtual void UpdateDefaultLookDirection()
 		{
-			if (!_shouldUpdate) { return; }
+			if (!_shouldUpdate)
+			{
+				return;
+			}
 
 			if (_hasTargetValid)
 			{
@@ -429,14 +525,20 @@ namespace BrainsAndBehaviours
 		protected void SetLookDirFlat(Vector3 dir)
 		{
 			dir.y = 0.0f;
-			if (dir.sqrMagnitude > 0.000001f) { _ownerActor._pLookAtDir = dir; }
+			if (dir.sqrMagnitude > 0.000001f)
+			{
+				_ownerActor._pLookAtDir = dir;
+			}
 		}
 		#endregion
 
 		#region PRIVATE METHODS
 		private static bool IsSlot(BTYPE type)
 		{
-			if (type >= BTYPE.MOVE && type < BTYPE.NUM_BTYPE) { return true; }
+			if (type >= BTYPE.MOVE && type < BTYPE.NUM_BTYPE)
+			{
+				return true;
+			}
 
 			Debug.LogWarning("BrainActorBase::IsSlot - not a behaviour slot: " + type);
 			return false;
@@ -460,18 +562,27 @@ namespace BrainsAndBehaviours
 		{
 			if (_isShutDown)
 			{
-				if (behaviour != null) { BehavePool._pInstance.FreeBehaviour(behaviour); }
+				if (behaviour != null)
+				{
+					BehavePool._pInstance.FreeBehaviour(behaviour);
+				}
 				return;
 			}
 
 			List<BehaveBase> stack = _behaviours[(int)type];
 			if (popOthers)
 			{
-				while (stack.Count > 0) { RemoveAt(stack, stack.Count - 1); }
+				while (stack.Count > 0)
+				{
+					RemoveAt(stack, stack.Count - 1);
+				}
 			}
 
 			stack.Add(behaviour);
-			if (behaviour != null) { behaviour.Attach(this); }
+			if (behaviour != null)
+			{
+				behaviour.Attach(this);
+			}
 
 			UpdatePauseStates();
 		}
@@ -480,7 +591,10 @@ namespace BrainsAndBehaviours
 		{
 			BehaveBase behaviour = stack[index];
 			stack.RemoveAt(index);
-			if (behaviour == null) { return; }
+			if (behaviour == null)
+			{
+				return;
+			}
 
 			behaviour.Detach();
 			BehavePool._pInstance.FreeBehaviour(behaviour);
@@ -500,7 +614,10 @@ namespace BrainsAndBehaviours
 				for (int j = 0; j < stack.Count; j++)
 				{
 					BehaveBase behaviour = stack[j];
-					if (behaviour == null) { continue; }
+					if (behaviour == null)
+					{
+						continue;
+					}
 
 					bool covered = j != stack.Count - 1;
 					behaviour.SetPaused(covered || (buildScreen && behaviour._pShouldPauseOnBuildPointActive));
@@ -511,21 +628,36 @@ namespace BrainsAndBehaviours
 		private void InitialiseSenseRange()
 		{
 			_rangeSense = _cRangeSenseMin;
-			if (_ownerActor == null || _ownerActor._pCharacter == null) { return; }
+			if (_ownerActor == null || _ownerActor._pCharacter == null)
+			{
+				return;
+			}
 
 			WeaponRanged[] weapons = _ownerActor._pCharacter.gameObject.GetComponentsInChildren<WeaponRanged>();
-			if (weapons == null) { return; }
+			if (weapons == null)
+			{
+				return;
+			}
 
 			foreach (WeaponRanged weapon in weapons)
 			{
-				if (weapon != null && weapon._pRange > _rangeSense) { _rangeSense = weapon._pRange; }
+				if (weapon != null && weapon._pRange > _rangeSense)
+				{
+					_rangeSense = weapon._pRange;
+				}
 			}
 		}
 
 		private SquadBase GetEnemySquad()
 		{
-			if (ActorAllegiance.IsUsingPlayerSquad(_pAllegiance)) { return SquadAi._pInstance; }
-			if (ActorAllegiance.IsUsingAiSquad(_pAllegiance)) { return SquadPlayer._pInstance; }
+			if (ActorAllegiance.IsUsingPlayerSquad(_pAllegiance))
+			{
+				return SquadAi._pInstance;
+			}
+			if (ActorAllegiance.IsUsingAiSquad(_pAllegiance))
+			{
+				return SquadPlayer._pInstance;
+			}
 			return null;
 		}
 
@@ -535,12 +667,18 @@ namespace BrainsAndBehaviours
 		/// </summary>
 		private void UpdateKnowledge()
 		{
-			if (_knowledgeSystem == null) { return; }
+			if (_knowledgeSystem == null)
+			{
+				return;
+			}
 
 			_knowledgeSystem.Clear();
 
 			SquadBase enemies = GetEnemySquad();
-			if (enemies == null || enemies._members == null) { return; }
+			if (enemies == null || enemies._members == null)
+			{
+				return;
+			}
 
 			int bestId = -1;
 			float bestScore = float.MinValue;
@@ -549,11 +687,17 @@ namespace BrainsAndBehaviours
 			foreach (SquadMember member in enemies._members.Values)
 			{
 				Actor enemy = member._memberActor;
-				if (enemy == null || !enemy._pIsAlive) { continue; }
+				if (enemy == null || !enemy._pIsAlive)
+				{
+					continue;
+				}
 
 				Vector3 toEnemy = enemy._pTargetPos - origin;
 				float dist = toEnemy.magnitude;
-				if (dist > _rangeSense) { continue; }
+				if (dist > _rangeSense)
+				{
+					continue;
+				}
 
 				Knowledge knowledge = new Knowledge();
 				knowledge._idActor = enemy._pIdActor;
@@ -568,13 +712,19 @@ namespace BrainsAndBehaviours
 				}
 			}
 
-			if (bestId != -1 && !_hasTargetValid) { _pIdActorBestTarget = bestId; }
+			if (bestId != -1 && !_hasTargetValid)
+			{
+				_pIdActorBestTarget = bestId;
+			}
 		}
 
 		private void RefreshTargetInfo()
 		{
 			_targetActor = null;
-			if (_idActorBestTarget != -1) { Actor.FindActor(_idActorBestTarget, ref _targetActor); }
+			if (_idActorBestTarget != -1)
+			{
+				Actor.FindActor(_idActorBestTarget, ref _targetActor);
+			}
 
 			_hasTarget = _ownerActor != null && _targetActor != null && _targetActor._pIsAlive;
 			if (!_hasTarget)

@@ -7,7 +7,10 @@ namespace DeepThought
 	/// unnamed plain neuron.
 	public class CreationParameters
 	{
-		public CreationParameters() { }
+		public CreationParameters()
+		{
+		}
+
 		public object param;
 
 		internal string type;

@@ -25,7 +25,9 @@ public class FlowFacade : Neuron
 	private List<Neuron> _targets = new List<Neuron>();
 	#endregion
 
-	public FlowFacade(Neuron parent, CreationParameters parameters) : base(parent, parameters) { }
+	public FlowFacade(Neuron parent, CreationParameters parameters) : base(parent, parameters)
+	{
+	}
 
 	#region Public
 	public string CurrentLocation { get { return _currentLocation; } }

@@ -10,7 +10,9 @@ public class LUFConfig : Neuron
 	public LUFConfig(Neuron parent, CreationParameters parameters) : base(parent, parameters)
 	{
 		if (Text.Length == 0)
+		{
 			return;
+		}
 
 		XmlElement config = Xml.load(Text);
 		if (config == null)

@@ -5,7 +5,9 @@ using DeepThought;
 /// </summary>
 public class LocalisationNode : Neuron
 {
-	public LocalisationNode(Neuron parent, CreationParameters parameters) : base(parent, parameters) { }
+	public LocalisationNode(Neuron parent, CreationParameters parameters) : base(parent, parameters)
+	{
+	}
 
 	/// The text of the id (a path below this group), empty where the id has no text, null where it is missing.
 	public string GetStringOrEmpty(string id)

@@ -4,7 +4,9 @@ namespace DeepThought
 	/// value refers to (SetTarget, or a path as its value text).
 	public class Relay : Neuron
 	{
-		public Relay( Neuron parent, CreationParameters parameters ) : base( parent, parameters ) { }
+		public Relay( Neuron parent, CreationParameters parameters ) : base( parent, parameters )
+		{
+		}
 
 		public Neuron Reference { get { return NeuronRef; } }
 

@@ -4,7 +4,9 @@ namespace DeepThought
 	/// (e.g. &lt;sequence name="x"&gt;&lt;node name="0"&gt;&lt;synapse .../&gt;&lt;/node&gt;...&lt;/sequence&gt;).
 	public class Sequence : Synapse
 	{
-		public Sequence( Neuron parent, CreationParameters parameters ) : base( parent, parameters ) { }
+		public Sequence( Neuron parent, CreationParameters parameters ) : base( parent, parameters )
+		{
+		}
 
 		public override void Send()
 		{

@@ -25,7 +25,9 @@ namespace DeepThought
 		private Queue<string> _messages = new Queue<string>();
 		#endregion
 
-		public SocketStream() { }
+		public SocketStream()
+		{
+		}
 
 		private SocketStream( Socket socket )
 		{

@@ -9,7 +9,9 @@ namespace DeepThought
 	{
 		const string _cTargetName = "target";
 
-		public Synapse( Neuron parent, CreationParameters parameters ) : base( parent, parameters ) { }
+		public Synapse( Neuron parent, CreationParameters parameters ) : base( parent, parameters )
+		{
+		}
 
 		public virtual void Send()
 		{

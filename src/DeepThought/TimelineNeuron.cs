@@ -15,7 +15,9 @@ namespace DeepThought
 		private Relay _relay;
 		#endregion
 
-		public TimelineNeuron( Neuron parent, CreationParameters parameters ) : base( parent, parameters ) { }
+		public TimelineNeuron( Neuron parent, CreationParameters parameters ) : base( parent, parameters )
+		{
+		}
 
 		/// plays from the start
 		public void start()

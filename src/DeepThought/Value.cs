@@ -193,9 +193,15 @@ namespace DeepThought
 					setNumber( other._number );
 					_text = other._text;
 					break;
-				case _cBoolean: setBoolean( other._boolean ); break;
-				case _cNeuron: setNeuron( other._neuron ); break;
-				default: setText( other._text ); break;
+				case _cBoolean:
+					setBoolean( other._boolean );
+					break;
+				case _cNeuron:
+					setNeuron( other._neuron );
+					break;
+				default:
+					setText( other._text );
+					break;
 			}
 		}
 
@@ -204,8 +210,12 @@ namespace DeepThought
 		{
 			switch( _type )
 			{
-				case _cNumber: setNumber( other.getNumber() ); break;
-				case _cBoolean: setBoolean( other.getBoolean() ); break;
+				case _cNumber:
+					setNumber( other.getNumber() );
+					break;
+				case _cBoolean:
+					setBoolean( other.getBoolean() );
+					break;
 				case _cNeuron:
 					if( other._type == _cNeuron )
 					{
@@ -216,7 +226,9 @@ namespace DeepThought
 						setText( other.getText() );
 					}
 					break;
-				default: setText( other.getText() ); break;
+				default:
+					setText( other.getText() );
+					break;
 			}
 		}
 

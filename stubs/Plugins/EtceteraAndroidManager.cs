@@ -9,6 +9,8 @@ public static class EtceteraAndroidManager
 	internal static void alertButtonClicked(string button)
 	{
 		if (alertButtonClickedEvent != null)
+		{
 			alertButtonClickedEvent(button);
+		}
 	}
 }

@@ -22,10 +22,14 @@ public class WebViewObject : MonoBehaviour
 	}
 
 	/// With no page loaded there is no script to run.
-	public void EvaluateJS(string js) { }
+	public void EvaluateJS(string js)
+	{
+	}
 
 	/// There is no web view to show or hide.
-	public void SetVisibility(bool v) { }
+	public void SetVisibility(bool v)
+	{
+	}
 
 	public void HttpGet(string url)
 	{
@@ -47,6 +51,8 @@ public class WebViewObject : MonoBehaviour
 	void Send(string message)
 	{
 		if (_callback != null)
+		{
 			_callback(message, string.Empty);
+		}
 	}
 }

@@ -20,9 +20,13 @@ public class LEGOIDFacade : Neuron
 	{
 		Debug.Log("LEGOIDFacade::LoadConfiguration - the sign-in service cannot be reached");
 		if (onFail != null)
+		{
 			onFail();
+		}
 	}
 
 	/// Requests are answered when they are made, so there is none to poll.
-	public void UpdateInternetRequest() { }
+	public void UpdateInternetRequest()
+	{
+	}
 }

@@ -34,11 +34,15 @@ public class UserAccountFacade : Neuron
 		base.onMessage(messageItem, resultItem);
 
 		if (messageItem.getName() == "checkSignIn")
+		{
 			CheckSignIn();
+		}
 	}
 
 	/// No external sign-in window is ever open, so there is nothing to close.
-	public static void EndExternalUIAction() { }
+	public static void EndExternalUIAction()
+	{
+	}
 
 	public bool isSignedIn { get { return false; } }
 
@@ -71,30 +75,40 @@ public class UserAccountFacade : Neuron
 		Debug.Log("UserAccountFacade::RedeemCode - refused, not signed in: " + code);
 		GameUserAccountFacade account = Facades<GameUserAccountFacade>.Instance;
 		if (account != null)
+		{
 			account.OnRedeemCodeComplete(Neuron.generate("<node name=\"redeemCodeResult\"><node name=\"ValidationResult\" value=\"" + _cNotSignedIn + "\"/></node>"));
+		}
 	}
 
-	public void RateApp(string title, string message, string yes, string no, RateAppType type) { }
+	public void RateApp(string title, string message, string yes, string no, RateAppType type)
+	{
+	}
 
 	public void ShowUserNotification(string title, string message, string acceptText, UserNotificationCallback accept, string refuseText, UserNotificationCallback refuse)
 	{
 		Debug.Log("UserAccountFacade::ShowUserNotification - [" + Localise(title) + "] " + Localise(message) + " [" + Localise(acceptText) + "] [" + Localise(refuseText) + "] -> " + Localise(acceptText));
 		if (accept != null)
+		{
 			accept();
+		}
 	}
 
 	public void ShowProgressNotification(string title, string message, string prompt, UserNotificationCallback local, UserNotificationCallback remote, ProgressInfo info)
 	{
 		Debug.Log("UserAccountFacade::ShowProgressNotification - [" + Localise(title) + "] " + Localise(message) + " " + Localise(prompt) + " local " + info.localProgress + ", online " + info.remoteProgress + " -> local");
 		if (local != null)
+		{
 			local();
+		}
 	}
 
 	void Answer(string messageName)
 	{
 		GameUserAccountFacade account = Facades<GameUserAccountFacade>.Instance;
 		if (account != null)
+		{
 			account.message("<node name=\"" + messageName + "\"/>");
+		}
 	}
 
 	static string Localise(string key)
