@@ -1,8 +1,4 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Xml;
-using UnityEngine;
 
 namespace DeepThought
 {
@@ -11,7 +7,10 @@ namespace DeepThought
 	/// unnamed plain neuron.
 	public class CreationParameters
 	{
-		public CreationParameters() { }
+		public CreationParameters()
+		{
+		}
+
 		public object param;
 
 		internal string type;

@@ -1,6 +1,3 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 using DeepThought;
@@ -13,7 +10,9 @@ public class LUFConfig : Neuron
 	public LUFConfig(Neuron parent, CreationParameters parameters) : base(parent, parameters)
 	{
 		if (Text.Length == 0)
+		{
 			return;
+		}
 
 		XmlElement config = Xml.load(Text);
 		if (config == null)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using System.Xml;
-using UnityEngine;
 
 namespace DeepThought
 {
@@ -470,7 +469,6 @@ namespace DeepThought
 		public bool Boolean
 		{
 			get { return _value != null && _value.getBoolean(); }
-			set { getValue( true ).setBoolean( value ); }
 		}
 
 		/// the neuron this one's value refers to: a neuron value, or a text value read as a path from here

@@ -1,15 +1,12 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace DeepThought
 {
 	/// Passes the messages it is sent (DeepThoughtRoot's tick and lateTick) on to its target, the neuron its
 	/// value refers to (SetTarget, or a path as its value text).
 	public class Relay : Neuron
 	{
-		public Relay( Neuron parent, CreationParameters parameters ) : base( parent, parameters ) { }
+		public Relay( Neuron parent, CreationParameters parameters ) : base( parent, parameters )
+		{
+		}
 
 		public Neuron Reference { get { return NeuronRef; } }
 

@@ -1,15 +1,12 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace DeepThought
 {
 	/// A list of synapses sent one after another, in order, when the sequence is sent
 	/// (e.g. &lt;sequence name="x"&gt;&lt;node name="0"&gt;&lt;synapse .../&gt;&lt;/node&gt;...&lt;/sequence&gt;).
 	public class Sequence : Synapse
 	{
-		public Sequence( Neuron parent, CreationParameters parameters ) : base( parent, parameters ) { }
+		public Sequence( Neuron parent, CreationParameters parameters ) : base( parent, parameters )
+		{
+		}
 
 		public override void Send()
 		{

@@ -1,11 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
-using UnityEngine;
 
 namespace DeepThought
 {
@@ -27,7 +25,9 @@ namespace DeepThought
 		private Queue<string> _messages = new Queue<string>();
 		#endregion
 
-		public SocketStream() { }
+		public SocketStream()
+		{
+		}
 
 		private SocketStream( Socket socket )
 		{

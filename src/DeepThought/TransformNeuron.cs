@@ -1,10 +1,10 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace DeepThought
 {
 	/// A transform held as children position, rotation and scale (factory name "transform"); read through the Neuron members.
-	public class TransformNeuron : Neuron { public TransformNeuron(Neuron parent, CreationParameters parameters) : base(parent, parameters) { } }
+	public class TransformNeuron : Neuron
+	{
+		public TransformNeuron(Neuron parent, CreationParameters parameters) : base(parent, parameters)
+		{
+		}
+	}
 }

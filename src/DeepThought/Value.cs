@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using UnityEngine;
 
 namespace DeepThought
 {
@@ -195,9 +193,15 @@ namespace DeepThought
 					setNumber( other._number );
 					_text = other._text;
 					break;
-				case _cBoolean: setBoolean( other._boolean ); break;
-				case _cNeuron: setNeuron( other._neuron ); break;
-				default: setText( other._text ); break;
+				case _cBoolean:
+					setBoolean( other._boolean );
+					break;
+				case _cNeuron:
+					setNeuron( other._neuron );
+					break;
+				default:
+					setText( other._text );
+					break;
 			}
 		}
 
@@ -206,8 +210,12 @@ namespace DeepThought
 		{
 			switch( _type )
 			{
-				case _cNumber: setNumber( other.getNumber() ); break;
-				case _cBoolean: setBoolean( other.getBoolean() ); break;
+				case _cNumber:
+					setNumber( other.getNumber() );
+					break;
+				case _cBoolean:
+					setBoolean( other.getBoolean() );
+					break;
 				case _cNeuron:
 					if( other._type == _cNeuron )
 					{
@@ -218,7 +226,9 @@ namespace DeepThought
 						setText( other.getText() );
 					}
 					break;
-				default: setText( other.getText() ); break;
+				default:
+					setText( other.getText() );
+					break;
 			}
 		}
 

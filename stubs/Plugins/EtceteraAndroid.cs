@@ -25,7 +25,9 @@ public static class EtceteraAndroid
 	public static bool pressAlertButton(string button)
 	{
 		if (alertButtons == null || System.Array.IndexOf(alertButtons, button) < 0)
+		{
 			return false;
+		}
 		alertTitle = alertMessage = null;
 		alertButtons = null;
 		EtceteraAndroidManager.alertButtonClicked(button);

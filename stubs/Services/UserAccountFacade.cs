@@ -4,7 +4,6 @@
 // "not signed in"). ShowUserNotification hands its dialog to the game's ExternalMessageHandler, which shows it as a
 // native alert and calls back the answer the player presses; ShowProgressNotification prints the dialog and takes its
 // first answer; RateApp does nothing.
-using System;
 using UnityEngine;
 using DeepThought;
 
@@ -36,11 +35,15 @@ public class UserAccountFacade : Neuron
 		base.onMessage(messageItem, resultItem);
 
 		if (messageItem.getName() == "checkSignIn")
+		{
 			CheckSignIn();
+		}
 	}
 
 	/// No external sign-in window is ever open, so there is nothing to close.
-	public static void EndExternalUIAction() { }
+	public static void EndExternalUIAction()
+	{
+	}
 
 	public bool isSignedIn { get { return false; } }
 
@@ -73,10 +76,14 @@ public class UserAccountFacade : Neuron
 		Debug.Log("UserAccountFacade::RedeemCode - refused, not signed in: " + code);
 		GameUserAccountFacade account = Facades<GameUserAccountFacade>.Instance;
 		if (account != null)
+		{
 			account.OnRedeemCodeComplete(Neuron.generate("<node name=\"redeemCodeResult\"><node name=\"ValidationResult\" value=\"" + _cNotSignedIn + "\"/></node>"));
+		}
 	}
 
-	public void RateApp(string title, string message, string yes, string no, RateAppType type) { }
+	public void RateApp(string title, string message, string yes, string no, RateAppType type)
+	{
+	}
 
 	public void ShowUserNotification(string title, string message, string acceptText, UserNotificationCallback accept, string refuseText, UserNotificationCallback refuse)
 	{
@@ -92,14 +99,18 @@ public class UserAccountFacade : Neuron
 	{
 		Debug.Log("UserAccountFacade::ShowProgressNotification - [" + Localise(title) + "] " + Localise(message) + " " + Localise(prompt) + " local " + info.localProgress + ", online " + info.remoteProgress + " -> local");
 		if (local != null)
+		{
 			local();
+		}
 	}
 
 	void Answer(string messageName)
 	{
 		GameUserAccountFacade account = Facades<GameUserAccountFacade>.Instance;
 		if (account != null)
+		{
 			account.message("<node name=\"" + messageName + "\"/>");
+		}
 	}
 
 	static string Localise(string key)
