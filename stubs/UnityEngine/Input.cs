@@ -60,10 +60,10 @@ namespace UnityEngine
 		#endregion
 
 		#region Keys and axes
-		/// Nothing feeds axes: every axis is 0.
 		public static bool GetKey(KeyCode key) { return key == KeyCode.Mouse0 ? _button : State(key)[0] != 0; }
 		public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 ? GetMouseButtonDown(0) : State(key)[1] == QueryFrame; }
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
+		/// Nothing feeds axes: every axis is 0.
 		public static float GetAxis(string axisName) { return 0f; }
 
 		/// Unity's key names: "a", "1", "space", "return", "escape", "up", "left shift" ...
