@@ -328,6 +328,7 @@ public class Actor : MonoBehaviour
 
     protected virtual void Start()
     {
+        if(_currentIssuedDestination == Vector3.zero) { _currentIssuedDestination = transform.position; }
         if(_manuallyPlaced && !_pIsChildActor) { ActorPool._pInstance.AddManuallyPlacedActor(this, _pIsAlive); }
     }
 

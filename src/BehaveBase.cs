@@ -1,8 +1,8 @@
 /*
  * Base of every behaviour a brain runs. A brain keeps one stack of behaviours per BTYPE slot and
- * drives the top of each: it attaches a behaviour when pushed (owner brain, allegiance, the
- * character's behaviour data through InitialiseDataFromXml), ticks it each frame and physics step
- * while _pShouldUpdate holds, pauses it while it is covered by another behaviour or while the
+ * drives the top of each: it attaches a behaviour when pushed (owner brain, allegiance), gives it
+ * the character's behaviour data through InitialiseDataFromXml on its first tick, ticks it each
+ * frame and physics step while _pShouldUpdate holds, pauses it while it is covered by another behaviour or while the
  * build screen is open (unless _pShouldPauseOnBuildPointActive is false), and shuts it down when
  * it is popped. Finish asks the owner brain to pop this behaviour. Instances come from BehavePool
  * and go back to it once popped.
@@ -21,6 +21,7 @@ public class BehaveBase
 
 	private BrainActorBase _ownerBrain = null;
 	private bool _paused = false;
+	private bool _dataRead = false;
 
 	/// <summary>
 	/// The BEHAVIOUR value the pool made this instance for; it files the instance back under it.
@@ -84,10 +85,8 @@ public class BehaveBase
 	{
 		_ownerBrain = brain;
 		_paused = false;
+		_dataRead = false;
 		RefreshOwnerData();
-
-		Neuron data = brain._pBehaveDataNeuron;
-		InitialiseDataFromXml(ref data);
 	}
 
 	internal void Detach()
@@ -100,6 +99,7 @@ public class BehaveBase
 	internal void DoUpdate()
 	{
 		RefreshOwnerData();
+		ReadDataOnce();
 		if (_pShouldUpdate)
 		{
 			OnUpdate();
@@ -109,6 +109,7 @@ public class BehaveBase
 	internal void DoFixedUpdate()
 	{
 		RefreshOwnerData();
+		ReadDataOnce();
 		if (_pShouldUpdate)
 		{
 			OnFixedUpdate();
@@ -142,6 +143,21 @@ public class BehaveBase
 
 		_ownerAllegiance = _ownerBrain._pAllegiance;
 		_ourPos = _ownerBrain._pOurPos;
+	}
+
+	/// <summary>
+	/// The data is read on the behaviour's first tick, once a spawned actor stands where it was put.
+	/// </summary>
+	private void ReadDataOnce()
+	{
+		if (_dataRead || _ownerBrain == null)
+		{
+			return;
+		}
+
+		_dataRead = true;
+		Neuron data = _ownerBrain._pBehaveDataNeuron;
+		InitialiseDataFromXml(ref data);
 	}
 	#endregion
 }

@@ -9,6 +9,7 @@ public class DespawnTrigger : TriggerBase
 
         if (c != null)
         {
+            c._pOwnerActor.NotifySpawnControllerOfDeathOrDespawn();
             ActorPool._pInstance.FreeActorOfType(c._pOwnerActor._pClass, c._pOwnerActor._pIdActor);
         }
     }

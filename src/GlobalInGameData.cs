@@ -1002,6 +1002,7 @@ public class GlobalInGameData
 		_forcedCameraTier = 0;
 		_hostagesSavedThisMission = 0;
 		_killCount = 0;
+		_currency = CheatMonitor._pInstance.CheatStartingStuds();
 		_levelStartTime = Time.time;
 		_thisMissionStar1 = false;
 		_thisMissionStar2 = false;

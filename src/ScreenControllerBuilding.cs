@@ -62,7 +62,7 @@ public class ScreenControllerBuilding : ScreenController
 			else
 			{
 				_hintLabel.active = true;
-				int hintIndex =  Random.Range(0, _hintTextIds.Length - 1);
+				int hintIndex =  Random.Range(0, _hintTextIds.Length);
 				if(_hintTextIds[hintIndex] == "HINT_LEVELS_UNLOCKED")
 				{
 	                GlobalInGameData._pGameDataFacade.ManageLevelData(false, GameDataFacade.DATA_PARAM.DATA_START_LEVELS, ref GlobalDefines.GameDefines._globalDummyValue, GlobalDefines.MISSION.TATOOINE_4);
@@ -124,9 +124,12 @@ public class ScreenControllerBuilding : ScreenController
 
 		//save the player data for this user!
 		GlobalInGameData._pGameDataFacade.Save(GlobalDefines.GameDefines._cSaveTarget_LevelProg);
-		// a new mission: clear the last one's counters and timer, then start loading the level
+		// a new mission: clear the last one's counters and timer, start it in the core (which clears the
+		// checkpoint list before the level's build points register), then start loading the level
 		// (the screen's AdditiveSceneLoader loads GlobalInGameData._pLevelToLoad)
 		GlobalInGameData.ResetGameData();
+		GameObject core = GameObject.Find(GlobalDefines.GameDefines._cNameScriptCoreController);
+		if(core != null) core.SendMessage("OnLevelStart");
 		SendMessage("OnSignal", SendMessageOptions.DontRequireReceiver);
 		_levelHasStartedLoading = (GlobalInGameData._pLevelLoading == true);
 	}
@@ -169,8 +172,6 @@ public class ScreenControllerBuilding : ScreenController
 			{
 				CreateCharacterPoolInstances();
 				GlobalInGameData._pPreInitialisedCharacters = true;
-				GameObject core = GameObject.Find(GlobalDefines.GameDefines._cNameScriptCoreController);
-				if(core != null) core.SendMessage("OnLevelStart");
 			}
 
 			// need to call garbage collector to free up memory up from the expensive operations

@@ -118,8 +118,8 @@ public class ScreenControllerUnitBuildScreen : ScreenController
         ScreenControllerHud.Instance.HideTutorialBox();
         ScreenControllerHud.Instance.HideMapButton();
 		
-		unitTypeSubScreen.gameObject.SetActive(true);
-		unitBuildSubScreen.gameObject.SetActive(false);	
+		unitTypeSubScreen.SetActive(true);
+		unitBuildSubScreen.SetActive(false);	
 		
 		_originalSquadComposition = SquadPlayer._pInstance.GetCharacterList();
 		_originalCurrencyValue = GlobalInGameData._pCurrency;

@@ -1,8 +1,9 @@
 /// <summary>
 /// Sits on the HUD beside ScreenControllerHud and turns its move presses into orders for the
 /// player's squad. The pressed screen point is cast from the game camera into the world: a build
-/// point opens its build screen, a unit's click box makes that unit the squad's manual target,
-/// and the ground sends the squad to the point hit. Nothing happens while moving is not allowed.
+/// point opens its build screen, a unit's click box makes that unit the squad's manual target
+/// (its marker shown), and the ground sends the squad to the point hit (the click effect shown
+/// there). While moving is not allowed a ground tap shows the invalid click effect and no more.
 /// </summary>
 using UnityEngine;
 
@@ -15,11 +16,6 @@ public class SquadController : MonoBehaviour
 
 	public void OnValidMove(GUIEd_Object sender)
 	{
-		if (!GlobalInGameData._pCanMove)
-		{
-			return;
-		}
-
 		Camera cam = GlobalInGameData._pActiveCamera != null ? GlobalInGameData._pActiveCamera.GetComponent<Camera>() : Camera.main;
 		if (cam == null)
 		{
@@ -29,14 +25,31 @@ public class SquadController : MonoBehaviour
 
 		Ray ray = cam.ScreenPointToRay(Input.mousePosition);
 		RaycastHit hit;
-		if (Physics.Raycast(ray, out hit, cam.farClipPlane, _cLayerMaskTapTargets) && OnTap(hit.collider))
+		if (GlobalInGameData._pCanMove && Physics.Raycast(ray, out hit, cam.farClipPlane, _cLayerMaskTapTargets) && OnTap(hit.collider))
 		{
 			return;
 		}
 
-		if (Physics.Raycast(ray, out hit, cam.farClipPlane, _cLayerMaskGround))
+		if (!Physics.Raycast(ray, out hit, cam.farClipPlane, _cLayerMaskGround))
 		{
-			SquadPlayer._pInstance.MoveTo(hit.point);
+			return;
+		}
+
+		CursorFX fx = CursorFX.Instance;
+		if (!GlobalInGameData._pCanMove)
+		{
+			if (fx != null)
+			{
+				fx.OnInValidTerrainClick(hit.point, hit.normal);
+			}
+			return;
+		}
+
+		SquadPlayer._pInstance.MoveTo(hit.point);
+		if (fx != null)
+		{
+			fx.OnTargetDeselected();
+			fx.OnValidTerrainClick(hit.point, hit.normal);
 		}
 	}
 
@@ -57,7 +70,17 @@ public class SquadController : MonoBehaviour
 			Character character = t.GetComponent<Character>();
 			if (character != null && character._pOwnerActor != null)
 			{
-				SquadPlayer._pInstance.SetManualTarget(character._pOwnerActor._pIdActor);
+				Actor actor = character._pOwnerActor;
+				SquadPlayer._pInstance.SetManualTarget(actor._pIdActor);
+				CursorFX fx = CursorFX.Instance;
+				if (fx != null && SquadPlayer._pInstance._pHasManualTarget)
+				{
+					fx.OnTargetSelected(actor.transform, actor);
+				}
+				else if (fx != null)
+				{
+					fx.OnTargetDeselected();
+				}
 				return true;
 			}
 		}

@@ -311,6 +311,11 @@ public abstract class TriggerBase : MonoBehaviour
 		}
 
 		OnUnitDeath();
+
+		if ( _numUnitsInTrigger == 0 )
+		{
+			OnAllUnitExit();
+		}
 	}
 	
 	public virtual void IssueExternalCommands ()

@@ -249,12 +249,15 @@ public class AiTests : IDisposable
 		Assert.Null(brain._pMoveBehaviour);
 		brain.PushBehaviour(BEHAVIOUR.USE_DEFAULT, BTYPE.MOVE);
 
+		// the rancor keeps running while the build screen is open: back to where it was spawned
+		StandIn.RunFrames(40);
 		GlobalInGameData._pBuildScreenActive = true;
 		StandIn.RunFrames(5);
-		Vector3 droidAt = droid.transform.position, rancorAt = rancor.transform.position;
+		Vector3 droidAt = droid.transform.position, home = new Vector3(20, 0, 45);
+		float rancorFromHome = Vector3.Distance(rancor.transform.position, home);
 		StandIn.RunFrames(10);
 		Assert.Equal(droidAt, droid.transform.position);
-		Assert.NotEqual(rancorAt, rancor.transform.position);
+		Assert.True(Vector3.Distance(rancor.transform.position, home) < rancorFromHome - 1f);
 
 		GlobalInGameData._pBuildScreenActive = false;
 		StandIn.RunFrames(10);

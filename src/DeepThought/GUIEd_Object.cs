@@ -100,6 +100,12 @@ public class GUIEd_Object : MonoBehaviour
 		_object.Refresh();
 	}
 
+	/// Shows or hides the element's object with everything under it.
+	public void SetActive(bool active)
+	{
+		gameObject.SetActive(active);
+	}
+
 	/// The button's interaction changed (Press, Release, Held, Over, Leave): plays the element's clip of that name.
 	public void ObjectStateChanged(string state)
 	{

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace DeepThought
 {
-	/// A polled TCP stream, or a listener on this machine's loopback that hands out client streams. Nothing
+	/// A polled TCP stream, or a listener on every address of this machine that hands out client streams. Nothing
 	/// blocks: connect returns at once and what is sent before the connection is made goes out once it is.
 	/// Framing, the same at both ends: each message is UTF-8 text followed by one zero byte.
 	public class SocketStream
@@ -42,10 +42,10 @@ namespace DeepThought
 			_connecting = _socket.ConnectAsync( host, port );
 		}
 
-		/// listens for clients on the loopback port (throws when the port is taken)
+		/// listens for clients on the port, on every address of this machine (throws when the port is taken)
 		public void listen( int port )
 		{
-			TcpListener listener = new TcpListener( IPAddress.Loopback, port );
+			TcpListener listener = new TcpListener( IPAddress.Any, port );
 			listener.Start();
 			_listener = listener;
 		}

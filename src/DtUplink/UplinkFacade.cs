@@ -140,6 +140,7 @@ namespace DtUplink {
 			
 			for( int i = 0; i < pollClients.Count; i++ ) { 
 				while( pollClients[ i ].hasMessage() ) {
+					pollClients[ i ].getMessage();
 				}
 				
 				if( !pollClients[ i ].isOpen() ) {
