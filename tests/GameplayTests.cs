@@ -385,6 +385,13 @@ public class GameplayTests : IDisposable
 		Assert.Null(clone._pCharacter);
 		Assert.Same(clone, GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 0));
 		Assert.Equal(ALLEGIANCE.SITH, clone._pAllegiance);
+
+		// a unit the level places, given no order, stays where it stands
+		GameLevel.CharacterPrefab(CHARACTER.ARTOO);
+		ActorTroop placed = GameLevel.Place<ActorTroop>("Placed", new Vector3(8, 0, 8), a => GameLevel.Set(a, "_characterType", CHARACTER.ARTOO));
+		StandIn.RunFrames(30);
+		Assert.True(placed._pIsAlive);
+		Assert.Equal(new Vector3(8, 0, 8), placed.transform.position);
 	}
 
 	[Fact]

@@ -277,6 +277,7 @@ public class TriggerTests : IDisposable
 		{
 			t._triggerOnPlayer = false;
 			t._triggerOnEnemy = true;
+			t._numTimesToTrigger = -1;
 		});
 		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 10);
 		float full = clone._pHealthMax;
@@ -296,6 +297,17 @@ public class TriggerTests : IDisposable
 		StandIn.RunFrames(2);
 		Assert.False(droid.gameObject.activeSelf);
 		Assert.Null(droid._pCharacter);
+
+		// a spawner's unit despawned frees its place there
+		SpawnController feed = GameLevel.Spawner("Feed", new[] { new Vector3(-10, 0, 0) }, new[] { CHARACTER.BATTLE_DROID_LIGHT }, new[] { 1f }, s =>
+		{
+			s.maxUnitsToSpawn = 1;
+			s.minSpawnTime = s.maxSpawnTime = 0.1f;
+		});
+		GameLevel.BeginLevel();
+		Assert.True(StandIn.RunUntil(() => feed.GetNumUnitsLeftToSpawn() == 0, 30));
+		StandIn.RunFrames(2);
+		Assert.Equal(0, feed.GetNumUnitsSpawned());
 	}
 
 	[Fact]
@@ -358,6 +370,14 @@ public class TriggerTests : IDisposable
 		Assert.True(roofRenderer.enabled);
 		Assert.True(roofRenderer.material.color.a > 0f);
 		StandIn.RunFrames(15);
+		Assert.Same(opaque, roofRenderer.sharedMaterial);
+
+		// a spawner's unit that dies under it brings it back too
+		GameLevel.Spawner("Built", new[] { new Vector3(0, 0, 10) }, new[] { CHARACTER.CLONE_TROOPER }, new[] { 1f }, s => s.maxUnitsToSpawn = 1);
+		GameLevel.BeginLevel();
+		Assert.True(StandIn.RunUntil(() => !roofRenderer.enabled, 90));
+		SquadPlayer._pInstance.DamageAllMembers(1000f, DAMAGE_TYPE.LAZER);
+		StandIn.RunFrames(23);
 		Assert.Same(opaque, roofRenderer.sharedMaterial);
 	}
 

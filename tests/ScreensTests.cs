@@ -89,14 +89,17 @@ public class ScreensTests : IDisposable
 		Press("play");
 	}
 
-	/// Coruscant's first mission started from the brief, in a level scene with a build point offering clone troopers and
-	/// Rex. Runs until the HUD shows.
+	/// Coruscant's first mission started from the brief; the loading screen loads a level scene with a build point
+	/// offering clone troopers, Rex and X-wings. Runs until the HUD shows.
 	static BuildPoint StartMission()
 	{
-		LevelScene();
-		BuildPoint point = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER, CHARACTER.REX, CHARACTER.X_WING);
-		point.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 1, 4);
-
+		BuildPoint point = null;
+		StandIn.RegisterScene(GameDefines._cMissionLevelNames[(int)MISSION.CORUSCANT_1], delegate
+		{
+			LevelScene();
+			point = GameLevel.BuildPoint(new Vector3(0, 0, 10), CHARACTER.CLONE_TROOPER, CHARACTER.REX, CHARACTER.X_WING);
+			point.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 1, 4);
+		});
 		PlayFirstMission();
 		Assert.True(StandIn.RunUntil(() => Host.CurrentLocation == "Game", 100));
 		StandIn.RunFrames(5);
@@ -439,12 +442,32 @@ public class ScreensTests : IDisposable
 		Assert.True(StandIn.RunUntil(() => Host.CurrentLocation == "Game", 60));
 		Assert.True(GlobalInGameData._pIsInLevel);
 		Assert.False(GlobalInGameData._pLevelLoading);
+
+		// each load shows one of the hints, the last one among them
+		System.Collections.Generic.HashSet<string> hints = new System.Collections.Generic.HashSet<string>();
+		for (int i = 0; i < 40 && hints.Count < 3; i++)
+		{
+			Go("MainMenu");
+			ScreenController.CheckAndFollowLink("BuildingScreen");
+			hints.Add(Text("hint"));
+		}
+		Assert.Contains("HINT_STARS", hints);
 	}
 
 	[Fact]
 	public void HudShowsCurrencyTimeAchievementsAndTutorialsAndOpensTheMapAndABuildPoint()
 	{
+		// the studs code gives the next mission its starting currency
+		Go("MainMenu");
+		Go("EnterCode");
+		foreach (string digit in new[] { "1", "5", "0", "5" })
+		{
+			Press("codeEnter_" + digit);
+		}
+		Assert.Equal("STUDS", Text("hint"));
+		GlobalInGameData._pCurrency = 7;
 		BuildPoint point = StartMission();
+		Assert.Equal("200", Text("currency"));
 		GlobalInGameData._pCurrency = 1000;
 		StandIn.RunFrames(2);
 		Assert.Equal("1000", Text("currency"));
@@ -470,6 +493,39 @@ public class ScreensTests : IDisposable
 		Assert.Equal("Map", Host.CurrentLocation);
 		Press("close");
 		Assert.Equal("Game", Host.CurrentLocation);
+
+		// a ground tap sends the squad with the click effect there, a tapped enemy takes the target marker; while
+		// moving is locked a ground tap shows the invalid effect
+		GameObject click = new GameObject("click"), invalid = new GameObject("invalid"), marker = new GameObject("target");
+		GameLevel.Place<CursorFX>("CursorFX", Vector3.zero, c =>
+		{
+			c.clickPFX = click;
+			c.invalidPFX = invalid;
+			c.targetPFX = marker;
+		});
+		GameObject ground = new GameObject("Ground");
+		ground.layer = GameDefines._cLayerEnvironment;
+		ground.AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+		ground.transform.position = new Vector3(0, -0.5f, 0);
+		Tap(new Vector3(6, 0, 4));
+		Assert.True(click.activeSelf);
+		Assert.True((click.transform.position - new Vector3(6, 0.1f, 4)).magnitude < 0.05f);
+		Assert.True((SquadPlayer._pInstance._pPosition - new Vector3(6, 0, 4)).magnitude < 0.05f);
+
+		Actor droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, -6, 4);
+		Transform clickBox = GameLevel.Child(droid._pCharacter.gameObject, "ClickBox", new Vector3(0, 1, 0));
+		clickBox.gameObject.layer = GameDefines._cLayerUnitClickBox;
+		clickBox.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+		Tap(droid.transform.position);
+		Assert.True(SquadPlayer._pInstance._pHasManualTarget);
+		Assert.True(marker.activeSelf);
+		Assert.Equal(droid.transform.position, marker.transform.position);
+
+		GlobalInGameData._pCanMove = false;
+		Tap(new Vector3(2, 0, 2));
+		Assert.True(invalid.activeSelf);
+		Assert.True((SquadPlayer._pInstance._pPosition - new Vector3(6, 0, 4)).magnitude < 0.05f);
+		GlobalInGameData._pCanMove = true;
 
 		Tap(point.transform.position);
 		Assert.Equal("UnitBuildScreen", Host.CurrentLocation);
@@ -510,8 +566,11 @@ public class ScreensTests : IDisposable
 		Assert.True(GlobalInGameData._pHasBuilt);
 		Assert.True(Shown("pause"));
 
-		// the point offers ships too: taking them refunds the troops and a ship is bought at its price
-		Tap(point.transform.position);
+		// the level's build point is a checkpoint from the start: a wipe returns the squad to it
+		SquadPlayer._pInstance.DamageAllMembers(1000f, DAMAGE_TYPE.LAZER);
+		Assert.True(StandIn.RunUntil(() => Host.CurrentLocation == "UnitBuildScreen", 120));
+
+		// the point offers ships too, a ship bought at its price
 		Assert.True(Element("ships").isInteractive);
 		Press("ships");
 		int currency = GlobalInGameData._pCurrency;

@@ -26,11 +26,26 @@ public class UplinkTests : IDisposable
 	public void GameWithUplinkAnswersTheInspector()
 	{
 		int port = FreePorts(2);
-		DeepThoughtRoot root = CoreTests.StartDeepThought(true, port).RootNeuron;
-		Assert.Equal("127.0.0.1", root.getText("uplinkFacade/broadcastAddress"));
+		string[] announced;
+		using (UdpClient announcements = new UdpClient(new IPEndPoint(IPAddress.Loopback, 1604)))
+		{
+			Task<UdpReceiveResult> heard = announcements.ReceiveAsync();
+			DeepThoughtRoot root = CoreTests.StartDeepThought(true, port).RootNeuron;
+			Assert.Equal("127.0.0.1", root.getText("uplinkFacade/broadcastAddress"));
+			Assert.True(Until(() => { StandIn.RunFrame(); return heard.IsCompleted; }));
+			announced = System.Text.Encoding.ASCII.GetString(heard.Result.Buffer).Split(',');
+		}
+		Assert.Equal(port.ToString(), announced[1]);
 
+		// a poll client's message is taken, and the frames go on
+		SocketStream poll = new SocketStream();
+		poll.connect(announced[0], port + 1);
+		poll.sendMessage("ping");
+		Assert.True(Task.Run(() => Until(() => { StandIn.RunFrame(); return false; }, 0.2)).Wait(10000));
+
+		// the inspector connects where the game announced itself
 		SocketStream inspector = new SocketStream();
-		inspector.connect("127.0.0.1", port);
+		inspector.connect(announced[0], port);
 		Func<string, string> ask = command =>
 		{
 			inspector.sendMessage(command);
@@ -45,7 +60,7 @@ public class UplinkTests : IDisposable
 		Assert.Equal("done", ask("add,/,<node name=\"added\" value=\"label\"/>"));
 		Assert.Equal("done", ask("set_number_value,/added,5"));
 		Assert.Equal("Number", ask("get_value_type,/added"));
-		Assert.Equal(5f, root.getNumber("added"));
+		Assert.Equal(5f, Facades<DeepThoughtRoot>.Instance.getNumber("added"));
 	}
 
 	[Fact]
@@ -101,10 +116,10 @@ public class UplinkTests : IDisposable
 		}
 	}
 
-	/// runs step until it gives true, for up to 10 seconds
-	static bool Until(Func<bool> step)
+	/// runs step until it gives true, for up to 10 seconds or the seconds given
+	static bool Until(Func<bool> step, double seconds = 10)
 	{
-		DateTime deadline = DateTime.Now.AddSeconds(10);
+		DateTime deadline = DateTime.Now.AddSeconds(seconds);
 		while (DateTime.Now < deadline)
 		{
 			if (step())

@@ -20,6 +20,7 @@ namespace UnityEngine
 
 		static readonly List<string> _levels = new List<string>();
 		static readonly List<AsyncOperation> _pending = new List<AsyncOperation>();
+		internal static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
 		internal static LogCallback _logCallback;
 		static string _loadedLevelName = "";
 
@@ -45,8 +46,9 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(string levelName) { return Load(levelName, -1, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return Load(levelName, -1, true); }
 
-		/// Scenes are not written: a load completes at the end of the frame with nothing added; a single load first
-		/// destroys every object not kept by DontDestroyOnLoad (or DontSave).
+		/// Scenes are not written: a load completes at the end of the frame, an additive one adding only what
+		/// StandIn.RegisterScene built for the name; a single load first destroys every object not kept by
+		/// DontDestroyOnLoad (or DontSave).
 		static AsyncOperation Load(string name, int index, bool additive)
 		{
 			if (name != null)
@@ -58,7 +60,11 @@ namespace UnityEngine
 			AsyncOperation op = new AsyncOperation();
 			op._onDone = delegate
 			{
-				if (additive) return;
+				if (additive)
+				{
+					if (_scenes.TryGetValue(name, out Action scene)) scene();
+					return;
+				}
 				foreach (GameObject go in World._objects.ToArray())
 				{
 					if (!go._destroyed && go._transform._parent == null && !go._dontDestroy && (go.hideFlags & HideFlags.DontSave) == 0) World.DestroyNow(go);
@@ -99,6 +105,7 @@ namespace UnityEngine
 		{
 			_pending.Clear();
 			_levels.Clear();
+			_scenes.Clear();
 			_loadedLevelName = "";
 			_logCallback = null;
 			runInBackground = false;

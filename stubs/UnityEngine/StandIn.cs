@@ -142,6 +142,9 @@ namespace UnityEngine
 			World.SetAsset(go, true, go.activeInHierarchy);
 		}
 
+		/// Hands in a scene built in code: a load of this level name builds its objects when the load completes.
+		public static void RegisterScene(string levelName, Action build) { Application._scenes[levelName] = build; }
+
 		/// Feeds the mouse (and touch 0 with it): position in screen pixels, button 0 held or not.
 		public static void SetMouse(Vector3 position, bool buttonDown) { Input.SetMouse(position, buttonDown); }
 
