@@ -2,9 +2,9 @@
  * Base of every behaviour a brain runs. A brain keeps one stack of behaviours per BTYPE slot and
  * drives the top of each: it attaches a behaviour when pushed (owner brain, allegiance), gives it
  * the character's behaviour data through InitialiseDataFromXml on its first tick, ticks it each
- * frame and physics step while _pShouldUpdate holds, pauses it while it is covered by another behaviour or while the
- * build screen is open (unless _pShouldPauseOnBuildPointActive is false), and shuts it down when
- * it is popped. Finish asks the owner brain to pop this behaviour. Instances come from BehavePool
+ * frame and physics step while _pShouldUpdate holds, pauses it while it is covered by another
+ * behaviour or while the build screen is open (unless _pShouldPauseOnBuildPointActive is false),
+ * and shuts it down when it is popped. Finish asks the owner brain to pop this behaviour. Instances come from BehavePool
  * and go back to it once popped.
  */
 using UnityEngine;
