@@ -4,8 +4,8 @@
  * the character's behaviour data through InitialiseDataFromXml on its first tick, ticks it each
  * frame and physics step while _pShouldUpdate holds, pauses it while it is covered by another
  * behaviour or while the build screen is open (unless _pShouldPauseOnBuildPointActive is false),
- * and shuts it down when it is popped. Finish asks the owner brain to pop this behaviour. Instances come from BehavePool
- * and go back to it once popped.
+ * and shuts it down when it is popped. Finish asks the owner brain to pop this behaviour.
+ * Instances come from BehavePool and go back to it once popped.
  */
 using UnityEngine;
 using BrainsAndBehaviours;
