@@ -845,14 +845,29 @@ public class TutorialTests : IDisposable
 		Assert.Equal(TutorialSystem.STATE.TUTORIAL_FIND, tutorial._pState);
 		GameObject.Find("Reminder").SetActive(false);
 
+		tutorial.ChangeState(TutorialSystem.STATE.MISSION_G3_INTRO);
+		StandIn.RunFrames(2);
+		Assert.Contains("tutorialText: \"Hold out against every wave the Separatists send.\"", Host.Describe());
 		tutorial.ChangeState(TutorialSystem.STATE.MISSION_G3_WAVE1);
 		Assert.True(wave.IsActive());
 
+		// while Geonosis is not in the game, Tatooine's last mission ends on three prompts, the last of which scores it
+		GlobalInGameData._pCurrentMission = MISSION.TATOOINE_4;
 		tutorial.ChangeState(TutorialSystem.STATE.MISSION_COMPLETE);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.False(GlobalInGameData._pCanMove);
-		Assert.True(AchievementSystem.Instance.stats.GetStatBoolean("level1CompleteJedi"));
+		Assert.True(StandIn.RunUntil(() => tutorial._pState == TutorialSystem.STATE.END_PROMPT1, 200));
+		StandIn.RunFrames(10);
+		Assert.Contains("tutorialText: \"Well done! You have finished every mission on Tatooine.\"", Host.Describe());
+		Assert.False(AchievementSystem.Instance.stats.GetStatBoolean("level8CompleteJedi"));
+		Assert.True(Host.Press("tutorial"));
+		StandIn.RunFrames(10);
+		Assert.True(Host.Press("tutorial"));
+		Assert.Equal(TutorialSystem.STATE.END_PROMPT3, tutorial._pState);
+		Assert.True(AchievementSystem.Instance.stats.GetStatBoolean("level8CompleteJedi"));
 		Assert.True(GlobalInGameData._pThisMissionStar1);
+		StandIn.RunFrames(10);
+		Assert.True(Host.Press("tutorial"));
 		Assert.True(StandIn.RunUntil(() => Host.CurrentLocation == "GameResults_Win", 200));
 	}
 }
