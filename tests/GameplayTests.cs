@@ -612,6 +612,7 @@ public class GameplayTests : IDisposable
 	[Fact]
 	public void CapturePointsChangeHandsHoldBackTheEnemySpawnerAndAllTakenWinsTheMission()
 	{
+		GlobalInGameData._pCurrentMission = MISSION.TATOOINE_2;
 		TutorialSystem tutorial = GameLevel.Place<TutorialSystem>("TutorialSystem", Vector3.zero);
 		BuildPoint east = GameLevel.BuildPoint(new Vector3(0, 0, 20), CHARACTER.CLONE_TROOPER);
 		BuildPoint west = GameLevel.BuildPoint(new Vector3(40, 0, 20), CHARACTER.CLONE_TROOPER);
@@ -644,6 +645,7 @@ public class GameplayTests : IDisposable
 		Assert.False(west._pEnemyOwned);
 		Assert.Equal(TutorialSystem.STATE.MISSION_COMPLETE, tutorial._pState);
 		Assert.Equal(0f, Time.timeScale);
+		Assert.True(AchievementSystem.Instance.stats.GetStatBoolean("level6CompleteJedi"));
 	}
 
 	[Fact]
