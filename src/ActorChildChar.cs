@@ -136,7 +136,7 @@ public class ActorChildChar : Actor
 		// Example: limits (-30, 60) give a range of 45 and a centre of 60 - 45 = 15, so the actor
 		// turns between -30 and 60 degrees.
 		_rotRange = Mathf.Abs(_yRotRange.x - _yRotRange.y)*0.5f;
-		_midRotation = _yRotRange.y - _rotRange;
+		_midRotation = (_yRotRange.x + _yRotRange.y)*0.5f;
 		_currentRotation = _midRotation;
 		_dummyVec.Set(0, _currentRotation, 0);
 		transform.localEulerAngles = _dummyVec;
@@ -248,13 +248,13 @@ public class ActorChildChar : Actor
 			_dummyVec1.y = 0;
 			_dummyVec1.Normalize();
 
-            _dummyVec2 = transform.TransformDirection(_originalForwardLocal);
-			// Unsigned angle between the current world forward and the flattened target direction,
-			// capped at the half range.
+            _dummyVec2 = transform.rotation * Quaternion.Euler(0, _midRotation - _currentRotation, 0) * _originalForwardLocal;
+			// Unsigned angle between the world forward at the centre angle and the flattened target
+			// direction, capped at the half range.
 			float angRotValueFromMid = Mathf.Clamp(Vector3.Angle(_dummyVec2, _dummyVec1), 0.0f, _rotRange);
 
-            _dummyVec2 = transform.TransformDirection(_originalRightLocal);
-			// The sign comes from which side of the current right vector the target lies on.
+            _dummyVec2 = transform.rotation * Quaternion.Euler(0, _midRotation - _currentRotation, 0) * _originalRightLocal;
+			// The sign comes from which side of the centre-angle right vector the target lies on.
 			bool  dirForward = Vector3.Dot(_dummyVec2, _dummyVec1) >= 0.0f;
 
 			// Example: with a centre of 15, a range of 45 and a target 30 degrees to the right,
