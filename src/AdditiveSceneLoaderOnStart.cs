@@ -153,6 +153,12 @@ public class AdditiveSceneLoaderOnStart : MonoBehaviour
 		// starts.
 		while (i<levelNames.Length)
 		{
+			if (levelNames[i] == string.Empty)
+			{
+				i++;
+				continue;
+			}
+
 			AsyncOperation levelLoader = Application.LoadLevelAdditiveAsync(levelNames[i]);
 			
 			yield return(levelLoader);
