@@ -243,6 +243,7 @@ public class AmmoPool
         else
         {
             Debug.LogWarning("AmmoPool::CreateAmmoInstanceFromData - could not create the ammo from pRefab. Prefab Name: " + GlobalDefines.GameDefines._globalDummyNeuron.Text);
+            this._tempData = null;
         }
     }
 
