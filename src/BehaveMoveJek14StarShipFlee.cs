@@ -208,6 +208,7 @@ public class BehaveMoveJek14StarShipFlee : BehaveBase
         if (_timerState >= _cTimeBeforeNextDodgeRound)
         {
             _dodgesLeft = _cNumDodges;
+            _pOwnerBrain._pOwnerActor._pNavMeshAgent.speed = _initialSpeed * (_cBaseNavigationMultiplier * (int)_pOwnerBrain._pGroup);
             SwitchToState(STATE.MJSF_DODGE);
         }
     }
