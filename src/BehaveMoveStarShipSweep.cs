@@ -311,11 +311,11 @@ public class BehaveMoveStarShipSweep : BehaveBase
 
 		if( _hasBeenOnScreenThisMovement == false )
 		{
-			// Partial visibility marks the ship as having entered the screen. After that, losing
-			// full visibility below triggers a replan.
+			// Partial visibility marks the ship as having entered the screen. After that, leaving
+			// the screen entirely below triggers a replan.
 			_hasBeenOnScreenThisMovement = _pOwnerBrain._pOwnerActor._pIsInCameraViewPart;
 		}
-		if( _hasBeenOnScreenThisMovement == true && _pOwnerBrain._pOwnerActor._pIsInCameraViewFull == false )
+		if( _hasBeenOnScreenThisMovement == true && _pOwnerBrain._pOwnerActor._pIsInCameraViewPart == false )
 		{
 			SwitchToState( STATE.MSSS_MOVING ); // we just had one so replan off screen
 			return;
