@@ -235,7 +235,7 @@ public class BehaveMoveWithinRangeOfSquad : BehaveBase
 		//if dest was changed, re-plan to it,
 		bool hasTargetChanged = ( _cDistToPathRePlanSqrd <= (_destPosCurrrent - _destPosPrev).sqrMagnitude ) ? (true) : (false);
 		_destPosPrev = _destPosCurrrent;
-		if( hasTargetChanged )
+		if( hasTargetChanged && ( _stateCurrent != STATE.MWROS_UNSET ) )
 		{
 			SwitchToState( STATE.MWROS_STANDING );
 
