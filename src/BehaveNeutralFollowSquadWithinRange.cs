@@ -241,7 +241,7 @@ public class BehaveNeutralFollowSquadWithinRange : BehaveBase
 	{				
 		// An empty squad sends the unit back to waiting; it wakes again only once the squad comes
 		// within the wake-up distance.
-		if( SquadPlayer._pInstance._pNumMembers == 0 )                { SwitchToState( STATE.NFSWR_WAITING ); return; }
+		if( SquadPlayer._pInstance._pNumMembers == 0 )                { _isFollowingSquad = false; SwitchToState( STATE.NFSWR_WAITING ); return; }
 
 		if( _sqrDistToSquad > _rangeMaxSqr )
 		{
