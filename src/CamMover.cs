@@ -11,7 +11,6 @@ public class CamMover : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		MoveIt();	
 	}
 
 	void MoveIt()
