@@ -185,8 +185,8 @@ public class CameraControllerDEV : MonoBehaviour {
 			if( TutorialSystem.Instance != null )
 			{
 				if( TutorialSystem.Instance._pState == TutorialSystem.STATE.MISSION_COMPLETE ||
-					TutorialSystem.Instance._pState == TutorialSystem.STATE.MISSION_COMPLETE ||
-					TutorialSystem.Instance._pState == TutorialSystem.STATE.MISSION_COMPLETE )
+					TutorialSystem.Instance._pState == TutorialSystem.STATE.MISSION_FAILED ||
+					TutorialSystem.Instance._pState == TutorialSystem.STATE.MISSION_FAILED_NO_PROMPT )
 				{
 					_done = true;
 					return;
