@@ -31,6 +31,9 @@ public class CameraFade : MonoBehaviour {
 	
 	public void FadeOut (float wait, OnFadeCompleteCallback onCompleteCallback)
 	{
+		if(_animate == true && _targetVisibility == 1.0f)
+			_animate = false;
+		
 		_callbackDelegate = onCompleteCallback;
 		FadeOut(wait);
 	}
@@ -64,8 +67,9 @@ public class CameraFade : MonoBehaviour {
 			
 			if(_callbackDelegate != null)
 			{
-				_callbackDelegate();
+				OnFadeCompleteCallback callback = _callbackDelegate;
 				_callbackDelegate = null;
+				callback();
 			}
 		}
 	}
