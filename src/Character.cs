@@ -655,6 +655,8 @@ public class Character : MonoBehaviour
 				_lastFireTIme = Time.time;
 				return;
 			}
+
+			_nextWeaponFired++;
 		}
 		//if the weapons in the list contains all null entries 
 		//or no weapons could be fired within rof then just return
@@ -811,7 +813,7 @@ public class Character : MonoBehaviour
 							if (newWeapon._pWeaponType == GlobalDefines.WEAPON_TYPE.MELEE)
 							{
 								_hasAttackMelee = true;
-                                _hasWeaponToReflectLazers = (newWeapon as WeaponMelee)._pCanReflectLazers;
+                                _hasWeaponToReflectLazers |= (newWeapon as WeaponMelee)._pCanReflectLazers;
 							}
 							else if (newWeapon._pWeaponType == GlobalDefines.WEAPON_TYPE.RANGED)
 							{
