@@ -138,7 +138,7 @@ public class CharacterMecanimHandler : MonoBehaviour {
 			return;
 		}
 		
-		_lastFiringShotSample		= Mathf.Repeat( _animator.GetCurrentAnimatorStateInfo( 1 ).normalizedTime, 1.0f );
+		_lastFiringShotSample		= Mathf.Repeat( _animator.GetCurrentAnimatorStateInfo( firingLayer ).normalizedTime, 1.0f );
 	}
 	public bool IsAnimationReadyToFire()
 	{
@@ -147,7 +147,7 @@ public class CharacterMecanimHandler : MonoBehaviour {
 			return true;
 		}
 		
-		float	_currentTime		= Mathf.Repeat( _animator.GetCurrentAnimatorStateInfo( 1 ).normalizedTime, 1.0f ); //the repeat is to prevent looping anims failing when looping over 1
+		float	_currentTime		= Mathf.Repeat( _animator.GetCurrentAnimatorStateInfo( firingLayer ).normalizedTime, 1.0f ); //the repeat is to prevent looping anims failing when looping over 1
 		float	_wrapTime			= 0.0f;
 		if( _currentTime < _lastFiringShotSample )
 		{
