@@ -274,7 +274,7 @@ public class CheatMonitor
         GlobalInGameData._pGameDataFacade.ManageLevelData(true, GameDataFacade.DATA_PARAM.DATA_START_LEVELS, ref GlobalDefines.GameDefines._globalDummyValue, GlobalDefines.MISSION.CORUSCANT_1, GlobalDefines.ALLEGIANCE.JEDI);
         GlobalInGameData._pGameDataFacade.ManageLevelData(true, GameDataFacade.DATA_PARAM.DATA_START_LEVELS, ref GlobalDefines.GameDefines._globalDummyValue, GlobalDefines.MISSION.CORUSCANT_1, GlobalDefines.ALLEGIANCE.SITH);
 
-        GlobalInGameData._pHasUnlockedBonusMissions = true;
+        GlobalInGameData._pHasUnlockedBonusMissions = false;
         GlobalInGameData._pGameDataFacade.Save(GlobalDefines.GameDefines._cSaveTarget_LevelProg);
         GlobalInGameData._pGameDataFacade.Save(GlobalDefines.GameDefines._cSaveTarget_MenuData);
     }
