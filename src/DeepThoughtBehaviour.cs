@@ -174,6 +174,11 @@ public sealed class DeepThoughtBehaviour : MonoBehaviour
 		}
 
 		// initialises DT now this has been set if no errors
+		if (_rootNode == null)
+		{
+			Debug.LogError("Deep Thought root neuron not available: skipping initialisation");
+			yield break;
+		}
 		_rootNode.Initialise(this);
 
 		// any prefab above here (in the editor) simply will begin the initialisation process e.g.
