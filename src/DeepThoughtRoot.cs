@@ -19,6 +19,8 @@ public sealed class DeepThoughtRoot : NeuronEx
     public bool LocalisationLoaded = false;
 	
 	private List<Neuron> _relays = new List<Neuron>();
+	private List<Neuron> _tickRelays = new List<Neuron>();
+	private List<Neuron> _lateTickRelays = new List<Neuron>();
 	
 	public DeepThoughtRoot(Neuron parent, CreationParameters parameters) : base(parent, parameters)
 	{
@@ -125,6 +127,8 @@ public sealed class DeepThoughtRoot : NeuronEx
 		{
 			return;
 		}
+		
+		_relays = relayRoot == lateTickRelayList ? _lateTickRelays : _tickRelays;
 		
 		//check cache and refresh
 		if (_relays.Count != relayRoot.numChildren) 
