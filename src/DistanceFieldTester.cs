@@ -6,10 +6,12 @@ public class DistanceFieldTester : MonoBehaviour
 	
 	float range = 2.0f;
 	float radius = 12;
+	Texture2D tex;
+	Texture2D tex2;
 	void Update () {
 		
-		Texture2D tex = new Texture2D(32, 32, TextureFormat.ARGB32, true);
-		Texture2D tex2 = new Texture2D(32, 32, TextureFormat.ARGB32, true);
+		if (tex == null) tex = new Texture2D(32, 32, TextureFormat.ARGB32, true);
+		if (tex2 == null) tex2 = new Texture2D(32, 32, TextureFormat.ARGB32, true);
 		
 		gameObject.renderer.material.mainTexture = tex;
 		
@@ -41,6 +43,12 @@ public class DistanceFieldTester : MonoBehaviour
 		gameObject.renderer.material.mainTexture = tex;
 		comparison.renderer.material.mainTexture = tex2;
 		
+	}
+	
+	void OnDestroy()
+	{
+		if (tex != null) Destroy(tex);
+		if (tex2 != null) Destroy(tex2);
 	}
 	
 	void OnGUI()
