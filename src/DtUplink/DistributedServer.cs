@@ -105,7 +105,7 @@ namespace DtUplink {
 			String header = "[thought_change]";
 			
 			if( socketStream == null ) {
-				while( listenStream.hasClient() ) {
+				if( listenStream.hasClient() ) {
 					socketStream = listenStream.getClient();
 					sendInitialHierarchy();
 				}
