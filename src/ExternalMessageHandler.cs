@@ -419,13 +419,15 @@ public string currentLanguage = string.Empty;
 			if (!www.isDone && Time.realtimeSinceStartup - startTime < CONNECTION_TIMEOUT && www.error == null) {
 				Debug.Log ("Waiting: " + (Time.realtimeSinceStartup - startTime));
 			} else {
-				if(www.error == null) {
+				if(www.isDone && www.error == null) {
 					Debug.Log ("Internet found");
+					www.Dispose();
 					www = null;
 					OnInternetFound();
 				} else {
 					Debug.Log ("Internet NOT found");
 					Debug.Log (www.error);
+					www.Dispose();
 					www = null;
 					OnInternetNotFound();
 				} 
