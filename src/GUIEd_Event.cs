@@ -21,11 +21,11 @@ public class GUIEd_Event
 		int iEvent = 0;
 		foreach(GUIEd_Event eachEvent in eventList)
 		{
-			sb.AppendFormat("<node name=\"{2}\"><synapse name=\"{0}\" target=\"{1}\"", eachEvent.message, eachEvent.target, iEvent++);
+			sb.AppendFormat("<node name=\"{2}\"><synapse name=\"{0}\" target=\"{1}\"", System.Security.SecurityElement.Escape(eachEvent.message), System.Security.SecurityElement.Escape(eachEvent.target), iEvent++);
 			foreach(GUIEd_EventArg arg in eachEvent.arguments)
 			{
 				if(arg.key != null && arg.key != string.Empty && arg.value != null && arg.value != string.Empty)
-					sb.AppendFormat(" {0}=\"{1}\"", arg.key, arg.value);
+					sb.AppendFormat(" {0}=\"{1}\"", arg.key, System.Security.SecurityElement.Escape(arg.value));
 			}
 			sb.Append("/></node>");
 		}
