@@ -213,6 +213,7 @@ public class GUIEd_Screen : MonoBehaviour
 		// with a cross?
 		if(drawStyle == EditorDrawStyle.BoxCross) {
 			color.a *= 0.5f;
+			Gizmos.color = color;
 			
 			Vector3 cp = (tl + br) * 0.5f;
 			Vector3 sv = new Vector3(9, 9, 0);
