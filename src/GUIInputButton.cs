@@ -7,8 +7,8 @@ public class GUIInputButton : NeuronEx
     // Mouse buttons, for clarity
     const int MOUSE_NONE   = -1;
     const int MOUSE_LEFT   = 0;
-    const int MOUSE_MIDDLE = 1;
-    const int MOUSE_RIGHT  = 2;
+    const int MOUSE_MIDDLE = 2;
+    const int MOUSE_RIGHT  = 1;
 
     const string DRAG_ON_HELD_STRING = "dragOnHeld";
     const string LEAVE_ON_DRAG_STRING = "leaveOnDrag";
@@ -363,7 +363,7 @@ public class GUIInputButton : NeuronEx
             {
                 _fingerId = -1;
 
-                if(_touchInside)
+                if(_touchInside && !_touchCancelled)
                 {
                     return OneShotInteraction(InteractionType.Release);
                 }
