@@ -412,7 +412,7 @@ public class GUILayoutFacade : DeepThought.Neuron
                         gui.active = false;
                         if (!exceptionScreens.Contains(gui.getName()))
                         {
-                            killDock(dock1);
+                            killDock(gui);
                         }
                         else
                         {
