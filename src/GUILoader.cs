@@ -65,6 +65,9 @@ public class GUILoader : XMLLoader
     public void Clear()
     {
         if (_root != null)
+        {
             (_root as Neuron).kill();
+            _root = null;
+        }
     }
 }
