@@ -84,6 +84,10 @@ public class GUIObjectTextData
     {
         get
         {
+            if (_textMaterial == null && _textGameObject != null)
+            {
+                _textMaterial = _textGameObject.renderer.sharedMaterial;
+            }
             if (_textMaterial == null)
             {
                 Debug.LogError(_parentGuiObject.monoObject.textid + ": has no material");
@@ -190,6 +194,11 @@ public class GUIObjectTextData
             _spriteData = null;
         }
         _textMaterial = null;
+        if (_bakedText != null)
+        {
+            DestroyObject(_bakedText);
+            _bakedText = null;
+        }
     }
 
     public Rect TextBounds { get { return _textBounds; } }
@@ -226,6 +235,7 @@ public class GUIObjectTextData
                 {
                     Vector3 pos = _textGameObject.transform.position;
                     pos.Set(_textGameObject.transform.position.x, _textGameObject.transform.position.y, _parentGuiObject.inverseDepth);
+                    _textGameObject.transform.position = pos;
                 }
             }
         }
@@ -462,6 +472,7 @@ public class GUIObjectTextData
         if (_spriteData.Count == 0)
         {
             Debug.Log("No sprites!");
+            filter.mesh.Clear();
             return false;
         }
 
@@ -708,6 +719,10 @@ public class GUIObjectTextData
             camera.targetTexture = bakeTexture;
 
             //create texture
+            if (_bakedText != null)
+            {
+                DestroyObject(_bakedText);
+            }
             _bakedText = new Texture2D(bakeTexture.width, bakeTexture.height, TextureFormat.ARGB32, false);
             _bakedText.wrapMode = TextureWrapMode.Clamp;
 
