@@ -234,7 +234,7 @@ public class GameDataFacade : Neuron
 		// Hack to lets retro data files behave nicely with level data unlocks - data file hack
 		if( (param >= DATA_PARAM.DATA_START_LEVELS) && (param <= DATA_PARAM.DATA_FINISH_LEVELS) )
 		{
-			ManageLevelData( set, param, ref value );
+			return ManageLevelData( set, param, ref value );
 		}
 		
 		GlobalDefines.GameDefines._globalDummyNeuron = tryGetNeuron( "++" + _cDataParamNodeNames[(int)param] );
@@ -403,7 +403,7 @@ public class GameDataFacade : Neuron
 		}
 		
 		GlobalDefines.MISSION firstMission = GlobalDefines.GameDefines.GetFirstMissionOnPlanet(planet);
-		if( GlobalInGameData._pGameDataFacade.ManageLevelData( false, GameDataFacade.DATA_PARAM.DATA_START_LEVELS, ref _dummyValue, firstMission ) == true )
+		if( GlobalInGameData._pGameDataFacade.ManageLevelData( false, GameDataFacade.DATA_PARAM.DATA_START_LEVELS, ref _dummyValue, firstMission, allegiance ) == true )
 		{
 			return (_dummyValue.getNumber() >= 1.0f);
 		}
