@@ -15,7 +15,7 @@ using System.Collections.Generic;
 public class GameUserAccountFacade : Neuron
 {
     /// <summary>
-    /// Only HandleSignedIn sets this, and nothing here clears it; UserName and the editor branch of
+    /// HandleSignedIn sets this and HandleNotSignedIn clears it; UserName and the editor branch of
     /// isSignedIn read it.
     /// </summary>
     bool _signedIn = false;
@@ -235,6 +235,7 @@ public class GameUserAccountFacade : Neuron
 
     public void HandleNotSignedIn()
     {
+        _signedIn = false;
         Debug.Log("Not signed in, loading local save data");
         _mono.StartCoroutine(LoadLocal());
     }
