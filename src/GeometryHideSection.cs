@@ -103,7 +103,9 @@ public class GeometryHideSection : TriggerBase {
 	
 	protected override void OnAllUnitExit() {
 	
-		if (!_fading) {
+		if (!_fading || _lerpTarg == 0f) {
+		
+			float currentLerp = _fading ? Mathf.Lerp(_lerpStart, _lerpTarg, (Time.time - _startTime) / fadeTime) : 0f;
 		
 			for (int i=0; i<_renderers.Length; i++) {
 				_renderers[i].enabled = true;
@@ -111,7 +113,7 @@ public class GeometryHideSection : TriggerBase {
 			
 			_startTime = Time.time;
 			_lerpTarg = 1f;
-			_lerpStart = 0f;
+			_lerpStart = currentLerp;
 			_fading = true;
 			
 		} // if
