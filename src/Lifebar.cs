@@ -62,6 +62,7 @@ public class Lifebar : MonoBehaviour
 	{
 		if (_shuttingDown) { return; }
 
+		if (mesh != null) { Destroy(mesh); }
 		mesh = new Mesh();
 		
 		// build a quad for this health
@@ -222,6 +223,7 @@ public class Lifebar : MonoBehaviour
 	void OnDestroy()
 	{
 		_shuttingDown = true;
+		if (mesh != null) { Destroy(mesh); }
 	}
 
 	void LateUpdate()
