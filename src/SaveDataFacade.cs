@@ -519,13 +519,12 @@ public class SaveDataFacade : Neuron
 
         if (keys != null)
         {
-            // Rebuilds the list without the removed key, putting a ";" in front of each kept
-            // entry.
+            // Rebuilds the list without the removed key, separating the kept entries with ";".
             string buf = string.Empty;
 
             foreach (string key in keys)
                 if (key != titlekey)
-                    buf += ";" + key;
+                    buf += (buf == string.Empty ? string.Empty : ";") + key;
 
             PlayerPrefs.SetString(GetTitleSaveKeysKey(), buf);
         }
