@@ -334,6 +334,7 @@ public class ScreenControllerHud : ScreenController, AchievementSystem.IAchievem
 			if(target == offPos)
 			{
 				theBox.gameObject.SetActive(false);
+				isVisible = false;
 			}
 			else
 			{
@@ -499,6 +500,7 @@ public class ScreenControllerHud : ScreenController, AchievementSystem.IAchievem
 	{
 
 		_tweeningAchi = true;
+		_startTimeAchiDisplay = -1.0f;
 		_tweenBeginAchi = achievementOffScreenMarker._object.bounds.yoffset;
 		_tweenTargetAchi = achievementOnScreenMarker._object.bounds.yoffset;
 		_startTimeAchi = Time.realtimeSinceStartup;
@@ -653,6 +655,7 @@ public class ScreenControllerHud : ScreenController, AchievementSystem.IAchievem
 		string anniversaryAchievmentNameOverride = achi.GetMetaString("NAME");
 		if(anniversaryAchievmentNameOverride == null)
 		{
+			achievementBoxText._pOverrideLocalisationRoot = null;
 			achievementBoxText.textid = achievementName;
 		}
 		else
