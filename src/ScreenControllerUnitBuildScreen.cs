@@ -717,6 +717,8 @@ public class ScreenControllerUnitBuildScreen : ScreenController
 				}
 			}
 
+			charCost = Mathf.Max( charCost , Mathf.RoundToInt( charCost * GlobalInGameData._pCurrentBuildPoint.costOverTime * ( Time.time - GlobalInGameData._pLevelStartTime ) / 60 ));
+
 			if ( charCost <= GlobalInGameData._pCurrency )
 			{
 				answer = true;
@@ -791,12 +793,14 @@ public class ScreenControllerUnitBuildScreen : ScreenController
 					}
 				}
 
-				charCost = Mathf.Max( charCost , charCost * Mathf.RoundToInt( costMul ));
+				charCost = Mathf.Max( charCost , Mathf.RoundToInt( charCost * costMul ));
 				
 				unitCostLabels[i].textid = charCost.ToString();  
 				unitNamePanels[i].textid = ("UNITNAME_" + GameDefines._cCharacterData[(int)charSlotUsage[i]].name).ToUpper();
 				
 				_currentCosts[i] = charCost;
+				
+				enableDisableButtonsOnCurrencyChange(i);
 				
 				GlobalDefines.UNIT_POWER_RATING unitPowerRating = GameDefines._cCharacterData[(int)charSlotUsage[i]].powerRating;
 						            
@@ -958,6 +962,11 @@ public class ScreenControllerUnitBuildScreen : ScreenController
                 charCost = overrideCost;
             }
         }
+
+		if (_currentCosts != null)
+		{
+			charCost = Mathf.Max(charCost, _currentCosts[slotNumber]);
+		}
 
 		bool maxedUnits = (SquadPlayer._pInstance._pNumMembers == 5);
 
