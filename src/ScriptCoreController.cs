@@ -71,6 +71,7 @@ public class ScriptCoreController : MonoBehaviour
 					pTutorialString = "Jedi";
 				}
 				string pCurrentPlanetStr = GlobalDefines.GameDefines.GetPlanetNameFromType(GlobalInGameData._pCurrentPlanet);
+				GlobalDefines.PLANET pFinishedPlanet = GlobalInGameData._pCurrentPlanet;
 
 				string pDataName = "level" + ((int)GlobalInGameData._pCurrentMission+1).ToString() + "Star";
 				int iNumberOfStars = 0;
@@ -126,7 +127,7 @@ public class ScriptCoreController : MonoBehaviour
 				//------ send metrics
 				Facades<TrackingFacade>.Instance.LogCustomMetric("EndMission");
 				Facades<TrackingFacade>.Instance.setMetricData("stars", iNumberOfStars.ToString());
-				Facades<TrackingFacade>.Instance.LogCustomMetric("Complete" + GlobalInGameData._pCurrentPlanet);
+				Facades<TrackingFacade>.Instance.LogCustomMetric("Complete" + pFinishedPlanet);
 			}
 		}
 		else
