@@ -119,6 +119,14 @@ public class SoundManager : MonoBehaviour
 				_GuiSFXSources[i].volume = value*_cSFXVolumeRatio;
 				_GuiSFXLoopingSources[i].volume = value*_cSFXVolumeRatio;
 			}
+			
+			len = _HudSFXSources.Count;
+			
+			for(int i = 0; i< len; i++ )
+			{
+				_HudSFXSources[i].volume = value*_cSFXVolumeRatio;
+				_HudSFXLoopingSources[i].volume = value*_cSFXVolumeRatio;
+			}
 		}
 	}
 	
@@ -309,7 +317,7 @@ public class SoundManager : MonoBehaviour
 		
 		_sfxPlayingList[soundName].RemoveAll( delegate(AudioSource item) {return !item.isPlaying;});
 		
-		if(_sfxPlayingList[soundName].Count > 4)
+		if(_sfxPlayingList[soundName].Count >= _cMaxSimultaneousIdenticalSounds)
 		{
 			return;
 		}
@@ -344,6 +352,7 @@ public class SoundManager : MonoBehaviour
 		position.y = this.transform.position.y;
 		_SFXSources[_currentSource].transform.position = position;
 		_SFXSources[_currentSource].clip = _sfxLookup[soundName];
+		_SFXSources[_currentSource].volume = _volumeSFX*_cSFXVolumeRatio;
 		_SFXSources[_currentSource].Play();
 
 		if(minPitch != 1.0f || maxPitch != 1.0f)
@@ -380,7 +389,7 @@ public class SoundManager : MonoBehaviour
 		
 		_sfxPlayingList[soundName].RemoveAll( delegate(AudioSource item) {return !item.isPlaying;});
 		
-		if(_sfxPlayingList[soundName].Count > 4)
+		if(_sfxPlayingList[soundName].Count >= _cMaxSimultaneousIdenticalSounds)
 		{
 			return;
 		}
@@ -600,6 +609,7 @@ public class SoundManager : MonoBehaviour
 		}
 		
 		_GuiSFXSources[_currentSourceGui].clip = _guiSfxLookup[soundName];
+		_GuiSFXSources[_currentSourceGui].volume = _volumeSFX*_cSFXVolumeRatio;
 		_GuiSFXSources[_currentSourceGui].Play();
 		
 		_currentSourceGui++;
