@@ -585,7 +585,7 @@ public class SpawnController : MonoBehaviour
 	{
 		automaticSpawning = false;
 		_buildPointSpawnController = true;
-		if (spawnpointData == null)
+		if (spawnpointData == null || spawnpointData.Length == 0)
 		{
 			spawnpointData = new SpawnControllerSpawnPointData[1];
 		}
