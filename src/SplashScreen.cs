@@ -59,6 +59,10 @@ public class SplashScreen : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		if (backgroundTexture != null)
+		{
+			Destroy(backgroundTexture);
+		}
 		// Unity destroys the replaced instance only after Awake has pointed Instance at its
 		// successor, so this check stops that late OnDestroy from clearing the new instance.
 		if (Instance == this)
