@@ -77,6 +77,8 @@ public class TexturePack : MonoBehaviour
 			if (splitString.Length != 2)
 			{
 				Debug.LogError("Texture Pack Parse Error: " + _texture.name);
+				count--;
+				continue;
 			}
 			string name = splitString[0].Trim();
 			string data = splitString[1].Trim();
