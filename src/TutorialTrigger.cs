@@ -14,7 +14,7 @@ public class TutorialTrigger : BuildTriggerBase
 	public float timeToBeat = -1.0f;
 	
 	public float timeUntilNextRepost = -1.0f; // only show the message if it hasn't been shown in the last x seconds
-	private float _lastTriggerTime;
+	private float _lastTriggerTime = float.NegativeInfinity;
 
 	void Awake()
 	{
