@@ -36,12 +36,12 @@ public class UnitHealthTutorialTrigger : TriggerBase
 
         if (_targChar._pOwnerActor._pHealthNormalised <= 0.25f && !this._thrown25)
         {
-            _thrown25 = true;
+            _thrown25 = _thrown50 = _thrown75 = true;
             TutorialSystem.Instance.ChangeState(at25);
         }
         else if (_targChar._pOwnerActor._pHealthNormalised < 0.5f && !_thrown50)
         {
-            _thrown50 = true;
+            _thrown50 = _thrown75 = true;
             TutorialSystem.Instance.ChangeState(at50);
         }
         else if (_targChar._pOwnerActor._pHealthNormalised < 0.75f && !this._thrown75)
