@@ -65,7 +65,7 @@ public class WeaponMelee : Weapon
 
 			if (_sheatheSounds != null && _sheatheSounds.Count > 0)
 			{
-				int index = Random.Range(0, _sheatheSounds.Count - 1);
+				int index = Random.Range(0, _sheatheSounds.Count);
 
 				if (SoundManager.Instance != null)
 				{
@@ -84,7 +84,7 @@ public class WeaponMelee : Weapon
 
 			if (_unsheatheSounds != null && _unsheatheSounds.Count > 0)
 			{
-				int index = Random.Range(0, _unsheatheSounds.Count - 1);
+				int index = Random.Range(0, _unsheatheSounds.Count);
 				
 				if (SoundManager.Instance != null)
 				{
@@ -108,7 +108,7 @@ public class WeaponMelee : Weapon
 			}
 			else
 			{
-				int index = Random.Range(0, _swingSounds.Count - 1);
+				int index = Random.Range(0, _swingSounds.Count);
 				
 				if (SoundManager.Instance != null)
 				{
@@ -158,7 +158,7 @@ public class WeaponMelee : Weapon
 				
 				if (SoundManager.Instance != null && _impactSounds != null && _impactSounds.Count > 0)
 				{
-					int index = Random.Range(0, _impactSounds.Count - 1);
+					int index = Random.Range(0, _impactSounds.Count);
 					SoundManager.Instance.PlayOneShot3DSound(_impactSounds[index], _dummyChar.transform.position);
 				}
 			}
@@ -181,7 +181,7 @@ public class WeaponMelee : Weapon
 							{
 								if (SoundManager.Instance != null)
 								{
-									int index = Random.Range(0, _impactSounds.Count - 1);
+									int index = Random.Range(0, _impactSounds.Count);
 									SoundManager.Instance.PlayOneShot3DSound(_impactSounds[index], _dummyWeapon._pRootTransform.position);
 								}
 							}
