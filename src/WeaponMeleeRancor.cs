@@ -41,7 +41,7 @@ public class WeaponMeleeRancor : WeaponMelee
 				
 				if (SoundManager.Instance != null && _impactSounds != null && _impactSounds.Count > 0)
 				{
-					int index = Random.Range(0, _impactSounds.Count - 1);
+					int index = Random.Range(0, _impactSounds.Count);
 					SoundManager.Instance.PlayOneShot3DSound(_impactSounds[index], _dummyChar.transform.position);
 				}
 			}
