@@ -320,6 +320,7 @@ public class WeaponPool
 		if(GlobalDefines.GameDefines._globalDummyNeuron == null)
 		{
 			Debug.LogWarning("WeaponPool::CreateWeaponInstanceFromData - could not find the prefab Child in the weapon Data neuron. Weapon: " + type.ToString());
+			return;
 		}
 		
 		// create temporary weapon data
@@ -386,6 +387,7 @@ public class WeaponPool
 		else
 		{
 			Debug.LogWarning("WeaponPool::CreateWeaponInstanceFromData - could not create the weapon from pRefab. Prefab Name: " + GlobalDefines.GameDefines._globalDummyNeuron.Text);
+			_tempData = null;
 		}
 	}
 	
