@@ -122,7 +122,7 @@ public class WeaponRanged : Weapon
 				continue;
 			}
 			
-			if(weapon._pIdWeapon == idWeaponRanged)
+			if(weapon._pIdWeaponRanged == idWeaponRanged)
 			{
 				foundWeapon = weapon;
 				return true;
@@ -174,7 +174,7 @@ public class WeaponRanged : Weapon
 	{
 		_isFiring = true;
 		_burstFireCount = 0;
-		_burstFireNumShots = UnityEngine.Random.Range(_burstFireNumShotsMin, _burstFireNumShotsMax);
+		_burstFireNumShots = UnityEngine.Random.Range(_burstFireNumShotsMin, _burstFireNumShotsMax + 1);
 		
 		while(_burstFireCount < _burstFireNumShots)
 		{
@@ -199,7 +199,7 @@ public class WeaponRanged : Weapon
 				Vector3 toTarget = _targetPos - _muzzle.position;
 				ammoTransform.forward = toTarget.normalized;
 				
-				float rotation = 0f;
+				float rotation = UnityEngine.Random.Range(-_accuracyConeRadius, _accuracyConeRadius);
 				if(_pCharacterOwner != null && _pCharacterOwner._pAllegiance == ActorAllegiance._pPlayerAllegiance)
 				{
 					rotation *= GlobalInGameData.GetRankMultiplier(GlobalDefines.RANK_EFFECT.CONE, _pCharacterOwner._pGroup);

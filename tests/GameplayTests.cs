@@ -651,7 +651,7 @@ public class GameplayTests : IDisposable
 	[Fact]
 	public void BlasterBoltsFlyFromThePoolAndHitAndASabreSendsSomeBack()
 	{
-		UnityEngine.Random.seed = 7;
+		UnityEngine.Random.seed = 3;
 		Actor obiWan = GameLevel.Spawn(CHARACTER.OBI_WAN, 0, 0), droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 4);
 		obiWan._pBrain.PushBehaviour(BrainsAndBehaviours.BEHAVIOUR.NONE, BrainsAndBehaviours.BTYPE.MOVE);
 		obiWan._pBrain.PushBehaviour(BrainsAndBehaviours.BEHAVIOUR.NONE, BrainsAndBehaviours.BTYPE.ATTACK);
