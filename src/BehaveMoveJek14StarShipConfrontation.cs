@@ -426,6 +426,7 @@ public class BehaveMoveJek14StarShipConfrontation : BehaveBase
         // Escape lasts 10 seconds, then the next round starts with a fresh count.
         if (_timerState >= _cTimeBeforeNextDodgeRound)
         {
+            _pOwnerBrain._pOwnerActor._pNavMeshAgent.speed = _initialSpeed * (_cBaseNavigationMultiplier * (int)_pOwnerBrain._pGroup);
             _lastWasDodge = !_lastWasDodge;
             
             if (_lastWasDodge)
@@ -468,7 +469,7 @@ public class BehaveMoveJek14StarShipConfrontation : BehaveBase
     
     /// <summary>
     /// Sets agent speed to 4 × half max speed, which is twice max speed, then heads for a point 20
-    /// units along +z from home. Later moves keep this speed until NavMeshSetup next runs.
+    /// units along +z from home. UpdateEscape sets the round speed again when the next round starts.
     /// </summary>
     private void CreateMovementEscape()
     {
