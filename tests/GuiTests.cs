@@ -159,6 +159,31 @@ public class GuiTests : System.IDisposable
 	}
 
 	[Fact]
+	public void OnALowMemoryDeviceASoloDockUnloadsEveryOtherDockButTheExceptions()
+	{
+		GUILayoutFacade.IS_MONO_SCREEN_MODE = true;
+		Screen("MainMenu");
+		foreach (string name in new[] { "popUp", "UnitBuildScreen" })
+		{
+			GUIEd_Screen overlay = Screen(name).GetComponent<GUIEd_Screen>();
+			overlay.overlay = true;
+			overlay.modal = true;
+		}
+		Screen("Game").GetComponent<GUIEd_Screen>().solo = true;
+		StandIn.RunFrame();
+		Go("", "MainMenu");
+		Go("MainMenu", "UnitBuildScreen");
+		Go("UnitBuildScreen", "popUp");
+
+		Go("popUp", "Game");
+		StandIn.RunFrame();
+		Assert.Null(_layout.GetDock("MainMenu"));
+		Assert.Null(_layout.GetDock("popUp"));
+		Assert.NotNull(_layout.GetDock("UnitBuildScreen"));
+		Assert.True(_layout.GetDock("Game").active);
+	}
+
+	[Fact]
 	public void ButtonsIgnoreInputOutsideTheirMaskOrWhileInactive()
 	{
 		GuiTestScreen menu = Screen("MainMenu");
