@@ -78,6 +78,14 @@ public class CoreTests : IDisposable
 		Assert.Equal(1, probe.Count(Neuron.INITIALISE_STRING));
 		Assert.True(ticks >= 1);
 		Assert.Equal(ticks + 2, probe.Count(Neuron.TICK_STRING));
+
+		// the late tick reaches its own relays, also when they are as many as the tick's
+		ProbeNeuron late = (ProbeNeuron)Neuron.generate("<probe name=\"late\"/>");
+		int relays = root.GetTickRelayList().numChildren;
+		for (int i = 0; i < relays; i++)
+			(Extensions.CreateNode("late" + i, "relay", root.GetLateTickRelayList(), "") as Relay).SetTarget(late);
+		StandIn.RunFrames(3);
+		Assert.Equal(3 * relays, late.Count("lateTick"));
 	}
 
 	[Fact]

@@ -379,6 +379,14 @@ public class TriggerTests : IDisposable
 		SquadPlayer._pInstance.DamageAllMembers(1000f, DAMAGE_TYPE.LAZER);
 		StandIn.RunFrames(23);
 		Assert.Same(opaque, roofRenderer.sharedMaterial);
+
+		// a unit that leaves before the fade-out ends brings it back too
+		Actor passing = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 10);
+		StandIn.RunFrames(6);
+		GameLevel.Teleport(passing, 0, 0);
+		StandIn.RunFrames(30);
+		Assert.True(roofRenderer.enabled);
+		Assert.Same(opaque, roofRenderer.sharedMaterial);
 	}
 
 	/// A neuron a level event is aimed at: it keeps the names of the messages it gets.
@@ -417,7 +425,7 @@ public class TriggerTests : IDisposable
 		FadeMusicOnSignal fade = GameLevel.Place<FadeMusicOnSignal>("Fade", Vector3.zero, f => f.fadeTime = 0.5f);
 		SendEventsOnSignal events = GameLevel.Place<SendEventsOnSignal>("OpenDoorEvent", Vector3.zero, e =>
 		{
-			e.events = new[] { new GUIEd_Event { target = "/levelProbe", message = "doorOpened", arguments = new[] { new GUIEd_EventArg { key = "door", value = "east" } } } };
+			e.events = new[] { new GUIEd_Event { target = "/levelProbe", message = "doorOpened", arguments = new[] { new GUIEd_EventArg { key = "door", value = "east & west" } } } };
 			e.onLoadComplete = Signals(false, Receiver(fade));
 		});
 		SendSignalsOnTrigger plate = GameLevel.Volume<SendSignalsOnTrigger>(new Vector3(0, 0, 10), new Vector3(4, 4, 4), p =>
@@ -448,7 +456,7 @@ public class TriggerTests : IDisposable
 		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 1, 10);
 		StandIn.RunFrames(2);
 		Assert.True(door == null);
-		Assert.Equal(new[] { "doorOpened:east" }, probe.received);
+		Assert.Equal(new[] { "doorOpened:east & west" }, probe.received);
 		Assert.True(StandIn.RunUntil(() => !SoundManager.Instance.CurrentMusicPlaying, 30));
 
 		GameLevel.Teleport(clone, 5, 5);
@@ -588,6 +596,11 @@ public class TriggerTests : IDisposable
 			t.playerMovebackLocation = LevelTests.Marker("Back", new Vector3(0, 0, 5));
 			t._numTimesToTrigger = -1;
 		});
+		GameLevel.Volume<TutorialTrigger>(new Vector3(0, 0, 30), _cBox, t =>
+		{
+			t.triggerState = TutorialSystem.STATE.TURN_BACK;
+			t.timeUntilNextRepost = 30f;
+		});
 		GameLevel.Volume<AchievementTrigger>(new Vector3(10, 0, 0), _cBox, t => t.keyName = "planet2Shortcut");
 		GameLevel.Volume<MissionObjectiveTrigger>(new Vector3(10, 0, 0), _cBox, t => t.objectiveID = 2);
 		GameLevel.Place<TutorialCollateralTracker>("CollateralTracker", Vector3.zero, t =>
@@ -608,6 +621,11 @@ public class TriggerTests : IDisposable
 		GameLevel.Spawn(CHARACTER.OBI_WAN, 1, 10);
 		StandIn.RunFrames(2);
 		Assert.Equal(TutorialSystem.STATE.THREEPIO_FOUND, tutorial._pState);
+		// a reposting message shows the first time, early in the level too
+		GameLevel.Teleport(clone, 0, 30);
+		StandIn.RunFrames(3);
+		Assert.True(Time.time < 30f);
+		Assert.Equal(TutorialSystem.STATE.TURN_BACK, tutorial._pState);
 
 		foreach (TutorialSystem.STATE state in new[] { TutorialSystem.STATE.MISSION3_HEALTH75, TutorialSystem.STATE.MISSION3_HEALTH50, TutorialSystem.STATE.MISSION3_HEALTH25 })
 		{
@@ -635,6 +653,16 @@ public class TriggerTests : IDisposable
 		Assert.Equal(1, GlobalInGameData._pCollateralDestroyTally);
 		StandIn.RunFrame();
 		Assert.Equal(TutorialSystem.STATE.PILOT_RESCUED, tutorial._pState);
+
+		// one hit past every threshold, then more damage: the script does not step back
+		Actor hurt = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		hurt.TakeDamage(hurt._pHealthMax * 0.8f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		Assert.Equal(TutorialSystem.STATE.MISSION3_HEALTH25, tutorial._pState);
+		for (int i = 0; i < 2; i++)
+		{
+			hurt.TakeDamage(hurt._pHealthMax * 0.05f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+			Assert.Equal(TutorialSystem.STATE.MISSION3_HEALTH25, tutorial._pState);
+		}
 	}
 
 	[Fact]
