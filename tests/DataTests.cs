@@ -124,6 +124,7 @@ public class DataTests : IDisposable
 		native.SendMessage("ClearAllSaves");
 		Assert.False(PlayerPrefs.HasKey(progress) || PlayerPrefs.HasKey(menu));
 		Assert.DoesNotContain(progress, SaveDataFacade.GetTitleSaveKeys() ?? new string[0]);
+		Assert.Null(SaveDataFacade.GetTitleSaveKeys());
 		SetLevel(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_1, ALLEGIANCE.JEDI, 1);
 		_data.LoadAllData();
 		Assert.Equal(1, Level(DATA_PARAM.LVL_STARS, MISSION.CORUSCANT_1, ALLEGIANCE.JEDI));
@@ -386,6 +387,20 @@ public class DataTests : IDisposable
 		Assert.Equal(1, Playing(go, "sfx_blast"));
 		Assert.Equal(1, Playing(go, "gu_back_01"));
 		Assert.Equal(1, Playing(go, "hu_mission_complete"));
+
+		// a GUI sound at its own volume leaves the next one at the effects volume; at most four identical 3D sounds
+		sound.volumeSFX = 0.8f;
+		sound.PlayOneShotSoundGui("gu_back_01", 0.25f, true);
+		sound.PlayOneShotSoundGui("gu_back_01");
+		AudioSource back = Array.Find(go.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip != null && s.clip.name == "gu_back_01");
+		Assert.Equal(0.8f * 0.75f, back.volume, 3);
+		StandIn.RunFrames(5);
+		for (int i = 0; i < 6; i++)
+		{
+			sound.PlayOneShot3DSound("sfx_blast", Vector3.one);
+			StandIn.RunFrames(4);
+		}
+		Assert.Equal(4, Playing(go, "sfx_blast"));
 
 		sound.FadeMusicOut(0.5f);
 		Assert.True(StandIn.RunUntil(() => !sound.CurrentMusicPlaying, 30));

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using DeepThought;
 using GlobalDefines;
@@ -245,6 +247,17 @@ public class ScreensTests : IDisposable
 		Press("tick");
 		Assert.Equal("MainMenu", Host.CurrentLocation);
 		Assert.Contains("Application.OpenURL: http://coolstuff.example/", _console.ToString());
+
+		// a connection check that gets no answer in time counts as offline: the menu tells the player to connect
+		TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+		silent.Start();
+		ExternalMessageHandler.Instance.gameObject.SendMessage("OnSuccessfulFirstConnectionToInternet", "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
+		Press("coolStuff");
+		StandIn.RunFrames(200);
+		Assert.Equal("MainMenu", Host.CurrentLocation);
+		Assert.NotNull(EtceteraAndroid.alertButtons);
+		EtceteraAndroid.alertButtons = null;
+		silent.Stop();
 	}
 
 	[Fact]
@@ -477,6 +490,15 @@ public class ScreensTests : IDisposable
 		StandIn.RunFrames(110);
 		Assert.False(Shown("achievement"));
 
+		// an achievement shown just before the last one's time is up gets its own full time
+		ScreenControllerHud.Instance.ShowAchievementBox();
+		StandIn.RunFrames(94);
+		ScreenControllerHud.Instance.ShowAchievementBox();
+		StandIn.RunFrames(30);
+		Assert.True(Shown("achievement"));
+		StandIn.RunFrames(110);
+		Assert.False(Shown("achievement"));
+
 		// the mission script's tutorial box slides in with its text and the side's avatar, and out again
 		ScreenControllerHud.Instance.SetTutorialText("TUTORIAL_MOVE");
 		ScreenControllerHud.Instance.ShowTutorialBox();
@@ -565,6 +587,21 @@ public class ScreensTests : IDisposable
 		Assert.Equal("Game", Host.CurrentLocation);
 		Assert.True(GlobalInGameData._pHasBuilt);
 		Assert.True(Shown("pause"));
+
+		// a point whose prices rise over time: a minute in, a unit costs its price times the rise, rounded, and the
+		// plus button is dimmed while that can't be paid
+		point.costOverTime = 1.25f;
+		GlobalInGameData._pLevelStartTime = Time.time - 60f;
+		int scaled = Mathf.RoundToInt(clone.purchaseValue * 1.25f);
+		GlobalInGameData._pCurrency = scaled - 1;
+		Tap(point.transform.position);
+		Press("troops");
+		Assert.Equal(scaled.ToString(), Text("cost1"));
+		Assert.False(Element("plusBtn_1").isInteractive);
+		Press("close");
+		Assert.Equal("Game", Host.CurrentLocation);
+		point.costOverTime = 0f;
+		GlobalInGameData._pCurrency = 500;
 
 		// the level's build point is a checkpoint from the start: a wipe returns the squad to it
 		SquadPlayer._pInstance.DamageAllMembers(1000f, DAMAGE_TYPE.LAZER);
