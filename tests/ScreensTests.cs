@@ -894,6 +894,25 @@ public class ScreenBehavioursTests : IDisposable
 		StandIn.RunFrames(16);
 		Assert.Equal(1f, fade.visibility);
 		Assert.False(fade.IsFading());
+
+		// the mission's end asks for a fade-out while the fade-in after a respawn still runs
+		fade.visibility = 0f;
+		fade.FadeIn(0);
+		StandIn.RunFrames(3);
+		float seen = -1f;
+		fade.FadeOut(0, () => { called++; seen = fade.visibility; });
+		StandIn.RunFrames(20);
+		Assert.Equal(2, called);
+		Assert.Equal(0f, seen);
+
+		// asked during a fade-out, it calls back when that fade-out ends
+		fade.FadeIn(0);
+		StandIn.RunFrames(16);
+		fade.FadeOut(0.1f);
+		StandIn.RunFrames(3);
+		fade.FadeOut(0, () => called++);
+		StandIn.RunFrames(25);
+		Assert.Equal(3, called);
 	}
 
 	[Fact]
