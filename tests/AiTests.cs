@@ -117,6 +117,7 @@ public class AiTests : IDisposable
 
 		Assert.Equal(BEHAVIOUR.MOVE_STARSHIP_SWEEP, tie._pBrain._pMoveBehaviour._pBehaviour);
 		Assert.True(StandIn.RunUntil(() => tie.transform.position.z < -10f, 150));
+		Assert.True(StandIn.RunUntil(() => !tie._pIsInCameraViewPart, 60));
 		Assert.True(StandIn.RunUntil(() => tie.transform.position.z > 10f, 150));
 
 		Assert.True(xWing._pHealth < health);
@@ -143,6 +144,7 @@ public class AiTests : IDisposable
 	[Fact]
 	public void Jek14DodgesAndFleesThenConfrontsLayingMines()
 	{
+		UnityEngine.Random.seed = 1;
 		GameLevel.Spawn(CHARACTER.X_WING, 0, 0);
 		Actor jek = GameLevel.Spawn(CHARACTER.JEK_14_STARFIGHTER, 0, 30);
 		BrainActorBase brain = jek._pBrain;
@@ -150,8 +152,12 @@ public class AiTests : IDisposable
 		brain.PushBehaviour(BEHAVIOUR.ATTACK_RANGED_JEK14_BOSS, BTYPE.ATTACK, true);
 
 		Assert.True(StandIn.RunUntil(() => jek.transform.position.x < -8f, 60));
+		float dodge = jek._pNavMeshAgent.speed;
 		Assert.True(StandIn.RunUntil(() => jek.transform.position.x > 8f, 120));
 		Assert.True(StandIn.RunUntil(() => jek.transform.position.z > 48f, 300));
+		// ten seconds on, the next round of dodges is flown at the dodge speed again
+		Assert.True(StandIn.RunUntil(() => jek.transform.position.z < 40f, 400));
+		Assert.Equal(dodge, jek._pNavMeshAgent.speed);
 		Assert.Equal(0, CountOut("ExplosiveMine"));
 
 		brain.PopBehaviour(BEHAVIOUR.MOVE_JEK14_STARSHIP_FLEE, BTYPE.MOVE);
@@ -180,6 +186,18 @@ public class AiTests : IDisposable
 
 		Assert.True(StandIn.RunUntil(() => !artoo._pIsMoving && Vector3.Distance(artoo.transform.position, clone.transform.position) < 8f, 300));
 		Assert.InRange(Vector3.Distance(artoo.transform.position, SquadPlayer._pInstance._pPosition), Mathf.Sqrt(10), Mathf.Sqrt(30));
+	}
+
+	[Fact]
+	public void SquadSideUnitIsNotSteeredByKeepingWithinRangeOfTheSquad()
+	{
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		Actor droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 45);
+		droid._pBrain.PushBehaviour(BEHAVIOUR.NONE, BTYPE.MOVE);
+		clone._pBrain.PushBehaviour(BEHAVIOUR.MOVE_WITHIN_RANGE_OF_SQUAD, BTYPE.MOVE);
+
+		StandIn.RunFrames(100);
+		Assert.Equal(Vector3.zero, clone.transform.position);
 	}
 
 	[Fact]
@@ -262,6 +280,27 @@ public class AiTests : IDisposable
 		GlobalInGameData._pBuildScreenActive = false;
 		StandIn.RunFrames(10);
 		Assert.NotEqual(droidAt, droid.transform.position);
+	}
+
+	[Fact]
+	public void WalkerTurretTurnsWithinItsLimitsOntoItsTargetAndHoldsThere()
+	{
+		Actor atte = GameLevel.Spawn(CHARACTER.AT_TE, 0, 0);
+		atte._pBrain.PushBehaviour(BEHAVIOUR.NONE, BTYPE.MOVE);
+		GameLevel.CharacterPrefab(CHARACTER.CHILD_CHAR);
+		GameObject turret = GameLevel.Child(atte._pCharacter.gameObject, "Turret", new Vector3(0, 2, 0)).gameObject;
+		turret.SetActive(false);
+		ActorChildChar child = turret.AddComponent<ActorChildChar>();
+		GameLevel.Set(child, "_characterType", CHARACTER.CHILD_CHAR);
+		child._parentCharacter = atte._pCharacter;
+		child._yRotRange = new Vector2(60, -30);
+		turret.SetActive(true);
+		Actor droid = GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 7, 7);
+		droid._pBrain.PushBehaviour(BEHAVIOUR.NONE, BTYPE.MOVE);
+
+		// centred on 15 and swinging 45 either way, it turns onto the droid 45 degrees right and stays
+		StandIn.RunFrames(60);
+		Assert.InRange(child.transform.localEulerAngles.y, 43f, 47f);
 	}
 
 	[Fact]

@@ -591,6 +591,17 @@ public class GameplayTests : IDisposable
 		StandIn.RunFrames(2);
 		Assert.True(tutorial._pState == TutorialSystem.STATE.MISSION_FAILED || tutorial._pState == TutorialSystem.STATE.MISSION_FAILED_NO_PROMPT);
 		Assert.Equal(0f, Time.timeScale);
+
+		// once the mission has failed, a wipe's fade ends without a return to a checkpoint, though one is affordable
+		GameLevel.CameraRig(new Vector3(0, 20, -20));
+		GlobalInGameData._pCurrentBuildPoint = null;
+		GlobalInGameData._pCurrency = 10;
+		clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		StandIn.RunFrames(2);
+		clone.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
+		StandIn.RunFrames(2);
+		Assert.True(GlobalInGameData._pCurrentBuildPoint == null);
+		Assert.False(GlobalInGameData._pInBuildPoint);
 	}
 
 	static BuildPointControlTrigger CapturePoint(BuildPoint point, TutorialSystem.STATE firstCap, SpawnController enemySpawner)
@@ -659,6 +670,9 @@ public class GameplayTests : IDisposable
 
 		Assert.True(StandIn.RunUntil(() => GameObject.Find("redLaser(Clone)") != null, 120));
 		Ammo bolt = GameObject.Find("redLaser(Clone)").GetComponent<Ammo>();
+		WeaponRanged shooter = null;
+		Assert.True(WeaponRanged.FindWeaponRanged(GameLevel.Get<int>(bolt, "_ownerIdWeaponRanged"), ref shooter));
+		Assert.Same(droid._pCharacter, shooter._pCharacterOwner);
 		Assert.True(bolt.transform.forward.z < -0.9f);
 		float hit = 0f, reflected = 0f;
 		Assert.True(StandIn.RunUntil(() =>
@@ -840,5 +854,14 @@ public class GameplayTests : IDisposable
 		Vector3 spawnAt = point._pSpawnController.GetSpawnPointPosition(0);
 		Assert.True(Vector3.Distance(spawnAt, point.transform.position) > 0.5f);
 		Assert.All(Alive(CHARACTER.CLONE_TROOPER), c => Assert.True(Vector3.Distance(c.transform.position, spawnAt) < 3f));
+
+		// one whose spawner came with an empty list of points builds at a point of its own all the same
+		BuildPoint bare = GameLevel.BuildPoint(new Vector3(20, 0, 10),
+			b => b.GetComponent<SpawnController>().spawnpointData = new SpawnController.SpawnControllerSpawnPointData[0], CHARACTER.CLONE_TROOPER);
+		SquadPlayer._pInstance.ClearAllMembers(true);
+		StandIn.RunFrames(2);
+		bare.BuildUnit(CHARACTER.CLONE_TROOPER);
+		StandIn.RunFrames(2);
+		Assert.Equal(1, SquadPlayer._pInstance._pNumMembers);
 	}
 }
