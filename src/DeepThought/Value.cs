@@ -137,7 +137,7 @@ namespace DeepThought
 			setNumber( value, false );
 		}
 
-		public void setNumber( float value, bool b )
+		public void setNumber( float value, bool force )
 		{
 			bool changed = _type != _cNumber || _number != value;
 			if( changed )
@@ -146,7 +146,7 @@ namespace DeepThought
 				_number = value;
 				_text = null;
 			}
-			notify( changed || b );
+			notify( changed || force );
 		}
 
 		public void setText( string value )
@@ -154,13 +154,13 @@ namespace DeepThought
 			setText( value, false );
 		}
 
-		public void setText( string value, bool b )
+		public void setText( string value, bool force )
 		{
 			value = value ?? System.String.Empty;
 			bool changed = _type != _cText || _text != value;
 			_type = _cText;
 			_text = value;
-			notify( changed || b );
+			notify( changed || force );
 		}
 
 		public void setBoolean( bool value )
@@ -168,12 +168,12 @@ namespace DeepThought
 			setBoolean( value, false );
 		}
 
-		public void setBoolean( bool value, bool b )
+		public void setBoolean( bool value, bool force )
 		{
 			bool changed = _type != _cBoolean || _boolean != value;
 			_type = _cBoolean;
 			_boolean = value;
-			notify( changed || b );
+			notify( changed || force );
 		}
 
 		public void setNeuron( Neuron value )
