@@ -489,35 +489,35 @@ namespace DeepThought
 			return value;
 		}
 
-		public string getText( string childName )
+		public string getText( string path )
 		{
-			return valueAt( childName ).getText();
+			return valueAt( path ).getText();
 		}
 
-		public float getNumber( string childName )
+		public float getNumber( string path )
 		{
-			return valueAt( childName ).getNumber();
+			return valueAt( path ).getNumber();
 		}
 
-		public bool getBoolean( string childName )
+		public bool getBoolean( string path )
 		{
-			return valueAt( childName ).getBoolean();
+			return valueAt( path ).getBoolean();
 		}
 
 		/// sets the value at path, creating the neuron when missing
-		public void setValue( string childName, float value )
+		public void setValue( string path, float value )
 		{
-			getNeuron( childName, true ).getValue( true ).setNumber( value );
+			getNeuron( path, true ).getValue( true ).setNumber( value );
 		}
 
-		public void setValue( string childName, bool value )
+		public void setValue( string path, bool value )
 		{
-			getNeuron( childName, true ).getValue( true ).setBoolean( value );
+			getNeuron( path, true ).getValue( true ).setBoolean( value );
 		}
 
-		public void setValue( string childName, string value )
+		public void setValue( string path, string value )
 		{
-			getNeuron( childName, true ).getValue( true ).setText( value );
+			getNeuron( path, true ).getValue( true ).setText( value );
 		}
 		#endregion
 
