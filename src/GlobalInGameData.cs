@@ -1025,10 +1025,10 @@ public class GlobalInGameData
 		
         for ( int i = 0 ; i < (int)GlobalDefines.GROUP.NUM_GROUPS ; ++i )
         {
-            _rankOfGroup[i] = 9898989;
+            _rankOfGroup[i] = GlobalDefines.GameDefines._cInvalidInt;
             for ( int j = 0 ; j < (int)GlobalDefines.RANK_EFFECT.NUM_RANK_EFFECTS ; ++j )
             {
-                _rankEffects[i,j] = 98989896f;
+                _rankEffects[i,j] = GlobalDefines.GameDefines._cInvalidFloat;
             }
         }
 	}
@@ -1063,7 +1063,7 @@ public class GlobalInGameData
             return 0;
         }
         
-        if (_rankOfGroup[(int)groupType] == 9898989)
+        if (_rankOfGroup[(int)groupType] == GlobalDefines.GameDefines._cInvalidInt)
         {
             _rankOfGroup[(int)groupType] = 0;
             if (_pGameDataFacade.LookUpRankNumberDataNeuron(_pRankPlayerCurrent, out _dummyNeuron1))
@@ -1101,7 +1101,7 @@ public class GlobalInGameData
 			return retVal;
         }
         
-		if ( _rankEffects[(int)groupType,(int)rankEffect] == 98989896f )
+		if ( _rankEffects[(int)groupType,(int)rankEffect] == GlobalDefines.GameDefines._cInvalidFloat )
 		{
 	        _rankEffects[(int)groupType,(int)rankEffect] = 1.0f;
 	        if (_pGameDataFacade.LookUpRankNumberDataNeuron(_pRankPlayerCurrent, out _dummyNeuron1))

@@ -68,7 +68,7 @@ public abstract class ScreenController : MonoBehaviour
 			{
 				return _element_Ed.OnGetAnimParametric();
 			}
-			return 9.8989896e+07f;
+			return GlobalDefines.GameDefines._cInvalidFloat;
 		}
 		internal bool GetAnimPlaying()
 		{

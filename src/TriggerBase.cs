@@ -14,7 +14,7 @@ public abstract class TriggerBase : MonoBehaviour
 		ALL = 5,
 	}
 
-	private const float NO_MORE_TRIGGERS = 9.8989896e+07f;
+	private const float NO_MORE_TRIGGERS = GameDefines._cInvalidFloat;
 	private const int INFINITY = -1;
 
 	public bool _triggerOnPlayer = true;
