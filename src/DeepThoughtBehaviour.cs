@@ -288,7 +288,7 @@ public sealed class DeepThoughtBehaviour : MonoBehaviour
     /*
     * Bodge things that error if put in neuron.OnGUI
     */
-    public float totalFadeAlpha = (float)0;
+    public float totalFadeAlpha = 0f;
     public Texture2D blackTexture;
 
     void setGUIAlpha(float newAlpha)
