@@ -168,7 +168,7 @@ public class Ammo : MonoBehaviour
         this._ray.direction = this.transform.forward;
 
         // build layers to ignore
-        this._mask = (1 << Mathf.FloorToInt(ownerLayer)) | (1 << 16) | (1 << 19) | (1 << 14);
+        this._mask = (1 << Mathf.FloorToInt(ownerLayer)) | (1 << GlobalDefines.GameDefines._cLayerTriggers) | (1 << GlobalDefines.GameDefines._cLayerUnitClickBox) | (1 << GlobalDefines.GameDefines._cLayerBuildPoint);
         this._mask = ~this._mask;
         Physics.Raycast(this._ray, out this._hitInfo, float.PositiveInfinity, this._mask);
 
@@ -176,8 +176,8 @@ public class Ammo : MonoBehaviour
         if (this._hitInfo.collider != null)
         {
             // if hit another ammo collider as the ray will have started there, return false
-            if (this._hitInfo.collider.gameObject.layer == 18 ||
-                this._hitInfo.collider.gameObject.layer == 9)
+            if (this._hitInfo.collider.gameObject.layer == GlobalDefines.GameDefines._cLayerWalls ||
+                this._hitInfo.collider.gameObject.layer == GlobalDefines.GameDefines._cLayerEnvironment)
             {
                 AmmoPool._pInstance.FreeAmmo(this._ammo, this._idAmmo, this._ownerIdWeaponRanged);
                 return false;
@@ -240,7 +240,7 @@ public class Ammo : MonoBehaviour
             && this._actorToDamage._pIsAlive 
             && this._actorToDamage._pCharacter != null)
         {
-            this._mask = (1 << Mathf.FloorToInt(this._actorToDamage._pCharacter.gameObject.layer)) | (1 << 16) | (1 << 19) | (1 << 14);
+            this._mask = (1 << Mathf.FloorToInt(this._actorToDamage._pCharacter.gameObject.layer)) | (1 << GlobalDefines.GameDefines._cLayerTriggers) | (1 << GlobalDefines.GameDefines._cLayerUnitClickBox) | (1 << GlobalDefines.GameDefines._cLayerBuildPoint);
             this._mask = ~this._mask;
         }
 

@@ -66,7 +66,7 @@ public class BehaveAttackRangedCorporateDroid : BehaveBase
                         // Shift binds tighter than OR, so the mask holds the owner's own layer
                         // plus layers 16, 19 and 14. Inverting it excludes exactly those layers,
                         // so the ray cannot stop on the owner itself.
-                        _mask = 1 << _pOwnerBrain._pOwnerActor._pCharacter.gameObject.layer | 1 << 16 | 1 << 19 | 1 << 14;
+                        _mask = 1 << _pOwnerBrain._pOwnerActor._pCharacter.gameObject.layer | 1 << GlobalDefines.GameDefines._cLayerTriggers | 1 << GlobalDefines.GameDefines._cLayerUnitClickBox | 1 << GlobalDefines.GameDefines._cLayerBuildPoint;
                         _mask = ~_mask;
 
                         // The bool result is ignored. As an out argument, _hitInfo is rewritten on
@@ -77,7 +77,7 @@ public class BehaveAttackRangedCorporateDroid : BehaveBase
                         {
                             // Only hits on layers 18 and 9 cancel the shot; any other hit,
                             // including the target itself, still fires.
-                            if (_hitInfo.collider.gameObject.layer == 18 || _hitInfo.collider.gameObject.layer == 9)
+                            if (_hitInfo.collider.gameObject.layer == GlobalDefines.GameDefines._cLayerWalls || _hitInfo.collider.gameObject.layer == GlobalDefines.GameDefines._cLayerEnvironment)
                             {
                                 doShoot = false;
                             }

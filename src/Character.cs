@@ -684,12 +684,12 @@ public class Character : MonoBehaviour
 		{
 			case GlobalDefines.ALLEGIANCE.JEDI:
 			{
-				gameObject.layer = 13;
+				gameObject.layer = GlobalDefines.GameDefines._cLayerJedi;
 				break;
 			}
 			case GlobalDefines.ALLEGIANCE.SITH:
 			{
-				gameObject.layer = 12;
+				gameObject.layer = GlobalDefines.GameDefines._cLayerSith;
 				break;
 			}
 		}

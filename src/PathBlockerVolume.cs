@@ -85,7 +85,7 @@ public class PathBlockerVolume : MonoBehaviour
 		_dummyRay.origin 	 = intersectPos;
 		_dummyRay.direction = GlobalInGameData._pActiveCamera.transform.forward;
 
-		int TROOP_ATTACK_MOVE_LAYER_MASK =(1<<11);
+		int TROOP_ATTACK_MOVE_LAYER_MASK =(1<<GlobalDefines.GameDefines._cLayerNavMesh);
 		if( Physics.Raycast(_dummyRay, out _dummyHitInfo, float.PositiveInfinity, TROOP_ATTACK_MOVE_LAYER_MASK ) )
 		{
 			meshPos = _dummyHitInfo.point;

@@ -152,7 +152,7 @@ public class WeaponMelee : Weapon
 
 		if( _dummyChar != null && _dummyChar._pOwnerActor != null && _dummyChar._pOwnerActor._pIsAlive) 
 		{
-			if(ActorAllegiance.IsEnemy(_dummyChar._pAllegiance, this._ownerCharacter._pAllegiance) || _dummyChar.gameObject.layer == 15)
+			if(ActorAllegiance.IsEnemy(_dummyChar._pAllegiance, this._ownerCharacter._pAllegiance) || _dummyChar.gameObject.layer == GlobalDefines.GameDefines._cLayerCollateral)
 			{
 				_dummyChar._pOwnerActor.TakeDamage(_pDamage, _pDamageType, other.bounds.center, (_dummyChar._pOwnerActor._pTargetPos - other.bounds.center).normalized);
 				

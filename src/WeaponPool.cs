@@ -52,7 +52,7 @@ public class WeaponPool
 			{
 				_weaponObj.SetActive(false);
 				_weaponObj.transform.parent = null;
-				GlobalDefines.GameDefines.SetLayerRecursively(_weaponObj, 0);
+				GlobalDefines.GameDefines.SetLayerRecursively(_weaponObj, GlobalDefines.GameDefines._cLayerDefault);
                 _weaponScript.ResetOnStopUse();
 			}
 		}
