@@ -343,7 +343,7 @@ public class BuildPoint : MonoBehaviour {
     {
 	    // The squad is capped at five members; at the cap the build only logs a message. CanBuild
 	    // applies the same limit.
-	    if (SquadPlayer._pInstance._pNumMembers >= 5)
+	    if (SquadPlayer._pInstance._pNumMembers >= GlobalDefines.GameDefines._cPlayerSquadMembersMax)
 	    {
 		    OnBuildFailed();
 		    return;
@@ -357,7 +357,7 @@ public class BuildPoint : MonoBehaviour {
 
 	public bool CanBuild()
 	{
-		return SquadPlayer._pInstance._pNumMembers < 5;
+		return SquadPlayer._pInstance._pNumMembers < GlobalDefines.GameDefines._cPlayerSquadMembersMax;
 	}
 
     public void OnBuildFailed()

@@ -142,8 +142,8 @@ public class ScreenControllerMainMenu : ScreenController {
 
         if (requestedMissionNo < 0)
             requestedMissionNo = 0;
-        else if (requestedMissionNo > 14)
-            requestedMissionNo = 14;
+        else if (requestedMissionNo > GlobalDefines.GameDefines._cLastMissionIndex)
+            requestedMissionNo = GlobalDefines.GameDefines._cLastMissionIndex;
 
         GlobalDefines.MISSION newMission = (GlobalDefines.MISSION)requestedMissionNo;
         GlobalInGameData._pCurrentPlanet = GlobalDefines.GameDefines.GetPlanetTypeFromMissionType(newMission);

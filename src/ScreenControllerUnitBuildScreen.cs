@@ -219,7 +219,7 @@ public class ScreenControllerUnitBuildScreen : ScreenController
 		{
 			_dummyString = SquadPlayer._pInstance._pNumMembers.ToString() ;
 			_dummyString += @"/";
-			_dummyString += 5.ToString();
+			_dummyString += GameDefines._cPlayerSquadMembersMax.ToString();
 			_currentMaxUnitsLbl.guiText = _dummyString;
 		}
 		
@@ -350,7 +350,7 @@ public class ScreenControllerUnitBuildScreen : ScreenController
 	// AND RESEND THE CORRECT INFORMATION
     void OnUnitNumbersChanged()
     {
-		if ( SquadPlayer._pInstance._pNumMembers == 5 )
+		if ( SquadPlayer._pInstance._pNumMembers == GameDefines._cPlayerSquadMembersMax )
 		{
 		    _currentMaxUnitsLbl_Ed.topLeft =  unitsMaxedCol;
 		    _currentMaxUnitsLbl_Ed.topRight = unitsMaxedCol;
@@ -968,7 +968,7 @@ public class ScreenControllerUnitBuildScreen : ScreenController
 			charCost = Mathf.Max(charCost, _currentCosts[slotNumber]);
 		}
 
-		bool maxedUnits = (SquadPlayer._pInstance._pNumMembers == 5);
+		bool maxedUnits = (SquadPlayer._pInstance._pNumMembers == GameDefines._cPlayerSquadMembersMax);
 
         switch (slotNumber)
         {

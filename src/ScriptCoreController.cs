@@ -10,8 +10,8 @@ public class ScriptCoreController : MonoBehaviour
 		Debug.Log( "ScriptCoreController Created...................." );
 		
 		// Setting some defaults - this is where we change these, not in prefabs or Actor class
-		SquadPlayer._pInstance._pMaxTargetersPerTarget = 15;
-		SquadAi._pInstance._pMaxTargetersPerTarget = 4;
+		SquadPlayer._pInstance._pMaxTargetersPerTarget = GlobalDefines.GameDefines._cSquadMaxTargetersPlayer;
+		SquadAi._pInstance._pMaxTargetersPerTarget = GlobalDefines.GameDefines._cSquadMaxTargetersAi;
     }
 	
     void Start()
@@ -102,7 +102,7 @@ public class ScriptCoreController : MonoBehaviour
 						GlobalInGameData._pRateAppPrompt = true;
 					}
 				}
-				if( iNumberOfStars > 0 && (int)GlobalInGameData._pCurrentMission <= 14 )
+				if( iNumberOfStars > 0 && (int)GlobalInGameData._pCurrentMission <= GlobalDefines.GameDefines._cLastMissionIndex )
 				{
 					// unlock the new planet if we just finished the last level on this planet
 					if( GlobalInGameData._pCurrentMission != GlobalDefines.MISSION.CORUSCANT2_4 && GlobalDefines.GameDefines.IsLastMissionOnPlanet( GlobalInGameData._pCurrentMission ) )
@@ -117,7 +117,7 @@ public class ScriptCoreController : MonoBehaviour
 					GlobalInGameData._pHasUnlockedAchievement = GlobalInGameData._pHasNewAchievments;
 					GlobalInGameData._pGameDataFacade.Save( GlobalDefines.GameDefines._cSaveTarget_MenuData );	
 				}
-				if( iNumberOfStars > 0 && (int)GlobalInGameData._pCurrentMission <= 14 )
+				if( iNumberOfStars > 0 && (int)GlobalInGameData._pCurrentMission <= GlobalDefines.GameDefines._cLastMissionIndex )
 				{
 					// ONLY unlock bonus missions for main 15 missions
 					GlobalInGameData._pGameDataFacade.UnlockBonusLevelsForCurrentMission();
