@@ -133,7 +133,7 @@ public class ActorChildChar : Actor
     {
         base.Start();
 
-		// Example: limits (-30, 60) give a range of 45 and a centre of 60 - 45 = 15, so the actor
+		// Example: limits (-30, 60) give a range of 45 and a centre of (-30 + 60) / 2 = 15, so the actor
 		// turns between -30 and 60 degrees.
 		_rotRange = Mathf.Abs(_yRotRange.x - _yRotRange.y)*0.5f;
 		_midRotation = (_yRotRange.x + _yRotRange.y)*0.5f;
