@@ -248,12 +248,15 @@ public class ActorChildChar : Actor
 			_dummyVec1.y = 0;
 			_dummyVec1.Normalize();
 
-            _dummyVec2 = transform.rotation * Quaternion.Euler(0, _midRotation - _currentRotation, 0) * _originalForwardLocal;
+			// The actor's world rotation turned back to its centre angle.
+			Quaternion centreRotation = transform.rotation * Quaternion.Euler(0, _midRotation - _currentRotation, 0);
+
+            _dummyVec2 = centreRotation * _originalForwardLocal;
 			// Unsigned angle between the world forward at the centre angle and the flattened target
 			// direction, capped at the half range.
 			float angRotValueFromMid = Mathf.Clamp(Vector3.Angle(_dummyVec2, _dummyVec1), 0.0f, _rotRange);
 
-            _dummyVec2 = transform.rotation * Quaternion.Euler(0, _midRotation - _currentRotation, 0) * _originalRightLocal;
+            _dummyVec2 = centreRotation * _originalRightLocal;
 			// The sign comes from which side of the centre-angle right vector the target lies on.
 			bool  dirForward = Vector3.Dot(_dummyVec2, _dummyVec1) >= 0.0f;
 
