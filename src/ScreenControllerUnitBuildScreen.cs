@@ -717,7 +717,7 @@ public class ScreenControllerUnitBuildScreen : ScreenController
 				}
 			}
 
-			charCost = Mathf.Max( charCost , Mathf.RoundToInt( charCost * GlobalInGameData._pCurrentBuildPoint.costOverTime * ( Time.time - GlobalInGameData._pLevelStartTime ) / 60 ));
+			charCost = CostOverTime( charCost );
 
 			if ( charCost <= GlobalInGameData._pCurrency )
 			{
@@ -726,6 +726,14 @@ public class ScreenControllerUnitBuildScreen : ScreenController
 		}
 		
 		return answer;
+	}
+
+	// The price rises by the build point's costOverTime for each minute since the level started,
+	// never below the price it starts at.
+	int CostOverTime( int charCost )
+	{
+		float costMul = GlobalInGameData._pCurrentBuildPoint.costOverTime * ( Time.time - GlobalInGameData._pLevelStartTime ) / 60;
+		return Mathf.Max( charCost , Mathf.RoundToInt( charCost * costMul ));
 	}
 
 	void ShowUnits( CHARACTER[] availableCharacters )
@@ -777,10 +785,6 @@ public class ScreenControllerUnitBuildScreen : ScreenController
 			{
 				src[ (int)(charSlotUsage[i]) ].gameObject.SetActive(true);
 				
-				enableDisableButtonsOnCurrencyChange(i);
-				
-				float costMul = GlobalInGameData._pCurrentBuildPoint.costOverTime * ( Time.time - GlobalInGameData._pLevelStartTime ) / 60;
-				
 				int charCost = GameDefines._cCharacterData[(int)charSlotUsage[i]].purchaseValue;
 
 				if (buildOverride != null)
@@ -793,7 +797,7 @@ public class ScreenControllerUnitBuildScreen : ScreenController
 					}
 				}
 
-				charCost = Mathf.Max( charCost , Mathf.RoundToInt( charCost * costMul ));
+				charCost = CostOverTime( charCost );
 				
 				unitCostLabels[i].textid = charCost.ToString();  
 				unitNamePanels[i].textid = ("UNITNAME_" + GameDefines._cCharacterData[(int)charSlotUsage[i]].name).ToUpper();
