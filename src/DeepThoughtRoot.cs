@@ -18,7 +18,6 @@ public sealed class DeepThoughtRoot : NeuronEx
 
     public bool LocalisationLoaded = false;
 	
-	private List<Neuron> _relays = new List<Neuron>();
 	private List<Neuron> _tickRelays = new List<Neuron>();
 	private List<Neuron> _lateTickRelays = new List<Neuron>();
 	
@@ -128,22 +127,22 @@ public sealed class DeepThoughtRoot : NeuronEx
 			return;
 		}
 		
-		_relays = relayRoot == lateTickRelayList ? _lateTickRelays : _tickRelays;
+		List<Neuron> relays = relayRoot == lateTickRelayList ? _lateTickRelays : _tickRelays;
 		
 		//check cache and refresh
-		if (_relays.Count != relayRoot.numChildren) 
+		if (relays.Count != relayRoot.numChildren) 
 		{
-			_relays.Clear();
-			relayRoot.getChildren(RELAY_STRING, _relays);
+			relays.Clear();
+			relayRoot.getChildren(RELAY_STRING, relays);
 		}
 		
 		Relay relay = null;
 		Neuron reference = null;
 		
 		// processes children and removes any without a reference or a reference that's not alive (i.e. destroyed)
-		for (int i=_relays.Count-1; i>=0; --i) 
+		for (int i=relays.Count-1; i>=0; --i) 
 		{
-			relay = (Relay)_relays[i];
+			relay = (Relay)relays[i];
 			reference = relay.Reference;
 			
 			// kill all relays that have no assigned reference
