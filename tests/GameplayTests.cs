@@ -577,18 +577,12 @@ public class GameplayTests : IDisposable
 		// the build screen the return opened is closed again
 		GlobalInGameData._pInBuildPoint = false;
 		outpost._pEnabled = false;
-		clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 70, 70);
-		StandIn.RunFrames(2);
-		clone.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
-		StandIn.RunFrames(2);
+		WipeNewMemberAt(70, 70);
 		Assert.Same(home, GlobalInGameData._pCurrentBuildPoint);
 
 		GlobalInGameData._pInBuildPoint = false;
 		GlobalInGameData._pCurrency = 2;
-		clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
-		StandIn.RunFrames(2);
-		clone.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
-		StandIn.RunFrames(2);
+		WipeNewMemberAt(0, 0);
 		Assert.True(tutorial._pState == TutorialSystem.STATE.MISSION_FAILED || tutorial._pState == TutorialSystem.STATE.MISSION_FAILED_NO_PROMPT);
 		Assert.Equal(0f, Time.timeScale);
 
@@ -596,12 +590,18 @@ public class GameplayTests : IDisposable
 		GameLevel.CameraRig(new Vector3(0, 20, -20));
 		GlobalInGameData._pCurrentBuildPoint = null;
 		GlobalInGameData._pCurrency = 10;
-		clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 0, 0);
+		WipeNewMemberAt(0, 0);
+		Assert.True(GlobalInGameData._pCurrentBuildPoint == null);
+		Assert.False(GlobalInGameData._pInBuildPoint);
+	}
+
+	/// A clone trooper joins the squad at a point and is killed there, wiping the squad out.
+	static void WipeNewMemberAt(float x, float z)
+	{
+		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, x, z);
 		StandIn.RunFrames(2);
 		clone.TakeDamage(1000f, DAMAGE_TYPE.LAZER, Vector3.zero, Vector3.forward);
 		StandIn.RunFrames(2);
-		Assert.True(GlobalInGameData._pCurrentBuildPoint == null);
-		Assert.False(GlobalInGameData._pInBuildPoint);
 	}
 
 	static BuildPointControlTrigger CapturePoint(BuildPoint point, TutorialSystem.STATE firstCap, SpawnController enemySpawner)
