@@ -223,9 +223,9 @@ public class Actor : MonoBehaviour
                     }
                     else
                     {
-                        Vector3 characterToLifebar = _character.lifebarPosition.position - transform.position;
-                        Vector3 actorToLifebar = characterToLifebar - _character.transform.position;
-                        _lifebar.transform.localPosition = _characterOffset + transform.TransformPoint(actorToLifebar);
+                        Vector3 characterToLifebar = _character.lifebarPosition.position - _character.transform.position;
+                        Vector3 actorToLifebar = transform.InverseTransformDirection(characterToLifebar);
+                        _lifebar.transform.localPosition = _characterOffset + actorToLifebar;
                     }
                 }
                 else
@@ -353,7 +353,7 @@ public class Actor : MonoBehaviour
             if(_character.lifebarPosition != null && _lifebar != null)
             {
                 Vector3 characterToLifebar = _character.lifebarPosition.position - _character.transform.position;
-                _lifebar.transform.localPosition = _characterOffset + transform.TransformPoint(characterToLifebar);
+                _lifebar.transform.localPosition = _characterOffset + transform.InverseTransformDirection(characterToLifebar);
             }
         }
     }
@@ -378,7 +378,7 @@ public class Actor : MonoBehaviour
             Actor actor = null;
             Transform t = null;
 
-            for (int i = 0; i < transform.childCount; i++)
+            for (int i = transform.childCount - 1; i >= 0; i--)
             {
                 t = transform.GetChild(i);
                 if(t == null) { continue; }

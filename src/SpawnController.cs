@@ -649,7 +649,7 @@ public class SpawnController : MonoBehaviour
 			}
 		}
 		
-		if (_numUnitsLeftToSpawn >= 0)
+		if (_numUnitsLeftToSpawn > 0)
 		{
 			_numUnitsLeftToSpawn--;
 		}

@@ -367,8 +367,14 @@ public class GameplayTests : IDisposable
 	[Fact]
 	public void ActorSpawnsFromTheDataWithItsWeaponsAndGoesBackToThePool()
 	{
+		Character prefab = GameLevel.CharacterPrefab(CHARACTER.CLONE_TROOPER).GetComponent<Character>();
+		prefab.lifebarPosition = GameLevel.Child(prefab.gameObject, "lifebarPosition", new Vector3(0, 2.5f, 0));
 		Actor clone = GameLevel.Spawn(CHARACTER.CLONE_TROOPER, 2, 3);
 		StandIn.RunFrames(2);
+		Transform lifebar = clone.GetComponentInChildren<Lifebar>().transform;
+		clone.transform.forward = Vector3.right;
+		clone._pAllegiance = ALLEGIANCE.JEDI;
+		Assert.True(Vector3.Distance(new Vector3(2, 2.5f, 3), lifebar.position) < 0.001f);
 
 		Assert.IsType<ActorTroop>(clone);
 		Assert.Equal(ALLEGIANCE.JEDI, clone._pAllegiance);
@@ -380,18 +386,24 @@ public class GameplayTests : IDisposable
 		Assert.True(clone._pCharacter._pHasAttacksRanged);
 		Assert.Equal(new Vector3(2, 0, 3), clone.transform.position);
 
+		// what was attached to it is let go at its place, the lifebar stays
+		Transform[] attached = { GameLevel.Child(clone.gameObject, "a", Vector3.zero), GameLevel.Child(clone.gameObject, "b", Vector3.zero) };
 		ActorPool._pInstance.FreeActorOfType(CLASS.TROOP, clone._pIdActor);
 		Assert.False(clone.gameObject.activeSelf);
+		Assert.All(attached, t => Assert.Null(t.parent));
+		Assert.Same(clone.transform, lifebar.parent);
 		Assert.Null(clone._pCharacter);
 		Assert.Same(clone, GameLevel.Spawn(CHARACTER.BATTLE_DROID_LIGHT, 0, 0));
 		Assert.Equal(ALLEGIANCE.SITH, clone._pAllegiance);
 
 		// a unit the level places, given no order, stays where it stands
-		GameLevel.CharacterPrefab(CHARACTER.ARTOO);
+		GameObject artoo = GameLevel.CharacterPrefab(CHARACTER.ARTOO);
+		artoo.GetComponent<Character>().lifebarPosition = GameLevel.Child(artoo, "lifebarPosition", new Vector3(0, 2.5f, 0));
 		ActorTroop placed = GameLevel.Place<ActorTroop>("Placed", new Vector3(8, 0, 8), a => GameLevel.Set(a, "_characterType", CHARACTER.ARTOO));
 		StandIn.RunFrames(30);
 		Assert.True(placed._pIsAlive);
 		Assert.Equal(new Vector3(8, 0, 8), placed.transform.position);
+		Assert.True(Vector3.Distance(new Vector3(8, 2.5f, 8), placed.GetComponentInChildren<Lifebar>().transform.position) < 0.001f);
 	}
 
 	[Fact]
@@ -489,6 +501,11 @@ public class GameplayTests : IDisposable
 
 		Assert.Equal(0, wave.GetNumUnitsSpawned());
 		Assert.Same(vault, map.objectives[0]);
+
+		// a unit built on it past its total is counted without making the total endless
+		wave.SpawnSpecificUnit(CHARACTER.BATTLE_DROID_HEAVY);
+		Assert.Equal(1, wave.GetNumUnitsSpawned());
+		Assert.Equal(0, wave.GetNumUnitsLeftToSpawn());
 	}
 
 	static int Premade(string prefab)
