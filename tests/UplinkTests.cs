@@ -57,7 +57,8 @@ public class UplinkTests : IDisposable
 		Assert.Contains("uplinkFacade", ask("get_child_names,/").Split(','));
 		Assert.Contains("config,config", ask("get_children_info,/"));
 		Assert.Equal("1", ask("get_value,/config/partnerVersion"));
-		Assert.Equal("done", ask("add,/,<node name=\"added\" value=\"label\"/>"));
+		Assert.Equal("done", ask("add,/,<node name=\"added\" value=\"east, west\"/>"));
+		Assert.Equal("east, west", ask("get_value,/added"));
 		Assert.Equal("done", ask("set_number_value,/added,5"));
 		Assert.Equal("Number", ask("get_value_type,/added"));
 		Assert.Equal(5f, Facades<DeepThoughtRoot>.Instance.getNumber("added"));
@@ -68,30 +69,36 @@ public class UplinkTests : IDisposable
 	{
 		int port = FreePorts(1);
 		Neuron server = Neuron.generate("<DistributedServer name=\"root\" port=\"" + port + "\">" +
-			"<node name=\"shared\" value=\"1\"/><node name=\"serverOnly\" value=\"s\"/></DistributedServer>");
+			"<node name=\"shared\" value=\"1\"/><node name=\"serverOnly\" value=\"s;t#u\"/></DistributedServer>");
 		Neuron tick = Neuron.TICK_STRING.CreateMessage();
 
 		// the client waits in its constructor for the server's tree, which the server sends on a tick
 		Task<Neuron> connecting = Task.Run(() => Neuron.generate("<DistributedClient name=\"root\" host=\"127.0.0.1\" port=\"" + port + "\">" +
-			"<node name=\"clientOnly\" value=\"true\"/></DistributedClient>"));
+			"<node name=\"clientOnly\" value=\"true\"/><node name=\"note\" value=\"a;b#c\"/></DistributedClient>"));
 		Assert.True(Until(() => { server.message(tick); return connecting.IsCompleted; }));
 		Neuron client = connecting.Result;
 		Func<Func<bool>, bool> tickBoth = done => Until(() => { server.message(tick); client.message(tick); return done(); });
 
 		Assert.IsType<DistributedServer>(server);
 		Assert.IsType<DistributedClient>(client);
-		Assert.Equal("s", client.getText("serverOnly"));
+		Assert.Equal("s;t#u", client.getText("serverOnly"));
 		Assert.Equal(1f, client.getNumber("shared"));
 		Assert.True(tickBoth(() => server.tryGetNeuron("clientOnly") != null));
 		Assert.True(server.getBoolean("clientOnly"));
+		Assert.Equal("a;b#c", server.getText("note"));
 
 		server.setValue("shared", 7f);
-		server.add("<node name=\"late\" value=\"x\"/>");
+		server.add("<node name=\"late\" value=\"x; y#z\"/>");
 		Assert.True(tickBoth(() => client.tryGetNeuron("late") != null && client.getNumber("shared") == 7f));
-		Assert.Equal("x", client.getText("late"));
+		Assert.Equal("x; y#z", client.getText("late"));
 
 		client.setValue("clientOnly", false);
 		Assert.True(tickBoth(() => !server.getBoolean("clientOnly")));
+
+		// a client with no server to reach gives up instead of waiting for ever
+		Task<Exception> unreached = Task.Run(() => Record.Exception(() => Neuron.generate("<DistributedClient name=\"root\" host=\"127.0.0.1\" port=\"" + FreePorts(1) + "\"/>")));
+		Assert.True(unreached.Wait(10000));
+		Assert.NotNull(unreached.Result);
 	}
 
 	/// one or two free loopback ports in a row; returns the first

@@ -29,6 +29,9 @@ namespace DtUplink {
 			String message = String.Empty;
 			
 			while( !socketStream.hasMessage() ) {
+				if( !socketStream.isOpen() ) {
+					throw new Exception( "Connection died for some reason" );
+				}
 			  	Thread.Sleep( 500 );
 			}
 			
@@ -62,7 +65,7 @@ namespace DtUplink {
 				if( type == "Number" ) {
 					serialized += ChangeType.NEURON_NUMBER_CHANGED + ";" + neuron.getPath()+ ";" + neuron.getValue().getNumber() + "#";
 				} else if( type == "Text" ) {
-					serialized += ChangeType.NEURON_TEXT_CHANGED + ";" + neuron.getPath() + ";" + neuron.getValue().getText() + "#";			
+					serialized += ChangeType.NEURON_TEXT_CHANGED + ";" + neuron.getPath() + ";" + Uri.EscapeDataString( neuron.getValue().getText() ) + "#";			
 				} else if( type == "Boolean" ) {
 					serialized += ChangeType.NEURON_BOOLEAN_CHANGED + ";" + neuron.getPath() + ";" + neuron.getValue().getBoolean() + "#";
 				} else if( type == NEURON_STRING ) {
@@ -104,7 +107,7 @@ namespace DtUplink {
 			} else if( type == 1 ) {
 				outgoing.Add( "" + type + ";" + neuron.getPath() );
 			} else if( type == ChangeType.NEURON_TEXT_CHANGED ) {
-				outgoing.Add( "" + type + ";" + neuron.getPath() + ";" + neuron.getValue().getText() );
+				outgoing.Add( "" + type + ";" + neuron.getPath() + ";" + Uri.EscapeDataString( neuron.getValue().getText() ) );
 			} else if( type == ChangeType.NEURON_NUMBER_CHANGED ) {
 				outgoing.Add( "" + type + ";" + neuron.getPath() + ";" + neuron.getValue().getNumber() );
 			} else if( type == ChangeType.NEURON_BOOLEAN_CHANGED ) {
@@ -178,7 +181,7 @@ namespace DtUplink {
 					} else if( Convert.ToInt32( parts[ 0 ] ) == 1 ) {
 						getNeuron( parts[ 1 ] ).kill();
 					} else if( Convert.ToInt32( parts[ 0 ] ) == ChangeType.NEURON_TEXT_CHANGED ) {
-						getNeuron( parts[ 1 ] ).getValue( true ).setText( parts[ 2 ], true );
+						getNeuron( parts[ 1 ] ).getValue( true ).setText( Uri.UnescapeDataString( parts[ 2 ] ), true );
 					} else if( Convert.ToInt32( parts[ 0 ] ) == ChangeType.NEURON_NUMBER_CHANGED ) {
 						getNeuron( parts[ 1 ] ).getValue( true ).setNumber( (float)Convert.ToDouble( parts[ 2 ] ), true );
 					} else if( Convert.ToInt32( parts[ 0 ] ) == ChangeType.NEURON_BOOLEAN_CHANGED ) {

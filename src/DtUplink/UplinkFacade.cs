@@ -24,16 +24,13 @@ namespace DtUplink {
 				"<Neuron name=\"broadcastAddress\" value=\"255.255.255.255\" />" +
 			"</Neuron>" );
 			
-			try {
-				if( !containsChild( "host" ) ) {
-					socketStream.listen( (int)getChild( "port" ).getValue().getNumber() );
-					pollSocketStream.listen( (int)getChild( "port" ).getValue().getNumber() + 1 );
-				} else {
-					socketStream.connect( getChild( "host" ).getValue().getText(), (int)getChild( "port" ).getValue().getNumber() );
-					pollSocketStream.connect( getChild( "host" ).getValue().getText(), (int)getChild( "port" ).getValue().getNumber() + 1 );
-					clients.Add( socketStream );
-				}
-			} catch( Exception ) {
+			if( !containsChild( "host" ) ) {
+				socketStream.listen( (int)getChild( "port" ).getValue().getNumber() );
+				pollSocketStream.listen( (int)getChild( "port" ).getValue().getNumber() + 1 );
+			} else {
+				socketStream.connect( getChild( "host" ).getValue().getText(), (int)getChild( "port" ).getValue().getNumber() );
+				pollSocketStream.connect( getChild( "host" ).getValue().getText(), (int)getChild( "port" ).getValue().getNumber() + 1 );
+				clients.Add( socketStream );
 			}
 			
 			
@@ -157,7 +154,7 @@ namespace DtUplink {
 		private void handleMessage( SocketStream client ) {
 			String message = String.Empty;
 			message = client.getMessage();
-			String[] parameters = message.Split( ',' );
+			String[] parameters = message.Split( new char[] { ',' }, 3 );
 			if( parameters[ 0 ] == "hello" ) {
 				client.sendMessage( "world" );
 			} else if( parameters[ 0 ] == "get_child_names" ) {
