@@ -223,9 +223,7 @@ public class Actor : MonoBehaviour
                     }
                     else
                     {
-                        Vector3 characterToLifebar = _character.lifebarPosition.position - _character.transform.position;
-                        Vector3 actorToLifebar = transform.InverseTransformDirection(characterToLifebar);
-                        _lifebar.transform.localPosition = _characterOffset + actorToLifebar;
+                        _lifebar.transform.localPosition = LifebarLocalPosition();
                     }
                 }
                 else
@@ -352,8 +350,7 @@ public class Actor : MonoBehaviour
 
             if(_character.lifebarPosition != null && _lifebar != null)
             {
-                Vector3 characterToLifebar = _character.lifebarPosition.position - _character.transform.position;
-                _lifebar.transform.localPosition = _characterOffset + transform.InverseTransformDirection(characterToLifebar);
+                _lifebar.transform.localPosition = LifebarLocalPosition();
             }
         }
     }
@@ -402,6 +399,13 @@ public class Actor : MonoBehaviour
             actor = null;
             t = null;
         }
+    }
+
+    // The character's offset plus the lifebar point's offset from the character, turned into the actor's axes.
+    private Vector3 LifebarLocalPosition()
+    {
+        Vector3 characterToLifebar = _character.lifebarPosition.position - _character.transform.position;
+        return _characterOffset + transform.InverseTransformDirection(characterToLifebar);
     }
 
     private void CreateAndInitialiseBrain()
